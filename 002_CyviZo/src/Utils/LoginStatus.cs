@@ -1,0 +1,4 @@
+namespace CyviZo.Utils
+{
+    public enum LoginStatus { LoginOk, LoginFailed }
+}

@@ -1,0 +1,9 @@
+namespace QuateLix.RetrievalDataSetTableAdapters
+{
+    public class RetrievalDataSet
+    {
+        public RetrievalDataSet()
+        {
+        }
+    }
+}
