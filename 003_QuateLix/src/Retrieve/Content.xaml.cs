@@ -298,7 +298,7 @@ namespace QuateLix.Retrieve
             }
 
             // A new copy object is created from its CLSID for every file.
-            QuareTia.IRetrieve retrieve = (QuareTia.Retrieve)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("279EC379-63FD-4F19-9069-882068B1B074")));
+            WDBackupService.IRetrieve retrieve = (WDBackupService.Retrieve)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("279EC379-63FD-4F19-9069-882068B1B074")));
             UInt32 hresult = 0;
 
             try
@@ -537,7 +537,7 @@ namespace QuateLix.Retrieve
                 }
 
                 {
-                    QuareTia.IBackupStore bs = (QuareTia.BackupStore)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("C0F8E3C8-664A-44A1-8820-C9CDBBBC40DE")));
+                    WDBackupService.IBackupStore bs = (WDBackupService.BackupStore)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("C0F8E3C8-664A-44A1-8820-C9CDBBBC40DE")));
                     bs.Volume = sourceRoot;
                     bs.StorePath = backup;
 
@@ -616,7 +616,7 @@ namespace QuateLix.Retrieve
                             }
 
                             // Retrieve all the files in this directory
-                            QuareTia.IBackupFiles files = bs.GetFiles(dir);
+                            WDBackupService.IBackupFiles files = bs.GetFiles(dir);
                             if (null != files)
                             {
                                 UInt16 count = files.Count;
@@ -630,8 +630,8 @@ namespace QuateLix.Retrieve
                                         break;
                                     }
 
-                                    QuareTia.IBackupFile f = files[i];
-                                    String original = bs.GetFileOriginalLocation(dir, f as QuareTia.BackupFile);
+                                    WDBackupService.IBackupFile f = files[i];
+                                    String original = bs.GetFileOriginalLocation(dir, f as WDBackupService.BackupFile);
                                     
                                     // Check for file exclusion exceptions
                                     int index = excludedfiles.BinarySearch(original, StringComparer.InvariantCultureIgnoreCase);
@@ -645,8 +645,8 @@ namespace QuateLix.Retrieve
                                             // selection is used; otherwise instance 0.
                                             BackupFile bf = information.IsPartialRetrieveChecked ? BackupSet.GetFile(original) : null;
                                             UInt16 instance = null != bf ? bf.CurrentInstance : (UInt16)0;
-                                            QuareTia.IBackupFileInstance fi = f[instance];
-                                            String source = bs.GetFileStoreLocation(dir, fi as QuareTia.BackupFileInstance);
+                                            WDBackupService.IBackupFileInstance fi = f[instance];
+                                            String source = bs.GetFileStoreLocation(dir, fi as WDBackupService.BackupFileInstance);
 
                                             isDeviceUnavailable = Retrieve(worker, information, sourceRoot, sourceRootTrimmed, restoreLocation, source, original, f.Name, fi.Attributes, fi.Created, fi.Modified, (Int64)fi.bytes, ref errors, out cancelEvent);
 

@@ -966,19 +966,19 @@ namespace QuateLix.Retrieve
 
       try
       {
-        QuareTia.IRetrieve retrieve = (QuareTia.Retrieve)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("279EC379-63FD-4F19-9069-882068B1B074")));
+        WDBackupService.IRetrieve retrieve = (WDBackupService.Retrieve)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("279EC379-63FD-4F19-9069-882068B1B074")));
         string[] machines = retrieve.MachinesOnDestination(Destination);
 
         if (machines != null)
         {
           foreach (string machine in machines)
           {
-            QuareTia.IBackupStores stores = retrieve.MachinesStoresOnDestination(Destination, machine);
+            WDBackupService.IBackupStores stores = retrieve.MachinesStoresOnDestination(Destination, machine);
             ushort storesCount = stores.Count;
             // Count is a ushort, so the index uses the same type.
             for (ushort iStores = 0; iStores < storesCount; iStores++)
             {
-              QuareTia.IBackupStore bs = stores[iStores];
+              WDBackupService.IBackupStore bs = stores[iStores];
               BackupVolume backup = new BackupVolume();
               backup.Machine = machine;
               backup.DriveName = bs.DriveName;
