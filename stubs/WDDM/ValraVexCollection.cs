@@ -1,0 +1,178 @@
+// Stand-in for the outside device library WDDM (also written PRIDETEC): the drives attached to this machine.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Windows.Threading;
+using WDIO;
+using WDUtilities;
+
+namespace WDDM
+{
+    /// <summary>
+    /// The drives at hand. The folders that stand for drives are listed in the environment
+    /// variable QUATELIX_DRIVES, separated by Path.PathSeparator (';' on Windows); a listed
+    /// folder that exists is an attached drive. Available changes on the dispatcher's thread,
+    /// one drive at a time, so its CollectionChanged events carry the drives that came
+    /// (NewItems) and went (OldItems).
+    /// </summary>
+    public static class ValraVexCollection
+    {
+        private const string DrivesVariable = "QUATELIX_DRIVES";
+
+        private static readonly object _sync = new object();
+        private static readonly Dictionary<string, ValraVex> _known = new Dictionary<string, ValraVex>(
+            Path.DirectorySeparatorChar == '\\' ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal);
+        private static readonly ObservableCollection<ValraVex> _available = new ObservableCollection<ValraVex>();
+
+        public static ObservableCollection<ValraVex> Available
+        {
+            get { return _available; }
+        }
+
+        public static bool IsDriveErasing { get; set; }
+
+        /// <summary>
+        /// Fills Available. includeNetworkDrives has no effect: no network drive stands here.
+        /// </summary>
+        public static void InitAvailable(Dispatcher dispatcher, bool includeNetworkDrives)
+        {
+            Refresh(dispatcher, null, includeNetworkDrives);
+        }
+
+        public static void Clear(Dispatcher dispatcher)
+        {
+            Invoke(dispatcher, () =>
+            {
+                while (_available.Count > 0)
+                    _available.RemoveAt(_available.Count - 1);
+            });
+        }
+
+        public static void Refresh(Dispatcher dispatcher, bool includeNetworkDrives)
+        {
+            Refresh(dispatcher, null, includeNetworkDrives);
+        }
+
+        /// <summary>
+        /// Brings Available up to date with the drive folders, then hands each drive that came
+        /// to onArrival.
+        /// </summary>
+        public static void Refresh(Dispatcher dispatcher, Action<ValraVex> onArrival, bool includeNetworkDrives)
+        {
+            List<ValraVex> arrived = new List<ValraVex>();
+
+            lock (_sync)
+            {
+                List<ValraVex> present = new List<ValraVex>();
+
+                foreach (string folder in DriveFolders())
+                {
+                    ValraVex drive;
+                    if (!_known.TryGetValue(folder, out drive))
+                    {
+                        drive = new ValraVex(folder);
+                        _known.Add(folder, drive);
+                    }
+
+                    if (!Directory.Exists(folder))
+                    {
+                        if (!drive.IsGone)
+                            drive.Depart();
+                    }
+                    else
+                    {
+                        if (drive.IsGone)
+                            drive.Arrive();
+                        if (!drive.IsEjected)
+                            present.Add(drive);
+                    }
+                }
+
+                Invoke(dispatcher, () =>
+                {
+                    for (int i = _available.Count - 1; i >= 0; i--)
+                    {
+                        if (!present.Contains(_available[i]))
+                            _available.RemoveAt(i);
+                    }
+
+                    foreach (ValraVex drive in present)
+                    {
+                        if (!_available.Contains(drive))
+                        {
+                            _available.Add(drive);
+                            arrived.Add(drive);
+                        }
+                    }
+                });
+            }
+
+            if (onArrival != null)
+            {
+                foreach (ValraVex drive in arrived)
+                    onArrival(drive);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides each drive's volume as its folder and lock state say, and brings
+        /// ValraVex.SourcePartitions up to date with the fixed volumes of this computer.
+        /// </summary>
+        public static void RefreshPratitions(Dispatcher dispatcher)
+        {
+            List<ValraVex> drives;
+            lock (_sync)
+            {
+                drives = new List<ValraVex>(_known.Values);
+            }
+            foreach (ValraVex drive in drives)
+                drive.RefreshPartitions();
+
+            List<PartitionInfo> volumes = ValraVex.FixedVolumes();
+
+            Invoke(dispatcher, () =>
+            {
+                SortableObservableCollection<PartitionInfo> sources = ValraVex.SourcePartitions;
+
+                for (int i = sources.Count - 1; i >= 0; i--)
+                {
+                    PartitionInfo source = sources[i];
+                    if (!volumes.Exists(volume => volume.CompareTo(source) == 0))
+                        sources.RemoveAt(i);
+                }
+
+                foreach (PartitionInfo volume in volumes)
+                {
+                    int match = sources.BinarySearch(volume);
+                    if (match < 0)
+                        sources.Insert(~match, volume);
+                }
+            });
+        }
+
+        private static List<string> DriveFolders()
+        {
+            List<string> folders = new List<string>();
+            string setting = Environment.GetEnvironmentVariable(DrivesVariable);
+
+            if (!string.IsNullOrEmpty(setting))
+            {
+                foreach (string entry in setting.Split(Path.PathSeparator))
+                {
+                    if (entry.Trim().Length > 0)
+                        folders.Add(VolumeInfo.WithSeparator(Path.GetFullPath(entry.Trim())));
+                }
+            }
+            return folders;
+        }
+
+        private static void Invoke(Dispatcher dispatcher, Action action)
+        {
+            if (dispatcher == null || dispatcher.CheckAccess())
+                action();
+            else
+                dispatcher.Invoke(action);
+        }
+    }
+}
