@@ -6,13 +6,12 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using PRIDETEC;
+using WDDM;
 using QuateLix.Utilities;
-using MIVIRIO;
+using WDIO;
 using QuateLix.Controls;
 using System.IO;
 using System.ComponentModel;
-using Ini = QuateLix.Utilities.Ini;
 using QuateLix.Properties;
 using QuateLix.Retrieve;
 using System.Windows.Controls;
@@ -20,7 +19,7 @@ using QuateLix.Home;
 using QuateLix.Backup;
 using QuateLix.Settings;
 using QuateLix.Support;
-using LormeVia;
+using WDLocale;
 
 namespace QuateLix
 {

@@ -10,7 +10,6 @@ using WDDM;
 using System.Windows.Input;
 using QuateLix.Controls;
 using WDLocale;
-using QuateLix.Themes;
 using QuateLix.Backup;
 using QuateLix.Settings;
 using QuateLix.Properties;

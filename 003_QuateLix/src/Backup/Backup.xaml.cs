@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using QuateLix.Controls;
 using QuateLix.Utilities;
-using DalreZo;
+using WDUtilities;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using LormeVia;
+using WDLocale;
 
 namespace QuateLix.Backup
 {

@@ -1,8 +1,8 @@
 using QuateLix.Controls;
 using System.ComponentModel;
-using DalreZo;
-using LormeVia;
-using MIVIRIO;
+using WDUtilities;
+using WDLocale;
+using WDIO;
 using System.Windows;
 using System.IO.IsolatedStorage;
 using QuateLix.Utilities;

@@ -2,10 +2,9 @@ using System.ComponentModel;
 using QuateLix.Controls;
 using System.Windows;
 using QuateLix.Utilities;
-using LormeVia;
-using DalreZo;
-using MIVIRIO;
-using MIVIRIO.WPF;
+using WDLocale;
+using WDUtilities;
+using WDIO;
 using System.Windows.Automation.Peers;
 
 namespace QuateLix.Backup

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using QuateLix.Dialogs;
-using LormeVia;
+using WDLocale;
 using QuateLix.Controls;
 
 namespace QuateLix.Backup

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using QuateLix.Pridetec;
 using QuateLix.Utilities;
-using QuateLix.Utilities.InfoDetails;
 
 namespace QuateLix.Backup
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using LormeVia;
+using WDLocale;
 using QuateLix.Model;
 
 namespace QuateLix.Collections

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Data;
 using System.Windows.Controls;
-using PRIDETEC;
-using LormeVia;
+using WDDM;
+using WDLocale;
 using QuateLix.Utilities;
 using System.Windows;
 using System.IO;

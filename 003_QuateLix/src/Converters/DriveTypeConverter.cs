@@ -8,8 +8,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using PRIDETEC;
-using LormeVia;
+using WDDM;
+using WDLocale;
 
 namespace QuateLix.Converters
 {

@@ -6,8 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
-using LormeVia;
-using DalreZo;
+using WDLocale;
+using WDUtilities;
 
 namespace QuateLix.Dialogs
 {

@@ -9,8 +9,8 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using PRIDETEC;
-using LormeVia;
+using WDDM;
+using WDLocale;
 using QuateLix.Utilities;
 
 namespace QuateLix.Dialogs

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using nas3g;
 using System.Collections.ObjectModel;
-using QuateLix.Themes;
 using WDDM;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;

@@ -26,7 +26,6 @@ using WDDM.Formatter;
 using WDDM.Utilities;
 
 using WDBackupService;
-using WDEventLogger;
 using WDIO;
 
 using WDLocale;

@@ -5,7 +5,7 @@ namespace QuateLix.Home
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
     using QuateLix.Dialogs;
-    using LormeVia;
+    using WDLocale;
 
     /// <summary>
     /// failed to remove the device

@@ -16,11 +16,11 @@ namespace QuateLix.Retrieve
     using System.Windows.Navigation;
     using System.Windows.Threading;
     using QuateLix.Controls;
-    using PRIDETEC;
+    using WDDM;
     using QuateLix.Converters;
-    using LormeVia;
+    using WDLocale;
     using QuateLix.Properties;
-    using MIVIRIO;
+    using WDIO;
     using QuateLix.Utilities;
     using DialogResult = System.Windows.Forms.DialogResult;
 
@@ -253,7 +253,7 @@ namespace QuateLix.Retrieve
                 destination = String.Format(@"{0}{1}{2}", restoreLocation, volumeNormalized, @destination.Replace(sourceRoot, String.Empty));
             }
 
-            if (MIVIRIO.File.Exists(destination))
+            if (WDIO.File.Exists(destination))
             {    
 
                 // PromptResult carries over from one file to the next. OK means overwrite every
@@ -869,7 +869,7 @@ namespace QuateLix.Retrieve
                 PART_Source.RadioButton.IsEnabled = false;
                 PART_Source.RadioButton.IsChecked = true;
                 PART_Source.RadioButton.GroupName = "RetrieveSystem";
-                PART_Source.RadioButton.DriveType = ComputerMgr.IsLaptop() ? PRIDETEC.DriveRadioButtonTypes.IsLaptopComputer : PRIDETEC.DriveRadioButtonTypes.IsComputer;
+                PART_Source.RadioButton.DriveType = ComputerMgr.IsLaptop() ? WDDM.DriveRadioButtonTypes.IsLaptopComputer : WDDM.DriveRadioButtonTypes.IsComputer;
                 PART_Source.RadioButton.Text = ComputerMgr.ComputerName;
 
                 // Gauge Stuff

@@ -489,7 +489,7 @@ namespace QuateLix.Retrieve
       {
         _dataSet.CancelFilter();
         // Restores the file-selection message that the search replaced.
-        Notification = string.Format(LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTCONTENTTORETRIEVE"), DestinationLabel);
+        Notification = string.Format(WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTCONTENTTORETRIEVE"), DestinationLabel);
       }
     }
 
@@ -615,7 +615,7 @@ namespace QuateLix.Retrieve
             _backupSet = new BackupVolume();
           }
           CurrentBackupVolume = _backupSet.Volume;
-          TextRetrieveAllFilesBlurb = string.Format(LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_LABEL_RETRIEVEALLFILESBLURB"), string.Format("{0} ({1})", CurrentMachine, _backupSet.DriveName));
+          TextRetrieveAllFilesBlurb = string.Format(WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_LABEL_RETRIEVEALLFILESBLURB"), string.Format("{0} ({1})", CurrentMachine, _backupSet.DriveName));
           // Disposes any browse set built for the previous volume. The next destination step then
           // builds a fresh one.
           DataSet = null;
@@ -745,8 +745,8 @@ namespace QuateLix.Retrieve
               SelectVolumeVisiblity = Visibility.Visible;
               SelectionVisiblity = Visibility.Collapsed;
 
-              TextNext = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_SELECTDESTINATION");
-              Notification = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTVOLUMETORETRIEVE");
+              TextNext = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_SELECTDESTINATION");
+              Notification = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTVOLUMETORETRIEVE");
               HelpSource = "RETRIEVE_INFO_URL_FP_RTRV1A";
               break;
             }
@@ -777,9 +777,9 @@ namespace QuateLix.Retrieve
               SelectVolumeVisiblity = Visibility.Collapsed;
               SelectionVisiblity = Visibility.Collapsed;
 
-              TextNext = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_SELECTFILES");
-              TextBack = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_CHANGERETRIEVEVOLUME");
-              Notification = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTDESTINATION");
+              TextNext = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_SELECTFILES");
+              TextBack = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_CHANGERETRIEVEVOLUME");
+              Notification = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTDESTINATION");
               HelpSource = "RETRIEVE_INFO_URL_FP_RTRV3A";
 
               // Raised so bindings re-read these two values each time this step is entered.
@@ -799,8 +799,8 @@ namespace QuateLix.Retrieve
               SelectionVisiblity = Visibility.Visible;
 
               HelpSource = "RETRIEVE_INFO_URL_FP_RTRV4A";
-              TextBack = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_RESELECTDESTINATION");
-              Notification = string.Format(LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTCONTENTTORETRIEVE"), DestinationLabel);
+              TextBack = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_BUTTON_RESELECTDESTINATION");
+              Notification = string.Format(WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SELECTCONTENTTORETRIEVE"), DestinationLabel);
               break;
             }
         }
@@ -873,7 +873,7 @@ namespace QuateLix.Retrieve
               // count.
               if (_dataSet.Searching)
               {
-                Notification = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SEARCHINGFORFILES");
+                Notification = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_SEARCHINGFORFILES");
                 HelpSource = "RETRIEVE_INFO_URL_FP_RTRV4A";
               }
               else
@@ -884,11 +884,11 @@ namespace QuateLix.Retrieve
                 {
                   // The count uses group separators, for example 12345 becomes "12,345" with the
                   // current culture's separator. Zero or fewer hits show the no-files message.
-                  Notification = string.Format(LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_LABEL_FILESFOUND"), results.ToString("#,0"));
+                  Notification = string.Format(WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_LABEL_FILESFOUND"), results.ToString("#,0"));
                 }
                 else
                 {
-                  Notification = LormeVia.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_NOFILESFOUND");
+                  Notification = WDLocale.LocaleMgr.Instance.LookupString("RETRIEVE_NOTIFICATION_NOFILESFOUND");
                 }
               }
             }

@@ -11,7 +11,6 @@ using WDLocale;
 using QuateLix.Controls;
 using QuateLix.Converters;
 using QuateLix.LookAndFeel;
-using QuateLix.Themes;
 using QuateLix.Utilities;
 
 
