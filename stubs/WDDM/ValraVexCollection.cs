@@ -172,7 +172,7 @@ namespace WDDM
             if (dispatcher == null || dispatcher.CheckAccess())
                 action();
             else
-                dispatcher.Invoke(action);
+                dispatcher.Invoke(DispatcherPriority.Normal, action);
         }
     }
 }
