@@ -139,6 +139,31 @@ namespace QuateLix.Backup
             return result;
         }
 
+        /// <summary>
+        /// Returns the entry for the plan (PlanID, case-insensitively), or null if there is none.
+        /// </summary>
+        public Preference GetPreferedState(string planID)
+        {
+            int index = _preferences.BinarySearch(new Preference(planID));
+            return (0 > index) ? null : _preferences[index];
+        }
+
+        /// <summary>
+        /// Returns the entry whose SinkID names the sink, or null if there is none.
+        /// </summary>
+        public Preference GetPreferedState(System.Guid sinkID)
+        {
+            foreach (Preference preference in _preferences.ToArray())
+            {
+                System.Guid id;
+                if (System.Guid.TryParse(preference.SinkID, out id) && id == sinkID)
+                {
+                    return preference;
+                }
+            }
+            return null;
+        }
+
         public void SetPerferedState(Preference preference)
         {
             // A negative result is the complement of the insertion point, so -3 means insert at
@@ -178,6 +203,17 @@ namespace QuateLix.Backup
                 // Any failure, such as a missing file, bad XML or a wrong root, gives an empty
                 // Preferences. Nothing is thrown or logged.
                 return new Preferences();
+            }
+        }
+        /// <summary>
+        /// Serialize given <see cref="Preferences"/> to given file, the form Deserialize reads.
+        /// </summary>
+        public static void Serialize(Preferences preferences, string path)
+        {
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(Preferences));
+                serializer.Serialize(writer, preferences);
             }
         }
         #endregion Methods

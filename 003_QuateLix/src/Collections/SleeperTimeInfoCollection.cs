@@ -22,20 +22,20 @@ namespace QuateLix.Collections
             SleeperTimeInfo info;
             string pattern = LocaleMgr.Instance.LookupString("SETTINGS_MENUITEM_AFTERNMINUTES");
             string elementName = string.Format(pattern, LocaleMgr.Instance.LookupString("GENERIC_NUMBER_10"));
-            info = new SleeperTimeInfo(elementName, 10);
+            info = new SleeperTimeInfo(elementName, 10 * 600);
             Add(info);
 
             elementName = string.Format(pattern, LocaleMgr.Instance.LookupString("GENERIC_NUMBER_15"));
-            info = new SleeperTimeInfo(elementName, 15); Add(info);
+            info = new SleeperTimeInfo(elementName, 15 * 600); Add(info);
 
             elementName = string.Format(pattern, LocaleMgr.Instance.LookupString("GENERIC_NUMBER_30"));
-            info = new SleeperTimeInfo(elementName, 30); Add(info);
+            info = new SleeperTimeInfo(elementName, 30 * 600); Add(info);
 
             elementName = string.Format(pattern, LocaleMgr.Instance.LookupString("GENERIC_NUMBER_45"));
-            info = new SleeperTimeInfo(elementName, 45); Add(info);
+            info = new SleeperTimeInfo(elementName, 45 * 600); Add(info);
 
             elementName = string.Format(pattern, LocaleMgr.Instance.LookupString("GENERIC_NUMBER_90"));
-            info = new SleeperTimeInfo(elementName, 90); Add(info);
+            info = new SleeperTimeInfo(elementName, 90 * 600); Add(info);
 
             // UInt32.MaxValue is paired with the "never" label, so FindItem(UInt32.MaxValue)
             // returns this last index.

@@ -192,14 +192,14 @@ namespace QuateLix.Retrieve
                 string fullpath = SourcePath;
                 string sourceVolume = SourceVolume();
 
-                if (   this.BackupSet.IncludedFolders.Count > 0
+                if (   BackupSet.IncludedFolders.Count > 0
                     && fullpath.Equals(sourceVolume))
                 {
                     return null;
                 }
                 else
                 {
-                    foreach (KeyValuePair<string, BackupDirectory> pair in this.BackupSet.IncludedFolders)
+                    foreach (KeyValuePair<string, BackupDirectory> pair in BackupSet.IncludedFolders)
                     {
                         if (pair.Key.Length > fullpath.Length && pair.Key.StartsWith(fullpath))
                         {
@@ -226,9 +226,9 @@ namespace QuateLix.Retrieve
                         }
                     }
 
-                    if (this.BackupSet.IncludedFiles.Count > 0)
+                    if (BackupSet.IncludedFiles.Count > 0)
                     {
-                        foreach (KeyValuePair<string, BackupFile> pair in this.BackupSet.IncludedFiles)
+                        foreach (KeyValuePair<string, BackupFile> pair in BackupSet.IncludedFiles)
                         {
                             if (pair.Key.Length > fullpath.Length && pair.Key.StartsWith(fullpath))
                             {
@@ -274,15 +274,15 @@ namespace QuateLix.Retrieve
         {
             get
             {
-                lock (this.BackupSet.SyncRoot)
+                lock (BackupSet.SyncRoot)
                 {
                     string fullpath = SourcePath;
 
-                    if (this.BackupSet.IncludedFolders.ContainsKey(fullpath))
+                    if (BackupSet.IncludedFolders.ContainsKey(fullpath))
                     {
                         return true;
                     }
-                    else if (this.BackupSet.ExcludedFolders.ContainsKey(fullpath))
+                    else if (BackupSet.ExcludedFolders.ContainsKey(fullpath))
                     {
                         return IsIndeterminate;
                     }
@@ -303,7 +303,7 @@ namespace QuateLix.Retrieve
             // below locks SyncRoot again, which Monitor allows on the same thread.
             set
             {
-                lock (this.BackupSet.SyncRoot)
+                lock (BackupSet.SyncRoot)
                 {
                     if (value.HasValue)
                     {
@@ -312,10 +312,10 @@ namespace QuateLix.Retrieve
                         // if trying to include, remove from excluded always
                         if (value.Value || !IsChecked.HasValue)
                         {
-                            this.BackupSet.ExcludedFolders.Remove(fullpath);
+                            BackupSet.ExcludedFolders.Remove(fullpath);
 
                             // put in included collection if needed
-                            if (!this.BackupSet.IncludedFolders.ContainsKey(fullpath))
+                            if (!BackupSet.IncludedFolders.ContainsKey(fullpath))
                             {
                                 if (this.Parent != null)
                                 {
@@ -324,21 +324,21 @@ namespace QuateLix.Retrieve
                                     // adds no redundant include.
                                     if (!this.Parent.IsIncluded)
                                     {
-                                        this.BackupSet.IncludedFolders.Add(fullpath, this);
+                                        BackupSet.IncludedFolders.Add(fullpath, this);
                                     }
                                 }
                                 else
                                 {
-                                    this.BackupSet.IncludedFolders.Add(fullpath, this);
+                                    BackupSet.IncludedFolders.Add(fullpath, this);
                                 }
                             }
                         }
                         else
                         {
-                            this.BackupSet.IncludedFolders.Remove(fullpath);
+                            BackupSet.IncludedFolders.Remove(fullpath);
 
                             // put in excluded collection if needed
-                            if (!this.BackupSet.ExcludedFolders.ContainsKey(fullpath))
+                            if (!BackupSet.ExcludedFolders.ContainsKey(fullpath))
                             {
                                 if (this.Parent != null)
                                 {
@@ -346,12 +346,12 @@ namespace QuateLix.Retrieve
                                     // parent, or at the root.
                                     if (this.Parent.IsIncluded)
                                     {
-                                        this.BackupSet.ExcludedFolders.Add(fullpath, this);
+                                        BackupSet.ExcludedFolders.Add(fullpath, this);
                                     }
                                 }
                                 else
                                 {
-                                    this.BackupSet.ExcludedFolders.Add(fullpath, this);
+                                    BackupSet.ExcludedFolders.Add(fullpath, this);
                                 }
                             }
                         }
@@ -370,15 +370,15 @@ namespace QuateLix.Retrieve
         {
             get
             {
-                lock (this.BackupSet.SyncRoot)
+                lock (BackupSet.SyncRoot)
                 {
                     string fullpath = SourcePath;
 
-                    if (this.BackupSet.IncludedFolders.ContainsKey(fullpath))
+                    if (BackupSet.IncludedFolders.ContainsKey(fullpath))
                     {
                         return true;
                     }
-                    else if (this.BackupSet.ExcludedFolders.ContainsKey(fullpath))
+                    else if (BackupSet.ExcludedFolders.ContainsKey(fullpath))
                     {
                         return false;
                     }
@@ -409,7 +409,7 @@ namespace QuateLix.Retrieve
         /// </summary>
         public void InsertFolder(BackupDirectory directory)
         {
-            lock (this.BackupSet.SyncRoot)
+            lock (BackupSet.SyncRoot)
             {
                 int insertAt = this._folders.BinarySearch(directory);
                 if (insertAt < 0)
@@ -431,7 +431,7 @@ namespace QuateLix.Retrieve
         /// </summary>
         public void InsertFile(BackupFile file)
         {
-            lock (this.BackupSet.SyncRoot)
+            lock (BackupSet.SyncRoot)
             {
                 int insertAt = this._files.BinarySearch(file);
                 if (insertAt < 0)

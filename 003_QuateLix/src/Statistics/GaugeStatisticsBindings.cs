@@ -10,7 +10,6 @@ using WDRulesService;
 using QuateLix.Controls;
 using QuateLix.Converters;
 using WDLocale;
-using QuateLix.Helpers;
 using WDUtilities;
 using Microsoft.Win32;
 

@@ -9,7 +9,6 @@ using WDBackupService;
 using WDRulesService;
 using QuateLix.Controls;
 using QuateLix.Converters;
-using QuateLix.Helpers;
 using WDUtilities;
 using Microsoft.Win32;
 
