@@ -66,7 +66,16 @@ namespace WDBackupService
                 foreach (string[] pair in pairs)
                 {
                     uint initial;
-                    long[] statistics = Pass(pair[0], pair[1], pair[2], pair[3] != null, out initial);
+                    long[] statistics;
+                    try
+                    {
+                        statistics = Pass(pair[0], pair[1], pair[2], pair[3] != null, out initial);
+                    }
+                    catch (Exception)
+                    {
+                        // The destination is gone or can't be written: the plan waits for the next pass.
+                        continue;
+                    }
                     foreach (var s in subscriptions.Where(s => Same(s.Item2, pair[0]) && Same(s.Item3, pair[1]) && Same(s.Item4, pair[2])))
                         s.Item1.RaiseStatistics(s.Item2, s.Item3, s.Item4, initial, statistics);
                 }
@@ -105,8 +114,9 @@ namespace WDBackupService
                 {
                     foreach (string file in Directory.GetFiles(folder))
                     {
-                        if (!RulesStore.Instance.IsBlacklisted(file))
-                            found(folder, new FileInfo(file));
+                        FileInfo info = new FileInfo(file);
+                        if (info.Exists && !RulesStore.Instance.IsBlacklisted(file))
+                            found(folder, info);
                     }
                     foreach (string sub in Directory.GetDirectories(folder))
                     {
