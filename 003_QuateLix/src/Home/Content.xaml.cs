@@ -229,7 +229,8 @@ namespace QuateLix.Home
                                                     Information.SelectedDrive.MountPointRules,
                                                     DestinationStack,
                                                     true,
-                                                    true);
+                                                    true,
+                                                    null);
                     }
 
                     if (!string.IsNullOrEmpty(Information.Source))
@@ -238,7 +239,8 @@ namespace QuateLix.Home
                                                     (Information.SelectedDrive != null) ? Information.SelectedDrive.MountPointRules : string.Empty,
                                                     PART_System,
                                                     false,
-                                                    true);
+                                                    true,
+                                                    null);
                     }
 
                     break;
@@ -996,7 +998,8 @@ namespace QuateLix.Home
                                             dg.MountPointRules,
                                             stack,
                                             true,
-                                            true);
+                                            true,
+                                            null);
 
                 GaugeStatistics.SetDestinationUsedCapacity(dg.MountPointRules, Math.Max(dg.TotalCapacity - dg.FreeCapacity, 0));
             }
@@ -1026,7 +1029,8 @@ namespace QuateLix.Home
                                             dg.MountPointRules,
                                             stack,
                                             true,
-                                            true);
+                                            true,
+                                            null);
 
                 GaugeStatistics.SetDestinationUsedCapacity(dg.MountPointRules, Math.Max(dg.TotalCapacity - dg.FreeCapacity, 0));
             }

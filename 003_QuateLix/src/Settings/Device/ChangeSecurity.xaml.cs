@@ -461,7 +461,7 @@ namespace QuateLix.Settings.Device
                     //	They entered the wrong old password
                     if (SelectedDrive.IsUnlocksExceeded)
                     {
-                        new EraseDrive(SelectedDrive) 
+                        new QuateLix.Dialogs.EraseDrive(SelectedDrive) 
                             { Owner = Application.Current.MainWindow }.ShowDialog();
                     }
                 }
@@ -526,7 +526,7 @@ namespace QuateLix.Settings.Device
 								//	They entered the wrong old password
 								if (SelectedDrive.IsUnlocksExceeded)
 								{
-									new EraseDrive(SelectedDrive)
+									new QuateLix.Dialogs.EraseDrive(SelectedDrive)
 										{ Owner = Application.Current.MainWindow }.ShowDialog();
 								}
 							}

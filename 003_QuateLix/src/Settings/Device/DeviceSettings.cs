@@ -323,7 +323,7 @@ namespace QuateLix.Settings.Device
                 }
                 // The trailing empty string fills an optional second placeholder. If the format
                 // has none, string.Format ignores the extra argument.
-                return string.Format(LocaleMgr.Instance.LookupString("SETTINGS_LABEL_SIZEOFDRIVE"), SizeConverter.BytesToString(size), "");
+                return string.Format(LocaleMgr.Instance.LookupString("SETTINGS_LABEL_SIZEOFDRIVE"), QuateLix.Utilities.SizeConverter.BytesToString(size), "");
             }
         }
 
