@@ -1,16 +1,18 @@
 using System.Windows;
 using System.Windows.Controls;
+using WDLocale;
 
 namespace QuateLix.Controls
 {
     /// <summary>
     /// One block of a DiskGauge: a category (Category is its locale key, CategoryID its id) with
-    /// the bytes and files it holds and how many of them are backed up.
+    /// the bytes and files it holds and how many of them are backed up. It shows the category's
+    /// text in the user's language.
     /// </summary>
     public class DiskGaugeContent : Control
     {
         public static readonly DependencyProperty CategoryProperty =
-            DependencyProperty.Register("Category", typeof(string), typeof(DiskGaugeContent), new FrameworkPropertyMetadata(string.Empty));
+            DependencyProperty.Register("Category", typeof(string), typeof(DiskGaugeContent), new FrameworkPropertyMetadata(string.Empty, OnCategoryChanged));
 
         public static readonly DependencyProperty UsedCapacityProperty =
             DependencyProperty.Register("UsedCapacity", typeof(long), typeof(DiskGaugeContent), new FrameworkPropertyMetadata(0L));
@@ -29,6 +31,8 @@ namespace QuateLix.Controls
 
         public static readonly DependencyProperty IsExcludedProperty =
             DependencyProperty.Register("IsExcluded", typeof(bool), typeof(DiskGaugeContent), new FrameworkPropertyMetadata(false));
+
+        private TextBlock _categoryText;
 
         static DiskGaugeContent()
         {
@@ -77,6 +81,26 @@ namespace QuateLix.Controls
         {
             get { return (bool)GetValue(IsExcludedProperty); }
             set { SetValue(IsExcludedProperty, value); }
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _categoryText = GetTemplateChild("PART_Category") as TextBlock;
+            ShowCategory();
+        }
+
+        private void ShowCategory()
+        {
+            if (_categoryText != null)
+            {
+                _categoryText.Text = string.IsNullOrEmpty(Category) ? string.Empty : LocaleMgr.Instance.LookupString(Category);
+            }
+        }
+
+        private static void OnCategoryChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((DiskGaugeContent)d).ShowCategory();
         }
     }
 }
