@@ -1,6 +1,7 @@
 // Stand-in for the outside device library WDDM (also written PRIDETEC): a supported drive, here a folder of this machine.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Security.Cryptography;
@@ -40,7 +41,7 @@ namespace WDDM
 
         private readonly object _state = new object();
         private readonly string _folder;
-        private readonly List<PartitionInfo> _partitions = new List<PartitionInfo>();
+        private readonly ObservableCollection<PartitionInfo> _partitions = new ObservableCollection<PartitionInfo>();
         private readonly Dictionary<bool, string> _storedPasswords = new Dictionary<bool, string>();
         private string _password;
         private string _hint = string.Empty;
@@ -548,7 +549,7 @@ namespace WDDM
                 return;
 
             if (dispatcher != null)
-                dispatcher.BeginInvoke(handler, this, args);
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() => handler(this, args)));
             else
                 handler(this, args);
         }
@@ -568,11 +569,17 @@ namespace WDDM
             {
                 Task<bool> erase = Task.Factory.StartNew<bool>(Erase);
                 bool success = erase.Wait(timeout) && erase.Result;
+                Action done = () =>
+                {
+                    RefreshPartitions();
+                    NotifyCapacity();
+                    onDone(success);
+                };
 
                 if (dispatcher != null)
-                    dispatcher.BeginInvoke(onDone, success);
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, done);
                 else
-                    onDone(success);
+                    done();
             });
         }
 
@@ -592,9 +599,7 @@ namespace WDDM
                     _hint = string.Empty;
                     _locked = false;
                     _failedUnlocks = 0;
-                    RefreshPartitions();
                 }
-                NotifyCapacity();
                 return true;
             }
             catch (Exception)
@@ -717,7 +722,7 @@ namespace WDDM
 
         /// <summary>
         /// The drive's one volume is its folder, shown while the folder is there and the drive
-        /// is unlocked.
+        /// is unlocked. Called on the thread that shows the partitions.
         /// </summary>
         internal void RefreshPartitions()
         {

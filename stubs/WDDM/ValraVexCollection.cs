@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Threading;
 using System.Windows.Threading;
 using WDIO;
 using WDUtilities;
@@ -12,9 +13,9 @@ namespace WDDM
     /// <summary>
     /// The drives at hand. The folders that stand for drives are listed in the environment
     /// variable QUATELIX_DRIVES, separated by Path.PathSeparator (';' on Windows); a listed
-    /// folder that exists is an attached drive. Available changes on the dispatcher's thread,
-    /// one drive at a time, so its CollectionChanged events carry the drives that came
-    /// (NewItems) and went (OldItems).
+    /// folder that exists is an attached drive. Available, and the drives' partitions, change
+    /// on the dispatcher's thread, one item at a time, so the CollectionChanged events carry
+    /// what came (NewItems) and went (OldItems).
     /// </summary>
     public static class ValraVexCollection
     {
@@ -60,37 +61,38 @@ namespace WDDM
         /// </summary>
         public static void Refresh(Dispatcher dispatcher, Action<ValraVex> onArrival, bool includeNetworkDrives)
         {
+            List<string> folders = DriveFolders();
             List<ValraVex> arrived = new List<ValraVex>();
 
-            lock (_sync)
+            Invoke(dispatcher, () =>
             {
-                List<ValraVex> present = new List<ValraVex>();
-
-                foreach (string folder in DriveFolders())
+                lock (_sync)
                 {
-                    ValraVex drive;
-                    if (!_known.TryGetValue(folder, out drive))
+                    List<ValraVex> present = new List<ValraVex>();
+
+                    foreach (string folder in folders)
                     {
-                        drive = new ValraVex(folder);
-                        _known.Add(folder, drive);
+                        ValraVex drive;
+                        if (!_known.TryGetValue(folder, out drive))
+                        {
+                            drive = new ValraVex(folder);
+                            _known.Add(folder, drive);
+                        }
+
+                        if (!Directory.Exists(folder))
+                        {
+                            if (!drive.IsGone)
+                                drive.Depart();
+                        }
+                        else
+                        {
+                            if (drive.IsGone)
+                                drive.Arrive();
+                            if (!drive.IsEjected)
+                                present.Add(drive);
+                        }
                     }
 
-                    if (!Directory.Exists(folder))
-                    {
-                        if (!drive.IsGone)
-                            drive.Depart();
-                    }
-                    else
-                    {
-                        if (drive.IsGone)
-                            drive.Arrive();
-                        if (!drive.IsEjected)
-                            present.Add(drive);
-                    }
-                }
-
-                Invoke(dispatcher, () =>
-                {
                     for (int i = _available.Count - 1; i >= 0; i--)
                     {
                         if (!present.Contains(_available[i]))
@@ -105,8 +107,8 @@ namespace WDDM
                             arrived.Add(drive);
                         }
                     }
-                });
-            }
+                }
+            });
 
             if (onArrival != null)
             {
@@ -121,18 +123,16 @@ namespace WDDM
         /// </summary>
         public static void RefreshPratitions(Dispatcher dispatcher)
         {
-            List<ValraVex> drives;
-            lock (_sync)
-            {
-                drives = new List<ValraVex>(_known.Values);
-            }
-            foreach (ValraVex drive in drives)
-                drive.RefreshPartitions();
-
             List<PartitionInfo> volumes = ValraVex.FixedVolumes();
 
             Invoke(dispatcher, () =>
             {
+                lock (_sync)
+                {
+                    foreach (ValraVex drive in _known.Values)
+                        drive.RefreshPartitions();
+                }
+
                 SortableObservableCollection<PartitionInfo> sources = ValraVex.SourcePartitions;
 
                 for (int i = sources.Count - 1; i >= 0; i--)
@@ -167,12 +167,46 @@ namespace WDDM
             return folders;
         }
 
+        /// <summary>
+        /// Runs action on the dispatcher's thread and waits for it. (Mono's Dispatcher.Invoke
+        /// from another thread never returns, so this waits for a BeginInvoke.)
+        /// </summary>
         private static void Invoke(Dispatcher dispatcher, Action action)
         {
             if (dispatcher == null || dispatcher.CheckAccess())
+            {
                 action();
-            else
-                dispatcher.Invoke(DispatcherPriority.Normal, action);
+                return;
+            }
+
+            Exception error = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                }));
+
+                while (!done.WaitOne(100))
+                {
+                    if (dispatcher.HasShutdownStarted)
+                        return;
+                }
+            }
+
+            if (error != null)
+                throw new InvalidOperationException(error.Message, error);
         }
     }
 }
