@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 
-using QuateLix.Configuration;
-using QuateLix.Resources;
 
 using System.Text;
 using System.Runtime;

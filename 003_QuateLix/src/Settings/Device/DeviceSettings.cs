@@ -10,7 +10,6 @@ using WDDM;
 using WDLocale;
 using QuateLix.Controls;
 using QuateLix.Converters;
-using QuateLix.LookAndFeel;
 using QuateLix.Utilities;
 
 
