@@ -840,8 +840,8 @@ namespace QuateLix.Home
                     {
                         WinApi.ResetEvent(App.hRetrieveIncompleteEvent);
 
-                        Settings.Default.RetrieveCompleted = true;
-                        Settings.Default.Save();
+                        Properties.Settings.Default.RetrieveCompleted = true;
+                        Properties.Settings.Default.Save();
 
                         Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, FrontParlor.DriveUnplugged);
                     }
@@ -926,7 +926,7 @@ namespace QuateLix.Home
         private void WarnIfFAT32(ValraVex drive)
         {
             if (!drive.IsNAS &&
-                !Settings.Default.DontShowFAT32WarningDialog &&
+                !Properties.Settings.Default.DontShowFAT32WarningDialog &&
                 !VolumeInfo.IsSupportedFileSystem(drive.MountPointWin32))
             {
                 FAT32WarningDlg dlg = new FAT32WarningDlg();

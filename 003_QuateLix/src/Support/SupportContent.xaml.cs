@@ -45,7 +45,7 @@ namespace QuateLix.Support
             // This timer is created without a due time, so it does not tick until Change is
             // called.
             _timer = new System.Threading.Timer(OnTick);
-            if (Settings.Default.SoftwareUpdateText)
+            if (Properties.Settings.Default.SoftwareUpdateText)
             {
                 // When update checks are enabled, the first check runs once, one minute after
                 // construction. A period of -1 means it does not repeat.
@@ -130,7 +130,7 @@ namespace QuateLix.Support
                 }
             }
             // After an offered upgrade, the next automatic check is armed for one day later.
-            if (Settings.Default.SoftwareUpdateText)
+            if (Properties.Settings.Default.SoftwareUpdateText)
             {
                 _timer.Change(new TimeSpan(1, 0, 0, 0), new TimeSpan(0, 0, 0, 0, -1));
             }
