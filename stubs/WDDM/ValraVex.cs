@@ -17,7 +17,8 @@ namespace WDDM
     /// <summary>
     /// A drive that a folder of this machine stands for. It keeps, for as long as the program
     /// runs, what a drive keeps: its password and lock state, the hint, the label, the sleep
-    /// timer and the virtual CD switch. All of them report one model with security and label.
+    /// timer and the virtual CD switch. All of them report one model with security and label
+    /// (PID 1130, firmware 1032); the serial number and id come from the folder's path.
     /// A locked drive shows no volume; a drive that comes back is locked again if it has a
     /// password.
     /// </summary>
