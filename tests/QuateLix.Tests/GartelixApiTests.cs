@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Gartelix.API;
+using Tanagra.BMU;
+using Tanagra.BMU.Configuration;
+using Tanagra.DataClad;
+using Tanagra.Utility;
+using Xunit;
+
+namespace QuateLix.Tests
+{
+    /// <summary>
+    /// Gartelix.API over the Tanagra stand-in. Under Mono, Init stops at the Windows account's SID, so the
+    /// engine is started here as its own host would (BMUService) and the client attaches with InitRemote.
+    /// </summary>
+    public class GartelixApiTests
+    {
+        private static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "gartelix-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        private static string Folder(string parent, string name, params (string name, int bytes)[] files)
+        {
+            string dir = Path.Combine(parent, name);
+            Directory.CreateDirectory(dir);
+            foreach (var file in files)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, file.name)));
+                File.WriteAllBytes(Path.Combine(dir, file.name), new byte[file.bytes]);
+            }
+            return dir;
+        }
+
+        // The README's plan: a folder of one's own with its filters and exceptions, kept by the engine.
+        private static IMessageSinkController CreatePlan(BMUClient client, string name, string backupPath)
+        {
+            ConfigBuilder builder = new ConfigBuilder();
+            builder.SetSourceSpec(@"C:\Users\me\Documents\", true, new[] { "*.doc" }, new[] { "~*.doc" });
+            builder.SetBackupPath(backupPath);
+            builder.SetName(name);
+            ProcessingRules rules = builder.Create();
+            builder.AddBackupRules(rules);
+            client.ConfigNewProvider(builder);
+            return client.EngineController.GetMessageSinkControllerById(new Guid((string)builder.configInfo["provider_instance_id"]));
+        }
+
+        private static void WithEngine(Action<BMUClient> job)
+        {
+            BMUService engine = new BMUService();
+            engine.DoOnStart();
+            try
+            {
+                GartelixAPI api = new GartelixAPI();
+                Assert.True(api.InitRemote("Contoso Backup"));
+                job(api.GetClient());
+            }
+            finally
+            {
+                engine.DoOnStop();
+            }
+        }
+
+        [Fact]
+        public void InitMakesTheEngineFoldersThenStopsAtTheWindowsAccountUnderMono()
+        {
+            GartelixAPI api = new GartelixAPI();
+            Assert.Null(api.GetClient());
+
+            Exception e = Record.Exception(() => api.Init("Contoso Backup"));
+
+            // InitializeRemoting needs the account's SID for the IPC channel: Mono has no WindowsIdentity.User.
+            Assert.IsType<NotImplementedException>(e);
+            Assert.Contains("WindowsIdentity", e.StackTrace);
+            Assert.NotNull(api.GetClient());
+            Assert.Equal("Contoso_Backup", RuleConfigInfo.GartelixFolder);
+            Assert.Equal("Contoso_BackupCommon", RuleConfigInfo.GartelixCommonFolder);
+            string data = Branding.GetProductDataPath();
+            Assert.True(Directory.Exists(Path.Combine(data, "instances")));
+            Assert.True(Directory.Exists(Path.Combine(data, "logs")));
+        }
+
+        [Fact]
+        public void InitRemoteAnswersFalseUntilTheEngineUrlIsServedAndDeInitPausesThePlans()
+        {
+            GartelixAPI api = new GartelixAPI();
+            Assert.False(api.InitRemote("Contoso Backup"));
+
+            BMUService engine = new BMUService();
+            engine.DoOnStart();
+            try
+            {
+                Assert.True(api.InitRemote("Contoso Backup"));
+                IMessageSinkController plan = CreatePlan(api.GetClient(), "Exit", NewDir());
+                Assert.False(plan.IsPaused());
+
+                api.DeInit();
+
+                Assert.True(plan.IsPaused());
+            }
+            finally
+            {
+                engine.DoOnStop();
+            }
+            Assert.False(api.InitRemote("Contoso Backup"));
+        }
+
+        [Fact]
+        public void CategoryListTalliesTheFilesOfEachCategoryAndStopAllTallyStopsTheRest()
+        {
+            string root = NewDir();
+            string pictures = Folder(root, "Pictures", ("a.jpg", 10), ("sub/b.png", 20), ("Thumbs.db", 5), ("Desk/c.jpg", 40));
+            Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", pictures);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(pictures, "Desk"));
+            Environment.SetEnvironmentVariable("XDG_MUSIC_DIR", Folder(root, "Music", ("song.mp3", 30), ("notes.txt", 7)));
+            Environment.SetEnvironmentVariable("XDG_VIDEOS_DIR", Folder(root, "Videos"));
+
+            CategoryList categories = new CategoryList();
+            Dictionary<string, CategoryItem> byName = categories.Cast<CategoryItem>().ToDictionary(item => item.GetFriendlyName(item.Row.ID));
+            Assert.Equal(new[] { "MY_DOCUMENT", "MY_PICTURES", "DESKTOP", "MUSIC", "VIDEO" }, byName.Keys);
+
+            Dictionary<string, ManualResetEvent> ended = byName.ToDictionary(pair => pair.Key, pair => new ManualResetEvent(false));
+            foreach (var pair in byName)
+            {
+                ManualResetEvent end = ended[pair.Key];
+                pair.Value.AddCompletedHandler((s, a) => end.Set());
+                pair.Value.AddCancelledHandler((s, a) => end.Set());
+            }
+            // The desktop lies in the pictures folder: as an exclude item it drops out of the pictures tally.
+            byName["MY_PICTURES"].TallyExcludeItems = new[] { byName["DESKTOP"] };
+
+            categories.StartAllTally();
+            Assert.True(WaitHandle.WaitAll(new WaitHandle[] { ended["MY_PICTURES"], ended["DESKTOP"], ended["MUSIC"] }, 20000));
+            categories.StopAllTally();
+
+            Assert.True(ended["MY_DOCUMENT"].WaitOne(20000));
+            Assert.False(byName["MY_DOCUMENT"].Tallying);
+            // Thumbs.db is blacklisted; Music counts its filters' extensions only.
+            Assert.Equal(2, byName["MY_PICTURES"].TallyInfo.TotalFiles);
+            Assert.Equal(30, byName["MY_PICTURES"].TallyInfo.TotalBytes);
+            Assert.Equal(1, byName["DESKTOP"].TallyInfo.TotalFiles);
+            Assert.Equal(1, byName["MUSIC"].TallyInfo.TotalFiles);
+            Assert.Equal(30, byName["MUSIC"].TallyInfo.TotalBytes);
+            Assert.False(byName["DESKTOP"].Row.Enabled);
+            Assert.Equal("Include", byName["DESKTOP"].Row.Action);
+        }
+
+        [Fact]
+        public void CreateConfigForItemGivesAPlanWithOnlyThatCategoryEnabled()
+        {
+            CategoryList categories = new CategoryList();
+            CategoryItem music = categories.Cast<CategoryItem>().Single(item => item.GetFriendlyName(item.Row.ID) == "MUSIC");
+
+            ConfigBuilder builder = categories.CreateConfigForItem(music, NewDir());
+            ProcessingRules rules = builder.Create();
+
+            string id = (string)builder.configInfo["provider_instance_id"];
+            Assert.Equal("Music", InstanceManager.Instance.GetSettingStr(id, "ProviderSettings", "usermachine", null));
+            ProcessingRules.ProcessingRuleRow[] enabled = rules.ProcessingRule.Cast<ProcessingRules.ProcessingRuleRow>().Where(row => row.Enabled).ToArray();
+            Assert.Equal(music.Row.ID, Assert.Single(enabled).ID);
+            Assert.Equal(id, enabled[0].ProviderID);
+            Assert.False(music.Row.Enabled);
+        }
+
+        [Fact]
+        public void ConfigNewProviderCreatesThePlanOfTheBuilderInTheEngine()
+        {
+            WithEngine(client =>
+            {
+                IMessageSinkController plan = CreatePlan(client, "Documents", NewDir());
+
+                Assert.NotNull(plan);
+                Assert.Equal("Documents", plan.GetName());
+                Assert.Contains(plan.GetMessageSinkId(), client.EngineController.EnumMessageSinkControllers().Select(p => p.GetMessageSinkId()));
+            });
+        }
+
+        [Fact]
+        public void CreateMakesTheSourceAnIncludeRuleOfThePlanWithItsFiltersAndExceptions()
+        {
+            ConfigBuilder builder = new ConfigBuilder();
+            builder.SetSourceSpec(@"C:\Users\me\Documents\", true, new[] { "*.doc", "*.txt" }, new[] { "~*.doc" });
+            builder.SetBackupPath(NewDir());
+            builder.SetName("Documents");
+
+            ProcessingRules rules = builder.Create();
+
+            string id = (string)builder.configInfo["provider_instance_id"];
+            ProcessingRules.ProcessingRuleRow source = rules.ProcessingRule.Cast<ProcessingRules.ProcessingRuleRow>()
+                .Single(row => row.Description == @"C:\Users\me\Documents");
+            Assert.Equal("Include", source.Action);
+            Assert.True(source.Enabled);
+            Assert.False(source.Hidden);
+            Assert.Equal(new[] { "*.doc", "*.txt" }, ProcessingRulesHelper.GetFilters(source));
+            PathSpec path = Assert.Single(ProcessingRulesHelper.GetPathsForRule(source));
+            Assert.Equal(@"C:\Users\me\Documents\", path.Path);
+            Assert.Equal(new[] { "~*.doc" }, path.Exceptions);
+            // The default rules come along; every rule now belongs to the new plan.
+            Assert.True(rules.ProcessingRule.Count > 1);
+            Assert.All(rules.ProcessingRule.Cast<ProcessingRules.ProcessingRuleRow>(), row => Assert.Equal(id, row.ProviderID));
+        }
+
+        [Fact]
+        public void CreateGivesNullForAnEmptySourcePath()
+        {
+            ConfigBuilder builder = new ConfigBuilder();
+            builder.SetSourceSpec(string.Empty, true, null, null);
+            builder.SetBackupPath(NewDir());
+            builder.SetName("Nothing");
+
+            Assert.Null(builder.Create());
+        }
+
+        [Fact]
+        public void SuspendUntilPausesAPlanAndDeletePauseInfoForgetsItsScheduleWhileCheckPauseStaysBehindTheProductLevel()
+        {
+            WithEngine(client =>
+            {
+                IMessageSinkController plan = CreatePlan(client, "Pictures", NewDir());
+                string id = plan.GetMessageSinkId().ToString();
+                InstanceManager.Instance.SaveSettingStr(id, "Instance", "PauseIndex", "1");
+                InstanceManager.Instance.SaveSettingStr(id, "Instance", "PauseUntilTime", DateTime.Now.AddHours(1).ToString("G", System.Globalization.CultureInfo.InvariantCulture));
+
+                Assert.Equal("0", client.GetProductLevel());
+                client.CheckPause(plan, true);
+                Assert.False(plan.IsPaused());
+                Assert.Equal(0, plan.GetPauseIndex());
+
+                client.DoSuspendBackupUntil(plan, DateTime.Now.AddHours(1));
+                Assert.True(plan.IsPaused());
+
+                client.DeletePauseInfo(plan);
+                Assert.Equal(0, InstanceManager.Instance.GetSettingInt(id, "Instance", "PauseIndex", 0));
+                Assert.Equal(string.Empty, InstanceManager.Instance.GetSettingStr(id, "Instance", "PauseUntilTime", string.Empty));
+
+                IMessageSinkController other = CreatePlan(client, "Music", NewDir());
+                client.DoSuspendAllBackups();
+                Assert.True(other.IsPaused());
+            });
+        }
+
+        [Fact]
+        public void CalculateResumeTimeGivesTheNextTimeOfThatClockTime()
+        {
+            BMUClient client = new BMUClient();
+            DateTime now = DateTime.Now;
+            TimeSpan soon = now.AddMinutes(2).TimeOfDay;
+            TimeSpan gone = now.AddMinutes(-5).TimeOfDay;
+            // Only the clock time counts, not the date.
+            DateTime soonClock = new DateTime(2001, 1, 1, soon.Hours, soon.Minutes, soon.Seconds);
+            DateTime goneClock = new DateTime(2001, 1, 1, gone.Hours, gone.Minutes, gone.Seconds);
+
+            DateTime soonResume = client.CalculateResumeTime(soonClock);
+            DateTime goneResume = client.CalculateResumeTime(goneClock);
+
+            Assert.Equal(soonClock.TimeOfDay, soonResume.TimeOfDay);
+            Assert.InRange(soonResume - now, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(3));
+            Assert.Equal(goneClock.TimeOfDay, goneResume.TimeOfDay);
+            Assert.InRange(goneResume - now, TimeSpan.FromHours(23), TimeSpan.FromDays(1));
+        }
+    }
+}
