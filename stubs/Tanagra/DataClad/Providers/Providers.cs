@@ -6,8 +6,7 @@ namespace Tanagra.DataClad.Providers
     public enum ResultCode
     {
         Success,
-        NothingToDo,
-        Failed
+        NothingToDo
     }
 
     public enum RuleTask
