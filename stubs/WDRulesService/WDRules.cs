@@ -30,10 +30,7 @@ namespace WDRulesService
         Music = 8,
         Other = 16,
         Pictures = 32,
-        All = Documents | Mail | Movies | Music | Other | Pictures,
-        // Short names that Home/Content.xaml.cs uses.
-        Docs = Documents,
-        Pics = Pictures
+        All = Documents | Mail | Movies | Music | Other | Pictures
     }
 
     [ComVisible(true)]

@@ -668,7 +668,7 @@ namespace QuateLix.Home
         {
             StringBuilder sb = new StringBuilder();
 
-            if ((flags & CategoryFlags.Docs) != 0)
+            if ((flags & CategoryFlags.Documents) != 0)
             {
                 sb.Append(string.Format("{0}Documents", sb.Length != 0 ? ", " : string.Empty));
             }
@@ -693,7 +693,7 @@ namespace QuateLix.Home
                 sb.Append(string.Format("{0}Other", sb.Length != 0 ? ", " : string.Empty));
             }
 
-            if ((flags & CategoryFlags.Pics) != 0)
+            if ((flags & CategoryFlags.Pictures) != 0)
             {
                 sb.Append(string.Format("{0}Pictures", sb.Length != 0 ? ", " : string.Empty));
             }
