@@ -125,11 +125,5 @@ namespace QuateLix.Retrieve
         {
             get { return IsChecked == true; }
         }
-
-        public override void Dispose()
-        {
-            _instances.Clear();
-            base.Dispose();
-        }
     }
 }

@@ -102,9 +102,12 @@ namespace QuateLix.Retrieve
             get { return false; }
         }
 
+        /// <summary>
+        /// A file's row is disposed when its folder collapses while BackupSet's lists still hold
+        /// it for the totals and the retrieve, so its parent and versions are kept.
+        /// </summary>
         public virtual void Dispose()
         {
-            Parent = null;
         }
     }
 }
