@@ -317,11 +317,14 @@ namespace QuateLix.Statistics
         }
 
         /// <summary>
-        /// Stops all running tallies.
+        /// Stops all running tallies; none runs before the first SetBindings.
         /// </summary>
         public static void StopTallies()
         {
-            QuickTally.StopTallies();
+            if (QuickTally != null)
+            {
+                QuickTally.StopTallies();
+            }
         }
         #region GetFilesError
 
