@@ -108,11 +108,12 @@ namespace QuateLix.Settings.Device
 			get { return (_selectedDrive); }
 			set
 			{
-				// A new drive means a different stored-password state, so auto-unlock is re-read.
+				// A new drive means a different stored-password state and hint, so both are re-read.
 				_selectedDrive = value;
 
                 //  call off to change the status
 				OnPropertyChanged("IsAutoUnlockChecked");
+				OnPropertyChanged("CurrentHint");
 			}
 		}
         

@@ -124,7 +124,10 @@ namespace QuateLix.Settings.Device
       private void OnSaveClicked(object sender, RoutedEventArgs e)
       {
          if (null != SelectedDrive)
+         {
             SelectedDrive.SetLabel(Label1, IsInvertedDisplay);
+            OnPropertyChanged("IsLabelSet");
+         }
       }
 
       public bool IsSaveEnabled
