@@ -10,13 +10,13 @@ using System.Windows.Media;
 namespace WDLocale
 {
     /// <summary>
-    /// Looks strings up in the table Strings.txt of LocaleDir: the folder Locale\&lt;culture&gt;
-    /// beside the program for the user's language, else Locale\en-US. The table holds one
+    /// Looks strings up in the table Strings.txt of LocaleDir: the folder Locale\&lt;culture&gt;.lproj
+    /// (as en_US.lproj) beside the program for the user's language, else Locale\en_US.lproj. The table holds one
     /// KEY=text a line; lines that start with # are comments. A key it lacks comes back as is.
     /// </summary>
     public class LocaleMgr
     {
-        private const string DefaultCulture = "en-US";
+        private const string DefaultCulture = "en_US.lproj";
         private const string TableName = "Strings.txt";
 
         private static readonly object _sync = new object();
@@ -28,7 +28,7 @@ namespace WDLocale
         {
             string locales = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Locale");
 
-            LocaleDir = Path.Combine(locales, CultureInfo.CurrentUICulture.Name);
+            LocaleDir = Path.Combine(locales, CultureInfo.CurrentUICulture.Name.Replace('-', '_') + ".lproj");
             if (!File.Exists(Path.Combine(LocaleDir, TableName)))
             {
                 LocaleDir = Path.Combine(locales, DefaultCulture);
