@@ -160,6 +160,8 @@ namespace WDBackupService
             CategoryFlags[] categories = { CategoryFlags.None, CategoryFlags.Documents, CategoryFlags.Mail, CategoryFlags.Movies, CategoryFlags.Music, CategoryFlags.Other, CategoryFlags.Pictures };
             Dictionary<string, Tuple<string, FileInfo, CategoryFlags>> selected = new Dictionary<string, Tuple<string, FileInfo, CategoryFlags>>(StringComparer.OrdinalIgnoreCase);
             CategoryRule rule = null;
+            // The volumes of the plan: a store whose selected files are all gone still gets them marked deleted.
+            List<string> volumes = new List<string>();
 
             if (!string.IsNullOrEmpty(source))
             {
@@ -167,6 +169,7 @@ namespace WDBackupService
                 rule = RulesStore.Instance.FindCategoryRule(user, source, destination, out isExplicit);
                 if (rule != null)
                 {
+                    volumes.Add(source);
                     Walk(source, folder => IsExcluded(rule, source, folder), () => false, (folder, file) =>
                     {
                         CategoryFlags category = RulesStore.Category(file.Name);
@@ -180,6 +183,7 @@ namespace WDBackupService
                 List<ItemRule> rules = RulesStore.Instance.ItemRules(user, destination, false);
                 foreach (ItemRule item in rules.Where(r => r.Include))
                 {
+                    volumes.Add(WDIO.VolumeInfo.RootFromPath(item.Path));
                     FileInfo single = string.IsNullOrEmpty(item.File) ? null : new FileInfo(StoreManifest.Join(item.Path, item.File));
                     if (single != null && single.Exists)
                         selected[single.FullName] = Tuple.Create(item.Path, single, CategoryFlags.None);
@@ -194,14 +198,18 @@ namespace WDBackupService
                 }
             }
 
-            foreach (var volume in selected.Values.GroupBy(f => rule != null ? source : WDIO.VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase))
+            ILookup<string, Tuple<string, FileInfo, CategoryFlags>> byVolume = selected.Values.ToLookup(f => rule != null ? source : WDIO.VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase);
+            foreach (string key in byVolume.Select(v => v.Key).Union(volumes, StringComparer.OrdinalIgnoreCase))
             {
-                string storePath = StoreManifest.StorePathOf(destination, Environment.MachineName, volume.Key);
+                var volume = byVolume[key];
+                string storePath = StoreManifest.StorePathOf(destination, Environment.MachineName, key);
+                if (!volume.Any() && !File.Exists(StoreManifest.ManifestPath(storePath)))
+                    continue;
                 lock (typeof(StoreManifest))
                 {
                     StoreManifest manifest = StoreManifest.Load(storePath);
-                    manifest.Volume = volume.Key;
-                    manifest.DriveName = WDIO.VolumeInfo.VolumeDriveLetter(volume.Key);
+                    manifest.Volume = key;
+                    manifest.DriveName = WDIO.VolumeInfo.VolumeDriveLetter(key);
                     List<string> errors = new List<string>();
 
                     foreach (var f in volume)
@@ -220,7 +228,7 @@ namespace WDBackupService
                             }
                             catch (Exception e)
                             {
-                                errors.Add(string.Join("\t", DirectoryId(volume.Key, f.Item1), f.Item2.Name, f.Item2.Length,
+                                errors.Add(string.Join("\t", DirectoryId(key, f.Item1), f.Item2.Name, f.Item2.Length,
                                     f.Item2.LastWriteTimeUtc.ToFileTimeUtc(), Marshal.GetHRForException(e)));
                                 s[28] += f.Item2.Length;
                                 s[29] += 1;
@@ -235,9 +243,9 @@ namespace WDBackupService
 
                     if (copy)
                     {
-                        if (Directory.Exists(volume.Key))
+                        if (Directory.Exists(key))
                         {
-                            foreach (BackupFile file in manifest.Files.Where(x => !x.IsDeleted && !File.Exists(StoreManifest.Join(volume.Key, x.Folder + x.Name))))
+                            foreach (BackupFile file in manifest.Files.Where(x => !x.IsDeleted && !File.Exists(StoreManifest.Join(key, x.Folder + x.Name))))
                                 file.IsDeleted = true;
                         }
                         manifest.Save();
