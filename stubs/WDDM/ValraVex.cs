@@ -17,8 +17,10 @@ namespace WDDM
     /// <summary>
     /// A drive that a folder of this machine stands for. It keeps, for as long as the program
     /// runs, what a drive keeps: its password and lock state, the hint, the label, the sleep
-    /// timer and the virtual CD switch. All of them report one model with security and label
-    /// (PID 1130, firmware 1032); the serial number and id come from the folder's path.
+    /// timer and the virtual CD switch. Each reports a model with security and label, firmware
+    /// 1032: the product id it is given, else 1130; given NAS, it is a network drive (no product
+    /// id) whose alerts are the RSS file alerts.rss in its folder. The serial number and id come
+    /// from the folder's path.
     /// A locked drive shows no volume; a drive that comes back is locked again if it has a
     /// password.
     /// </summary>
@@ -28,6 +30,8 @@ namespace WDDM
 
         private const string ProductId = "1130";
         private const string Firmware = "1032";
+        private const string NetworkModel = "NAS";
+        private const string AlertsFile = "alerts.rss";
         private const int MaximumUnlockAttempts = 5;
         private const int MaximumPasswordLength = 25;
         private const int QuickTestBytesPerFile = 64 * 1024;
@@ -42,6 +46,7 @@ namespace WDDM
 
         private readonly object _state = new object();
         private readonly string _folder;
+        private readonly string _model;
         private readonly ObservableCollection<PartitionInfo> _partitions = new ObservableCollection<PartitionInfo>();
         private readonly Dictionary<bool, string> _storedPasswords = new Dictionary<bool, string>();
         private string _password;
@@ -57,9 +62,10 @@ namespace WDDM
 
         #endregion Fields
 
-        public ValraVex(string folder)
+        public ValraVex(string folder, string model)
         {
             _folder = VolumeInfo.WithSeparator(Path.GetFullPath(folder));
+            _model = string.IsNullOrEmpty(model) ? ProductId : model;
 
             using (SHA256 sha = SHA256.Create())
             {
@@ -87,7 +93,7 @@ namespace WDDM
 
         public string PID
         {
-            get { return ProductId; }
+            get { return IsNAS ? string.Empty : _model; }
         }
 
         public string FirmwareVersion
@@ -97,7 +103,7 @@ namespace WDDM
 
         public DriveRadioButtonTypes DriveType
         {
-            get { return DriveRadioButtonTypes.DiskBetter; }
+            get { return IsNAS ? DriveRadioButtonTypes.NAS : DriveRadioButtonTypes.DiskBetter; }
         }
 
         /// <summary>
@@ -635,7 +641,7 @@ namespace WDDM
 
         public bool IsNAS
         {
-            get { return false; }
+            get { return string.Equals(_model, NetworkModel, StringComparison.OrdinalIgnoreCase); }
         }
 
         public bool SupportsDriveSettings
@@ -657,7 +663,7 @@ namespace WDDM
 
         public string FriendlyName
         {
-            get { return string.Empty; }
+            get { return IsNAS ? ToString() : string.Empty; }
         }
 
         public string Description
@@ -670,9 +676,12 @@ namespace WDDM
             get { return string.Empty; }
         }
 
+        /// <summary>
+        /// The dashboard of a network drive: here its folder.
+        /// </summary>
         public string SetupURL
         {
-            get { return string.Empty; }
+            get { return IsNAS ? new Uri(_folder).AbsoluteUri : string.Empty; }
         }
 
         public string LearningCenter
@@ -681,11 +690,15 @@ namespace WDDM
         }
 
         /// <summary>
-        /// The alerts of a network drive as RSS text; a drive here sends none.
+        /// The alerts of a network drive as RSS text: the file alerts.rss of its folder, if there.
         /// </summary>
         public string Alerts
         {
-            get { return string.Empty; }
+            get
+            {
+                string file = Path.Combine(_folder, AlertsFile);
+                return IsNAS && System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : string.Empty;
+            }
         }
 
         #endregion Network drive

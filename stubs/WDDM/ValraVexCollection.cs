@@ -13,9 +13,10 @@ namespace WDDM
     /// <summary>
     /// The drives at hand. The folders that stand for drives are listed in the environment
     /// variable QUATELIX_DRIVES, separated by Path.PathSeparator (';' on Windows); a listed
-    /// folder that exists is an attached drive. Available, and the drives' partitions, change
-    /// on the dispatcher's thread, one item at a time, so the CollectionChanged events carry
-    /// what came (NewItems) and went (OldItems).
+    /// folder that exists is an attached drive. A folder may be followed by "=" and the drive's
+    /// model: a product id (as 1112), or NAS for a network drive. Available, and the drives'
+    /// partitions, change on the dispatcher's thread, one item at a time, so the
+    /// CollectionChanged events carry what came (NewItems) and went (OldItems).
     /// </summary>
     public static class ValraVexCollection
     {
@@ -61,7 +62,7 @@ namespace WDDM
         /// </summary>
         public static void Refresh(Dispatcher dispatcher, Action<ValraVex> onArrival, bool includeNetworkDrives)
         {
-            List<string> folders = DriveFolders();
+            Dictionary<string, string> folders = DriveFolders();
             List<ValraVex> arrived = new List<ValraVex>();
 
             Invoke(dispatcher, () =>
@@ -70,12 +71,12 @@ namespace WDDM
                 {
                     List<ValraVex> present = new List<ValraVex>();
 
-                    foreach (string folder in folders)
+                    foreach (string folder in folders.Keys)
                     {
                         ValraVex drive;
                         if (!_known.TryGetValue(folder, out drive))
                         {
-                            drive = new ValraVex(folder);
+                            drive = new ValraVex(folder, folders[folder]);
                             _known.Add(folder, drive);
                         }
 
@@ -151,17 +152,22 @@ namespace WDDM
             });
         }
 
-        private static List<string> DriveFolders()
+        /// <summary>
+        /// The drive folders with their models (null where none is given).
+        /// </summary>
+        private static Dictionary<string, string> DriveFolders()
         {
-            List<string> folders = new List<string>();
+            Dictionary<string, string> folders = new Dictionary<string, string>(_known.Comparer);
             string setting = Environment.GetEnvironmentVariable(DrivesVariable);
 
             if (!string.IsNullOrEmpty(setting))
             {
                 foreach (string entry in setting.Split(Path.PathSeparator))
                 {
-                    if (entry.Trim().Length > 0)
-                        folders.Add(VolumeInfo.WithSeparator(Path.GetFullPath(entry.Trim())));
+                    int model = entry.LastIndexOf('=');
+                    string folder = (model < 0 ? entry : entry.Substring(0, model)).Trim();
+                    if (folder.Length > 0)
+                        folders[VolumeInfo.WithSeparator(Path.GetFullPath(folder))] = model < 0 ? null : entry.Substring(model + 1).Trim();
                 }
             }
             return folders;
