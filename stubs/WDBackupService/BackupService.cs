@@ -65,6 +65,9 @@ namespace WDBackupService
                                             .Select(s => new string[] { s.Item2, s.Item3, s.Item4, null }));
                 foreach (string[] pair in pairs)
                 {
+                    // A destination that is gone (an unplugged drive) or locked (its volume hidden) waits for the next pass.
+                    if (!Directory.Exists(pair[2]) || WDDM.ValraVexCollection.IsLocked(pair[2]))
+                        continue;
                     uint initial;
                     long[] statistics;
                     try
@@ -73,7 +76,7 @@ namespace WDBackupService
                     }
                     catch (Exception)
                     {
-                        // The destination is gone or can't be written: the plan waits for the next pass.
+                        // The destination can't be written: the plan waits for the next pass.
                         continue;
                     }
                     foreach (var s in subscriptions.Where(s => Same(s.Item2, pair[0]) && Same(s.Item3, pair[1]) && Same(s.Item4, pair[2])))

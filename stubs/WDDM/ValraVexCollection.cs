@@ -153,6 +153,23 @@ namespace WDDM
         }
 
         /// <summary>
+        /// Whether path lies on a drive that is locked, whose volume is hidden.
+        /// </summary>
+        internal static bool IsLocked(string path)
+        {
+            string full = VolumeInfo.WithSeparator(Path.GetFullPath(path));
+            lock (_sync)
+            {
+                foreach (ValraVex drive in _known.Values)
+                {
+                    if (drive.IsDriveLocked && full.StartsWith(drive.Folder, StringComparison.OrdinalIgnoreCase))
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// The drive folders with their models (null where none is given).
         /// </summary>
         private static Dictionary<string, string> DriveFolders()
