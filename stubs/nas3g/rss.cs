@@ -18,9 +18,9 @@ namespace nas3g
 
     public class rssChannelItem
     {
-        public string title;
-        public string link;
-        public string description;
-        public string pubDate;
+        public string title { get; set; }
+        public string link { get; set; }
+        public string description { get; set; }
+        public string pubDate { get; set; }
     }
 }
