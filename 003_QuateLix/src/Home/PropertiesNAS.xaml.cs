@@ -6,6 +6,7 @@ using System.Windows.Automation.Provider;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using WDDM;
+using WDLocale;
 using QuateLix.Dialogs;
 using QuateLix.Utilities;
 using System.Diagnostics;
@@ -21,6 +22,8 @@ namespace QuateLix.Home
         {
             Device = device;
             InitializeComponent();
+            PART_Manufacture.Text = LocaleMgr.Instance.LookupString("NAS_MANUFACTURER_LABEL");
+            PART_Model.Text = LocaleMgr.Instance.LookupString("NAS_MODEL_LABEL");
         }
 
         protected override void OnSourceInitialized(EventArgs e)
