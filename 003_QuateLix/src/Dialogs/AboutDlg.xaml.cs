@@ -71,6 +71,8 @@ namespace QuateLix.Dialogs
         {
             SmartWareComponents = new SortableObservableCollection<SmartWareComponentInfo>();
             InitializeComponent();
+            PART_EULA.Inlines.Add(LocaleMgr.Instance.LookupString("INSTALL_LABEL_USEAGREE"));
+            PART_Support.Inlines.Add(LocaleMgr.Instance.LookupString("ABOUT_HYPERLINK_SUPPORT"));
         }
 
         protected override void OnInitialized(EventArgs e)
