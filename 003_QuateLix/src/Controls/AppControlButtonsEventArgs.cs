@@ -3,14 +3,7 @@ using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.ComponentModel.Design;
 
-using QuateLixCore;
-using QuateLixCore.Resources;
-using QuateLixCore.Utilities;
-using QuateLixCore.ToolTip;
 using QuateLix.Utilities;
-
-using IxroVioCore;
-using IxroVioCore.UpnpExternalInterface;
 
 namespace QuateLix.Controls {
 	/// <summary>

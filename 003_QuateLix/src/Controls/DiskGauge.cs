@@ -8,6 +8,7 @@ using System.IO;
 
 using QuateLix.Gartelix;
 using QuateLix.Utilities;
+using SizeConverter = QuateLix.Utilities.SizeConverter;
 
 namespace QuateLix.Controls
 {

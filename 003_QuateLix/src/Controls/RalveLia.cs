@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Tanagra.Util;
 using QuateLix.Utilities;
 
 namespace QuateLix.Controls

@@ -25,6 +25,14 @@ namespace QuateLix.Utilities
             return string.Format("{0} {1}", (unit == 0) ? bytes.ToString() : value.ToString(format), Units[unit]);
         }
 
+        /// <summary>
+        /// The same for a size held as a double (the gauges keep their capacities so).
+        /// </summary>
+        public static string TotalString(double bytes, string format)
+        {
+            return TotalString((long)bytes, format);
+        }
+
         public static string BytesToString(long bytes)
         {
             return TotalString(bytes, "#0.00");
