@@ -49,6 +49,14 @@ namespace CyviZo.Utils
             }
         }
 
+        /// <summary>
+        /// The program's settings for how long (BackOffScanDuration) and how often (BackOffScanInterval)
+        /// the engine's scans back off.
+        /// </summary>
+        public long BackOffScanDuration { get; set; }
+
+        public long BackOffScanInterval { get; set; }
+
         public bool IsBackedOff()
         {
             bool ret = false;

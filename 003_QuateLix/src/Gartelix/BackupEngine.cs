@@ -9,6 +9,9 @@ using System.Windows.Forms;
 
 using Gartelix.API;
 
+using CyviZo.Utils;
+using Preferences = QuateLix.Backup.Preferences;
+
 using Tanagra.DataClad;
 using Tanagra.Interop;
 using Tanagra.Utility;

@@ -839,7 +839,7 @@ namespace QuateLix.Panels
 				driveGauge.Gauge.AddContent("64922E64-4C9A-45BC-BC84-B889FC50553C", LocaleMgr.LookupStringResource("BACKUP_CATEGORY_MAIL"), forContent);
 				driveGauge.Gauge.AddContent("F3BC90B5-6F14-41D3-ABAB-35BD837B3B6B", LocaleMgr.LookupStringResource("BACKUP_CATEGORY_DOCUMENTS"), forContent);
 
-				BackupPlanViewController controller = new BackupPlanViewController();
+				BackupViewController controller = new BackupViewController();
 				driveGauge.Gauge.Controller = controller;
 
 				driveGauge.DriveButton.CheckedChanged += new System.EventHandler<EventArgs>(this.OnWdDeviceChanged);

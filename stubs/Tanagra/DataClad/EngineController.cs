@@ -4,12 +4,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Tanagra.DataClad.Providers;
+using Tanagra.DataClad.Utility;
 using Tanagra.Utility;
 
-namespace Tanagra.DataClad
+namespace Tanagra.DataClad.Utility
 {
     /// <summary>
-    /// The low 7 bits hold the state; PendingMask the pending work.
+    /// The low 7 bits hold the state; PendingMask the pending work. A plan waiting with nothing left
+    /// to copy is Ready (and OK); one whose destination is gone FAILED.
     /// </summary>
     [Flags]
     public enum StatusCode
@@ -20,10 +22,18 @@ namespace Tanagra.DataClad
         Processing = 0x04,
         UserSuspended = 0x08,
         ActiveMask = 0x0F,
+        RECONCILE_MANIFEST = 0x10,
+        DEGRADED = 0x20,
+        FAILED = 0x40,
         QueuingDisabledMask = 0x70,
-        PendingMask = 0x780
+        PendingMask = 0x780,
+        Ready = Waiting,
+        OK = Waiting
     }
+}
 
+namespace Tanagra.DataClad
+{
     [Serializable]
     public struct QueueStats
     {
@@ -89,7 +99,9 @@ namespace Tanagra.DataClad
 
     public interface IMessageSinkController
     {
+        event ProcessingEventHandler OnProcessingBegin;
         event ProcessingEventHandler OnProcessingFinish;
+        event NotifyDestinationStatusEventHandler OnNotifyDestinationStatus;
         event MessageSinkControllerNotifyUserHandler OnNotifyUser;
         event EngineControllerStatusChangedHandler OnStatusChanged;
         IProvider GetProvider();
@@ -97,6 +109,8 @@ namespace Tanagra.DataClad
         Guid GetMessageSinkId();
         StatusCode GetStatus();
         void Pause(int milliseconds, bool byUser);
+        void Resume();
+        void BackupNow();
         bool IsPaused();
         void DoScheduledBackup();
         void SetScheduled(bool scheduled);
@@ -108,6 +122,10 @@ namespace Tanagra.DataClad
         void ResetNeedsPauseTimer();
         void DeletePauseInfoFromConfigFile();
         long GetBackedUpCount();
+        long GetTotalTipNotDeletedCount();
+        long GetTotalTipNotDeletedSpace();
+        bool IsCopyingManifest();
+        bool IsRebuildingManifest();
         void SetIdle(bool idle);
         void SetWasWaiting(bool wasWaiting);
         bool WasWaiting();
@@ -151,7 +169,7 @@ namespace Tanagra.DataClad
     }
 
     /// <summary>
-    /// Holds a plan for each instance settings file and keeps what it is told; it copies no files.
+    /// Holds a plan for each instance settings file; each plan backs up what its rules select.
     /// </summary>
     internal class EngineController : MarshalByRefObject, IEngineController
     {
@@ -167,6 +185,11 @@ namespace Tanagra.DataClad
 
         internal void Start()
         {
+            string blacklist = ConfigManager.Instance.PathToConfig(@"config\blacklist.txt");
+            if (File.Exists(blacklist))
+            {
+                Blacklist.Instance.Set(Blacklist.LoadFromFile(blacklist));
+            }
             string instanceDir = ConfigManager.Instance.InstanceDir;
             if (Directory.Exists(instanceDir))
             {

@@ -1,8 +1,13 @@
-// Stand-in for the outside engine Tanagra: one plan (message sink) with its settings, rules, pause state and destination folder.
+// Stand-in for the outside engine Tanagra: one plan (message sink) with its settings, rules, pause state and destination folder,
+// and its backup pass.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Tanagra.BMU.Configuration;
 using Tanagra.DataClad.Providers;
+using Tanagra.DataClad.Utility;
 using Tanagra.Utility;
 
 namespace Tanagra.DataClad
@@ -10,8 +15,10 @@ namespace Tanagra.DataClad
     internal class MessageSinkController : MarshalByRefObject, IMessageSinkController
     {
         private readonly Guid id;
-        private readonly HardDiskProvider provider = new HardDiskProvider();
+        private HardDiskProvider provider;
+        private FSFileStore2 store;
         private string name;
+        private string dest;
         private string planFolder;
         private ProcessingRules rules;
         private DateTime pausedUntil = DateTime.MinValue;
@@ -21,10 +28,17 @@ namespace Tanagra.DataClad
         private bool needsPauseTimer;
         private bool idle;
         private bool wasWaiting;
+        private volatile bool running;
+        private bool destinationDown;
+        private long pending;
+        private long tipCount;
+        private long tipSpace;
 
+        public event ProcessingEventHandler OnProcessingBegin;
         public event ProcessingEventHandler OnProcessingFinish;
         public event MessageSinkControllerNotifyUserHandler OnNotifyUser;
         public event EngineControllerStatusChangedHandler OnStatusChanged;
+        public event NotifyDestinationStatusEventHandler OnNotifyDestinationStatus;
 
         internal MessageSinkController(Guid id)
         {
@@ -68,8 +82,10 @@ namespace Tanagra.DataClad
             }
             rules.AcceptChanges();
 
-            string dest = settings.GetSettingStr(sid, "ProviderSettings", "dest", null);
+            dest = settings.GetSettingStr(sid, "ProviderSettings", "dest", null);
             planFolder = dest == null ? null : Path.Combine(dest, RuleConfigInfo.GartelixFolder ?? string.Empty, name);
+            store = dest == null ? null : new FSFileStore2(dest, name, sid);
+            provider = new HardDiskProvider(dest, store, settings.GetSettingStr(sid, "Instance", "ProviderTypeID", null));
             if (dest != null && Directory.Exists(dest))
             {
                 Directory.CreateDirectory(planFolder);
@@ -92,9 +108,21 @@ namespace Tanagra.DataClad
             return id;
         }
 
+        /// <summary>
+        /// FAILED while the destination is gone, else UserSuspended while paused, else Processing
+        /// during a pass, else Waiting (Ready).
+        /// </summary>
         public StatusCode GetStatus()
         {
-            return IsPaused() ? StatusCode.UserSuspended : StatusCode.Waiting;
+            if (destinationDown)
+            {
+                return StatusCode.FAILED;
+            }
+            if (IsPaused())
+            {
+                return StatusCode.UserSuspended;
+            }
+            return running ? StatusCode.Processing : StatusCode.Waiting;
         }
 
         /// <summary>
@@ -109,6 +137,108 @@ namespace Tanagra.DataClad
         public bool IsPaused()
         {
             return DateTime.Now < pausedUntil;
+        }
+
+        /// <summary>
+        /// Ends the pause and starts a pass.
+        /// </summary>
+        public void Resume()
+        {
+            pausedUntil = DateTime.MinValue;
+            StatusChanged();
+            BackupNow();
+        }
+
+        /// <summary>
+        /// Starts a backup pass on a thread, unless the plan is paused, a pass runs or the destination is
+        /// gone. The destination's going (DOWN) and coming back (UP) are told here.
+        /// </summary>
+        public void BackupNow()
+        {
+            bool up = dest != null && Directory.Exists(dest);
+            if (up == destinationDown)
+            {
+                destinationDown = !up;
+                NotifyDestinationStatusEventHandler handler = OnNotifyDestinationStatus;
+                if (handler != null)
+                {
+                    handler(this, new NotifyDestinationStatusEventArgs(up ? NotifyDestinationStatusEventArgs.State.UP : NotifyDestinationStatusEventArgs.State.DOWN));
+                }
+            }
+            lock (this)
+            {
+                if (!up || running || IsPaused())
+                {
+                    return;
+                }
+                running = true;
+            }
+            StatusChanged();
+            Thread pass = new Thread(Backup);
+            pass.IsBackground = true;
+            pass.Start();
+        }
+
+        /// <summary>
+        /// Copies each file the rules select that changed since its newest copy, keeps the versions that
+        /// [ProviderSettings] revisions allows (when revisions_enabled), counts the files and bytes in the
+        /// backup, and saves the files that failed as the plan's errors and the pass's end as
+        /// [Instance] LastUpdateTime. A pause stops the pass before its next file; a full disk ends it
+        /// with Backup_OutOfSpace.
+        /// </summary>
+        private void Backup()
+        {
+            string sid = id.ToString();
+            InstanceManager settings = InstanceManager.Instance;
+            int keep = 1;
+            if (Convert.ToBoolean(settings.GetSettingStr(sid, "ProviderSettings", "revisions_enabled", bool.FalseString)))
+            {
+                keep = Math.Max(1, settings.GetSettingInt(sid, "ProviderSettings", "revisions", 1));
+            }
+            List<string> failed = new List<string>();
+            List<string> files = BackupSelection.Select(rules, Path.Combine(dest, RuleConfigInfo.GartelixFolder ?? string.Empty));
+            Interlocked.Exchange(ref pending, files.Count);
+            Interlocked.Exchange(ref tipCount, 0);
+            Interlocked.Exchange(ref tipSpace, 0);
+            foreach (string file in files)
+            {
+                if (IsPaused())
+                {
+                    break;
+                }
+                Processing(OnProcessingBegin, ResultCode.Success, file);
+                try
+                {
+                    FileInfo source = new FileInfo(file);
+                    bool copied = store.Store(source, keep);
+                    Interlocked.Increment(ref tipCount);
+                    Interlocked.Add(ref tipSpace, source.Length);
+                    Processing(OnProcessingFinish, copied ? ResultCode.Success : ResultCode.NothingToDo, file);
+                }
+                catch (Exception e)
+                {
+                    DBG.ERROR("### Backup of " + file + " failed - " + e.Message);
+                    failed.Add(file);
+                    if (e is IOException && ((e.HResult & 0xFFFF) == 0x70 || (e.HResult & 0xFFFF) == 0x27))
+                    {
+                        NotifyUser(NotifyUserEventArgs.NotifyUserFlag.Backup_OutOfSpace);
+                        break;
+                    }
+                }
+                Interlocked.Decrement(ref pending);
+            }
+            try
+            {
+                new SQLiteFileError(Path.Combine(ConfigManager.Instance.InstanceDir, sid, sid + "-errors.db3")).Save(failed);
+            }
+            catch (IOException e)
+            {
+                DBG.ERROR("### Errors of " + name + " not saved - " + e.Message);
+            }
+            settings.SaveSettingStr(sid, "Instance", "LastUpdateTime", DateTime.Now.ToString("G", CultureInfo.InvariantCulture));
+            Interlocked.Exchange(ref pending, 0);
+            running = false;
+            StatusChanged();
         }
 
         public void DoScheduledBackup()
@@ -197,16 +327,67 @@ namespace Tanagra.DataClad
         }
 
         /// <summary>
-        /// Nothing is queued: the stand-in copies no files.
+        /// The files of the running pass not yet done.
         /// </summary>
         public QueueStats GetPendingQueueStats()
         {
-            return new QueueStats();
+            QueueStats stats = new QueueStats();
+            stats.count = Interlocked.Read(ref pending);
+            return stats;
+        }
+
+        /// <summary>
+        /// The files that the last pass found in the backup, so far when one runs.
+        /// </summary>
+        public long GetTotalTipNotDeletedCount()
+        {
+            return Interlocked.Read(ref tipCount);
+        }
+
+        /// <summary>
+        /// The bytes of those files.
+        /// </summary>
+        public long GetTotalTipNotDeletedSpace()
+        {
+            return Interlocked.Read(ref tipSpace);
+        }
+
+        /// <summary>
+        /// The store keeps no manifest: none is copied or rebuilt.
+        /// </summary>
+        public bool IsCopyingManifest()
+        {
+            return false;
+        }
+
+        public bool IsRebuildingManifest()
+        {
+            return false;
         }
 
         public bool NeedsVerification()
         {
             return Verifying;
+        }
+
+        private void Processing(ProcessingEventHandler handler, ResultCode result, string file)
+        {
+            if (handler != null)
+            {
+                ProcessingEventArgs args = new ProcessingEventArgs();
+                args.Result = result;
+                args.File = file;
+                handler(this, args);
+            }
+        }
+
+        private void NotifyUser(NotifyUserEventArgs.NotifyUserFlag flag)
+        {
+            MessageSinkControllerNotifyUserHandler handler = OnNotifyUser;
+            if (handler != null)
+            {
+                handler(this, new NotifyUserEventArgs(flag));
+            }
         }
 
         private void StatusChanged()

@@ -6,7 +6,7 @@ using System.Data;
 namespace Tanagra.DataClad
 {
     /// <summary>
-    /// &lt;ProcessingRules&gt;&lt;ProcessingRule ID Description Action Enabled Hidden ProviderID RuleType Tags&gt;
+    /// &lt;ProcessingRules&gt;&lt;ProcessingRule ID Description Action Enabled Hidden ProviderID RuleType Tags ApplicationID&gt;
     /// &lt;Path SubFolders Filters Exceptions&gt;path&lt;/Path&gt; ... (filters and exceptions separated by ';').
     /// </summary>
     public class ProcessingRules : DataSet
@@ -54,7 +54,7 @@ namespace Tanagra.DataClad
         {
             public ProcessingRuleDataTable() : base("ProcessingRule")
             {
-                foreach (string name in new string[] { "ID", "Description", "Action", "ProviderID", "RuleType", "Tags" })
+                foreach (string name in new string[] { "ID", "Description", "Action", "ProviderID", "RuleType", "Tags", "ApplicationID" })
                 {
                     Column(this, name, typeof(string), MappingType.Attribute);
                 }
@@ -139,6 +139,11 @@ namespace Tanagra.DataClad
             public bool IsHiddenNull()
             {
                 return IsNull("Hidden");
+            }
+
+            public bool IsApplicationIDNull()
+            {
+                return IsNull("ApplicationID");
             }
 
             public PathRow[] GetPathRows()

@@ -116,6 +116,41 @@ namespace Tanagra.DataClad
         }
 
         /// <summary>
+        /// The rule's paths with [token] paths made real; those that can't be resolved are left out.
+        /// </summary>
+        public static PathSpec[] GetActualPathsForRule(ProcessingRules.ProcessingRuleRow row)
+        {
+            List<PathSpec> paths = new List<PathSpec>();
+            foreach (PathSpec path in GetPathsForRule(row))
+            {
+                try
+                {
+                    paths.Add(new PathSpec(SpecialPaths.GetSpecialPath(path.Path), path.SubFolders, string.Empty, path.Filters, path.Exceptions));
+                }
+                catch (ArgumentException)
+                {
+                }
+            }
+            return paths.ToArray();
+        }
+
+        /// <summary>
+        /// The rule's first path as written, or null when it has none.
+        /// </summary>
+        public static string GetLiteralPathForRow(ProcessingRules.ProcessingRuleRow row)
+        {
+            ProcessingRules.PathRow[] paths = row.GetPathRows();
+            return paths.Length == 0 ? null : paths[0].Path_text;
+        }
+
+        /// <summary>
+        /// The stand-in keeps no cache of filtered rules: a plan reads its rules anew when it is configured.
+        /// </summary>
+        public static void ClearFilteredRuleCache()
+        {
+        }
+
+        /// <summary>
         /// The real folders of the enabled Exclude rules.
         /// </summary>
         public static string[] ExclusionPathsForRules(ProcessingRules rules)

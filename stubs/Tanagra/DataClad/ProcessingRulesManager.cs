@@ -54,6 +54,15 @@ namespace Tanagra.DataClad
         }
 
         /// <summary>
+        /// Makes the [token] paths of the rules real and commits their changes.
+        /// </summary>
+        public void FixupRules(ProcessingRules rules)
+        {
+            ProcessingRulesHelper.ReplaceVirtualDirsWithRealOnes(rules);
+            rules.AcceptChanges();
+        }
+
+        /// <summary>
         /// Writes a new file beside the old one, then puts it in the old one's place.
         /// </summary>
         public void SafeSave(string path)

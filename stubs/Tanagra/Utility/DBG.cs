@@ -1,5 +1,6 @@
 // Stand-in for the outside engine Tanagra: DBG, the engine's log, written to <product data>\logs\<name>.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 
@@ -23,19 +24,24 @@ namespace Tanagra.Utility
             {
                 if (value)
                 {
-                    Write("HEADER", "---- " + AppDomain.CurrentDomain.FriendlyName + " started " + DateTime.Now.ToString("G"));
+                    Write(TraceLevel.Info, "HEADER", "---- " + AppDomain.CurrentDomain.FriendlyName + " started " + DateTime.Now.ToString("G"));
                 }
             }
         }
 
-        public static void ERROR(string message) { Write("ERROR", message); }
-        public static void WARNING(string message) { Write("WARNING", message); }
-        public static void INFO(string message) { Write("INFO", message); }
-        public static void VERBOSE(string message) { Write("VERBOSE", message); }
+        /// <summary>
+        /// Messages above this level are not written.
+        /// </summary>
+        public static TraceLevel Level { get; set; } = TraceLevel.Verbose;
 
-        private static void Write(string level, string message)
+        public static void ERROR(string message) { Write(TraceLevel.Error, "ERROR", message); }
+        public static void WARNING(string message) { Write(TraceLevel.Warning, "WARNING", message); }
+        public static void INFO(string message) { Write(TraceLevel.Info, "INFO", message); }
+        public static void VERBOSE(string message) { Write(TraceLevel.Verbose, "VERBOSE", message); }
+
+        private static void Write(TraceLevel messageLevel, string level, string message)
         {
-            if (logFile == null)
+            if (logFile == null || messageLevel > Level)
             {
                 return;
             }

@@ -25,5 +25,23 @@ namespace Tanagra.Utility
         public bool SubFolders { get { return subFolders; } }
         public string[] Filters { get { return filters; } }
         public string[] Exceptions { get { return exceptions; } }
+
+        /// <summary>
+        /// True when child is the folder parent or lies in it (case ignored, either separator).
+        /// </summary>
+        public static bool PathContainsPath(string parent, string child)
+        {
+            if (string.IsNullOrEmpty(parent) || string.IsNullOrEmpty(child))
+            {
+                return false;
+            }
+            return AsFolder(child).StartsWith(AsFolder(parent), StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string AsFolder(string path)
+        {
+            path = ConfigManager.Local(path);
+            return path.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? path : path + System.IO.Path.DirectorySeparatorChar;
+        }
     }
 }

@@ -6,6 +6,16 @@ namespace Tanagra.Utility
 {
     public static class SpecialPaths
     {
+        public enum CSIDL
+        {
+            CSIDL_COMMON_DOCUMENTS = 0x2E
+        }
+
+        public static string GetSpecialPath(CSIDL csidl)
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+        }
+
         /// <summary>
         /// A path that starts with a known [token] gets that folder in its place; another path is
         /// returned as it is. An unknown token or an empty path throws ArgumentException.
@@ -41,6 +51,10 @@ namespace Tanagra.Utility
                 case "Favorites": return Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
                 case "CurrentUserFolder": return Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
                 case "Temp": return Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+                case "ProgramFilesx86": return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+                case "AllUsersFolder": return Environment.GetEnvironmentVariable("ALLUSERSPROFILE") ?? string.Empty;
+                case "WindowsMailFolder":
+                    return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Windows Mail");
                 default: return null;
             }
         }
