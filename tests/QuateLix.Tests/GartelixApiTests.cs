@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,9 @@ using Gartelix.API;
 using Tanagra.BMU;
 using Tanagra.BMU.Configuration;
 using Tanagra.DataClad;
+using Tanagra.DataClad.DataAccess;
+using Tanagra.DataClad.Providers;
+using Tanagra.DataClad.Utility;
 using Tanagra.Utility;
 using Xunit;
 
@@ -38,16 +42,26 @@ namespace QuateLix.Tests
         }
 
         // The README's plan: a folder of one's own with its filters and exceptions, kept by the engine.
-        private static IMessageSinkController CreatePlan(BMUClient client, string name, string backupPath)
+        private static IMessageSinkController CreatePlan(BMUClient client, string name, string backupPath,
+            string source = @"C:\Users\me\Documents\", int revisions = 1)
         {
             ConfigBuilder builder = new ConfigBuilder();
-            builder.SetSourceSpec(@"C:\Users\me\Documents\", true, new[] { "*.doc" }, new[] { "~*.doc" });
+            builder.SetSourceSpec(source, true, new[] { "*.doc" }, new[] { "~*.doc" });
             builder.SetBackupPath(backupPath);
             builder.SetName(name);
+            builder.RevisionEnabled = revisions > 1;
+            builder.RevisionCount = revisions;
             ProcessingRules rules = builder.Create();
             builder.AddBackupRules(rules);
             client.ConfigNewProvider(builder);
             return client.EngineController.GetMessageSinkControllerById(new Guid((string)builder.configInfo["provider_instance_id"]));
+        }
+
+        // A backup pass runs on a thread of the engine; the plan is Processing until it ends.
+        private static void BackUp(IMessageSinkController plan)
+        {
+            plan.BackupNow();
+            Assert.True(SpinWait.SpinUntil(() => plan.GetStatus() != StatusCode.Processing, 20000));
         }
 
         private static void WithEngine(Action<BMUClient> job)
@@ -241,6 +255,67 @@ namespace QuateLix.Tests
                 IMessageSinkController other = CreatePlan(client, "Music", NewDir());
                 client.DoSuspendAllBackups();
                 Assert.True(other.IsPaused());
+            });
+        }
+
+        [Fact]
+        public void BackupNowCopiesTheFilesThePlanSelectsIntoItsFolderAndItsStoreRestoresThem()
+        {
+            string source = Folder(NewDir(), "Documents", ("a.doc", 10), ("sub/b.doc", 20), ("~a.doc", 5), ("c.txt", 7));
+            string destination = NewDir();
+            WithEngine(client =>
+            {
+                IMessageSinkController plan = CreatePlan(client, "Backed up", destination, source);
+
+                BackUp(plan);
+
+                // The filter takes the .doc files only, the exception leaves ~a.doc out.
+                Assert.Equal(new[] { "a.doc;1", "b.doc;1", "DataClad.ProcessingRules.mda" },
+                    Directory.GetFiles(Path.Combine(destination, "Contoso_Backup", "Backed up"), "*", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(2, plan.GetTotalTipNotDeletedCount());
+                Assert.Equal(30, plan.GetTotalTipNotDeletedSpace());
+                IBackupProvider store = (IBackupProvider)plan.GetProvider();
+                Assert.Equal(new[] { "a.doc" }, store.EnumerateFiles(source));
+                Assert.Equal(new[] { "sub" }, store.EnumerateFolders(source));
+                string file = Path.Combine(source, "sub", "b.doc");
+                FileInstance instance = Assert.Single(store.EnumerateInstances(file));
+
+                string restored = NewDir();
+                Assert.Equal(ResultCode.Success, store.Restore(file, instance, restored, new ArrayList()));
+
+                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(restored, "b.doc")));
+                Assert.Equal(File.GetLastWriteTimeUtc(file), File.GetLastWriteTimeUtc(Path.Combine(restored, "b.doc")), TimeSpan.FromSeconds(1));
+            });
+        }
+
+        [Fact]
+        public void AChangedFileKeepsOlderVersionsUpToThePlansRevisionsAndARestoreReplacesAFileThere()
+        {
+            string source = Folder(NewDir(), "Documents");
+            string file = Path.Combine(source, "a.doc");
+            WithEngine(client =>
+            {
+                IMessageSinkController plan = CreatePlan(client, "Versions", NewDir(), source, 2);
+                IBackupProvider store = (IBackupProvider)plan.GetProvider();
+                foreach (string text in new[] { "one", "two!", "three" })
+                {
+                    File.WriteAllText(file, text);
+                    BackUp(plan);
+                }
+                Assert.Equal(new long[] { 3, 2 }, store.EnumerateInstances(file).Select(i => i.InstanceID));
+                // An unchanged file makes no new version.
+                BackUp(plan);
+
+                FileInstance[] instances = store.EnumerateInstances(file);
+                Assert.Equal(new long[] { 3, 2 }, instances.Select(i => i.InstanceID));
+
+                string restored = NewDir();
+                store.Restore(file, instances[0], restored, new ArrayList());
+                Assert.Equal(ResultCode.Success, store.Restore(file, instances[1], restored, new ArrayList()));
+                Assert.Equal("two!", File.ReadAllText(Path.Combine(restored, "a.doc")));
+                // The first version is gone from the backup.
+                FileInstance first = new FileInstance(file) { InstanceID = 1 };
+                Assert.Equal(ResultCode.NothingToDo, store.Restore(file, first, restored, new ArrayList()));
             });
         }
 
