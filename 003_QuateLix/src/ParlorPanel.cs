@@ -1,0 +1,28 @@
+namespace QuateLix
+{
+    /// <summary>
+    /// The pages of the wizard (WizardForm).
+    /// </summary>
+    public enum ParlorPanel
+    {
+        Welcome,
+        Settings,
+        Backup,
+        Install
+    }
+
+    /// <summary>
+    /// The pages of the main window (TabbedForm).
+    /// </summary>
+    public enum ParlorPanel2
+    {
+        Home,
+        Backup,
+        Retrieve,
+        DriveSettings,
+        AdvancedDriveSettings,
+        AdvancedSoftwareSettings
+    }
+
+    public delegate void DelegateNoArgs();
+}
