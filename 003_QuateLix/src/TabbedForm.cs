@@ -460,6 +460,11 @@ namespace QuateLix
             // Create our mutex
             Program.CreateApplicationMutex();
 
+            // The tray icon is Program's: it opens and exits through this form's menu
+            Program.TrayIcon.ContextMenuStrip = contextMenuStrip1;
+            Program.TrayIcon.DoubleClick += NotifyIconOpen;
+            Program.TrayIcon.Visible = true;
+
             // Start our user input checks
             timer1.Interval = 1000;
             // The user input checks start here and run once a second for the life of the form.
@@ -598,6 +603,8 @@ namespace QuateLix
         }
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            // An exit request, so the close ends the program rather than hiding it to the tray
+            WinApi.SetEvent(Program.hExitEvent);
             this.Close();
         }
 

@@ -17,12 +17,33 @@ namespace QuateLix
         public const int MAX_PATH = 260;
 
         public const int WM_DEVICECHANGE = 0x0219;
+        public const int WM_POWERBROADCAST = 0x0218;
         /// <summary>
         /// Application message: a drive's volume name changed (after an erase).
         /// </summary>
         public const int WM_APP_DRIVEVOLUMENAMECHANGED = 0x800D;
 
         public const uint SHGFI_ICON = 0x000000100;
+
+        public static readonly IntPtr HWND_BROADCAST = new IntPtr(0xFFFF);
+        public const int SW_RESTORE = 9;
+
+        private static int _wmShowFirstInstance;
+        /// <summary>
+        /// Registered message, broadcast by a second copy of the Windows Forms program so the first shows
+        /// its window. Registered at first use.
+        /// </summary>
+        public static int WM_SHOWFIRSTINSTANCE
+        {
+            get
+            {
+                if (0 == _wmShowFirstInstance)
+                {
+                    _wmShowFirstInstance = (int)RegisterWindowMessage("WM_SHOWFIRSTINSTANCE|QuateLix");
+                }
+                return _wmShowFirstInstance;
+            }
+        }
 
         public enum WindowsDeviceDetectEvent
         {
@@ -124,6 +145,35 @@ namespace QuateLix
 
         [DllImport("user32.dll")]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        public static extern bool PostMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        public static extern uint RegisterWindowMessage(string lpString);
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll")]
+        public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
+        [DllImport("user32.dll")]
+        public static extern bool GetLastInputInfo(out LastInputInfo plii);
+
+        /// <summary>
+        /// Shows the top-level window of that title, also when it is hidden or minimized, and brings it to the
+        /// front.
+        /// </summary>
+        public static void ShowToFront(string windowTitle)
+        {
+            IntPtr hWnd = FindWindow(null, windowTitle);
+            if (IntPtr.Zero != hWnd)
+            {
+                ShowWindow(hWnd, SW_RESTORE);
+                SetForegroundWindow(hWnd);
+            }
+        }
 
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool DestroyIcon(IntPtr hIcon);

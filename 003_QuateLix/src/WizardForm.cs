@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuateLix.Backup;
-using QuateLix.Devcom;
 using QuateLix.Panels;
 using QuateLix.Properties;
 using QuateLix.Pridetec;
@@ -12,9 +11,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Timers;
 using System.IO;
-using Tanagra.Translator;
 using QuateLix.Gartelix;
-using Tanagra.Devcom;
 
 namespace QuateLix
 {

@@ -1,6 +1,7 @@
 namespace QuateLix.Dialogs
 {
     using System.ComponentModel;
+    using QuateLix.Panels;
     using QuateLix.Utilities;
     using System.Windows.Forms;
     using System.Drawing;

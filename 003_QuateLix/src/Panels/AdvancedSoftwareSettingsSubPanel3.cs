@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using QuateLix.Controls;
+using QuateLix.Dialogs;
 using QuateLix.Utilities;
 
 namespace QuateLix.Panels

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using QuateLix.Utilities;
 using QuateLix.Controls;
 using Tanagra.Interop;
-using QuateLix.BLL;
 using QuateLix.Dialogs;
 
 namespace QuateLix.Panels

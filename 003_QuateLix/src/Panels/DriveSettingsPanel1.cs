@@ -33,6 +33,7 @@ namespace QuateLix.Panels
         private EraseDriveSubPanel1 _panelEraseDrive;
 		private ResetPasswordReminderPanel _panelResetPassword;    
 		private VirtualCDPanel _panelVirtualCD;		
+		private VirtualCDChangePanel _panelVirtualCDChange;
 		private TertiaryNavigationButton _LastChecked = null; 
         private Dictionary<TertiaryNavigationButton, PictureBox> _mapButtonToPicture = new Dictionary<TertiaryNavigationButton, PictureBox>();
         private bool _isWizardMode = false;
@@ -93,6 +94,9 @@ namespace QuateLix.Panels
 			_panelVirtualCD.Visible = false;
 			_panelVirtualCD.Dock = DockStyle.Fill;
             _panelVirtualCD.RaiseStatusEvent += SubPanelStatusHandler;
+			_panelVirtualCDChange = new VirtualCDChangePanel();
+			_panelVirtualCDChange.Visible = false;
+			_panelVirtualCDChange.Dock = DockStyle.Fill;
 
             // Every sub-panel is added to panelDock once and only its visibility changes later;
             // Fill docking makes each take the whole dock area.
@@ -106,6 +110,7 @@ namespace QuateLix.Panels
             panelDock.Controls.Add(this._panelEraseDrive);
             panelDock.Controls.Add(this._panelResetPassword);  
 			panelDock.Controls.Add(this._panelVirtualCD);
+			panelDock.Controls.Add(this._panelVirtualCDChange);
             
             // The Tag of each navigation button holds the panel it opens; OnCheckChanged reads it.
             // btnSetSecurity's Tag is replaced at click time.
@@ -209,12 +214,14 @@ namespace QuateLix.Panels
                 _panelEraseDrive.IsWizardMode = this._isWizardMode;
                 _panelResetPassword.IsWizardMode = this._isWizardMode;
                 _panelVirtualCD.IsWizardMode = this._isWizardMode;
+                _panelVirtualCDChange.IsWizardMode = this._isWizardMode;
 
             }
         }
 
         public void DisplayVirtualCDChangePanel()
             {
+                DisplaySubPanel(_panelVirtualCDChange);
             }
         
         public void DisplayRegistrationPanel(bool setSecurityCheck)
@@ -769,6 +776,7 @@ namespace QuateLix.Panels
             _panelSleepTimer.SelectedDevice = drive;
             _panelEraseDrive.SelectedDevice = drive;
             _panelVirtualCD.SelectedDevice = drive;
+            _panelVirtualCDChange.SelectedDevice = drive;
 
             //Since drive has changed, Reset whatever option was selected so that we do not have to worry about stale panel states.
             if (this._LastChecked != null)

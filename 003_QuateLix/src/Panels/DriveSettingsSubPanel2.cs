@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using QuateLix.Controls;
-using QuateLix.BMU;
 using QuateLix.Pridetec;
 using QuateLix.Utilities;
 using Tanagra.DataClad;

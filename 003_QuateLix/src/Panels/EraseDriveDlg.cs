@@ -8,7 +8,6 @@ using QuateLix.Model;
 using QuateLix.Utilities;
 using QuateLix.Pridetec;
 using QuateLix.Controls;
-using QuateLix.Enumerations;
 
 namespace QuateLix.Panels {
 	public class EraseDriveDlg : SmartWareDialog {
@@ -402,6 +401,7 @@ namespace QuateLix.Panels {
 			this.lblProgress.Visible = false;
 
 			// Only exit code 0 counts as success.
+			_eraseSuccess = status == 0;
 			Title.Text = LocaleMgr.LookupStringResource( status == 0 ? "GENERIC_NOTIFICATION_DRIVEISERASED" : "GENERIC_ERROR_ERASEDRIVE" );
 			Title.Visible = true;
 

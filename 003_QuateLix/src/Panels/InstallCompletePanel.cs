@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using QuateLix.Controls;
 using QuateLix.Utilities;
 using QuateLix.Collections;
-using QuateLix.Forms;
 using QuateLix.Pridetec;
 
 namespace QuateLix.Panels {
