@@ -671,7 +671,7 @@ namespace QuateLix
                             _isSleeping = false;
 
                             // Wake up our named pipes...
-                            WddmServer.RestartNamedPipes();
+                            PridetecServer.RestartNamedPipes();
 
                             // Log it...
                             ApplicationLog.Instance.LogEvent("!!!Waking up from system suspend!!!");
@@ -682,7 +682,7 @@ namespace QuateLix
                         _isSleeping = true;
 
                         // Halt new connections into our named pipes
-                        WddmServer.HaltNamedPipes();
+                        PridetecServer.HaltNamedPipes();
 
                         // Log it...
                         ApplicationLog.Instance.LogEvent("!!!System is being suspended...going to sleep!!!");
@@ -725,7 +725,7 @@ namespace QuateLix
                                         // Wait a bit for the drive to drop in
                                         System.Threading.Thread.Sleep(1500);
 
-                                        ValraVex wdd = WddmServer.GetValraVex(driveLetter);
+                                        ValraVex wdd = PridetecServer.GetValraVex(driveLetter);
                                         // The window is raised only for a drive the server
                                         // recognizes, and only when the start-on-insertion setting
                                         // is on. The home panel is told of the change for every

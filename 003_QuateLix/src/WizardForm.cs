@@ -330,7 +330,7 @@ namespace QuateLix
             this.DestinationDeviceChanged += new DestinationDeviceChangedEventHandler(backupPanel.OnDestinationDeviceChanged);
             SelectSystemDrive();
 
-            ValraVex[] drives = WddmServer.ValraVexs;
+            ValraVex[] drives = PridetecServer.ValraVexs;
             // If no drive matches the letter, selectedDrive stays null, and Backup and Settings
             // refuse to open.
             SelectDriveButtonByDriveLetter(drives, driveLetter);
@@ -393,7 +393,7 @@ namespace QuateLix
             string selectedDeviceId = selectedDrive != null ? selectedDrive.DeviceUniqueId : "";
             selectedDrive = null;
 
-            ValraVex[] drives = WddmServer.ValraVexs;
+            ValraVex[] drives = PridetecServer.ValraVexs;
             SelectDriveButtonByUniqueId(drives, selectedDeviceId);
             if (selectedDrive == null)
             {

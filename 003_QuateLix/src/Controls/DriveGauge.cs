@@ -121,7 +121,7 @@ namespace QuateLix.Controls
             //
             this.DriveButton.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.DriveButton.Checked = false;
-            this.DriveButton.DriveType = RenmeLio.Unknown;
+            this.DriveButton.DriveType = ValraVexTypes.Unknown;
             this.DriveButton.Gauge = null;
             this.DriveButton.Location = new System.Drawing.Point(14, 0);
             this.DriveButton.Name = "DriveButton";

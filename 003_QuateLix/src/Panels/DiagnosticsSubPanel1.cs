@@ -128,7 +128,7 @@ namespace QuateLix.Panels
 
             // Subscribed on every load and never removed, so the server keeps a reference to this
             // panel for as long as it holds the event.
-            WddmServer.DiagnosticOperationStatusEvent +=
+            PridetecServer.DiagnosticOperationStatusEvent +=
                 new EventHandler<DiagnosticStatusEventArgs>(DiagnosticsOperation_Status);
         }
 
@@ -142,7 +142,7 @@ namespace QuateLix.Panels
 
             if (_selectedDrive != null)
             {
-                operation = WddmServer.DiagnosticsInProcess(_selectedDrive.DeviceUniqueId);
+                operation = PridetecServer.DiagnosticsInProcess(_selectedDrive.DeviceUniqueId);
 
                 if (operation != DiagnosticOperations.None)
                 {
@@ -163,10 +163,10 @@ namespace QuateLix.Panels
         {
             // A pass/fail check runs only while no other diagnostic is active on the drive; any
             // nonzero error code is reported as failed.
-            if( WddmServer.DiagnosticsInProcess(_selectedDrive.DeviceUniqueId) == DiagnosticOperations.None)
+            if( PridetecServer.DiagnosticsInProcess(_selectedDrive.DeviceUniqueId) == DiagnosticOperations.None)
             {
                 SmartStatusEventArgs statusArg;
-                uint error = WddmServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.PassFailTest);
+                uint error = PridetecServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.PassFailTest);
                 
                 if (error == 0)
                 {
@@ -194,7 +194,7 @@ namespace QuateLix.Panels
                 // call.
                 _selectedDrive.ElapsedTestTime = new TimeSpan(0, 4, 0);
 
-                uint error = WddmServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.QuickTest);
+                uint error = PridetecServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.QuickTest);
 
                 if (error == 0)
                 {
@@ -210,7 +210,7 @@ namespace QuateLix.Panels
             {
                 if (btnTestQuick.Text.Equals(LocaleMgr.LookupStringResource("GENERIC_BUTTON_CANCEL")))
                 {
-                    WddmServer.CancelDiagnostic(_selectedDrive.DeviceUniqueId);
+                    PridetecServer.CancelDiagnostic(_selectedDrive.DeviceUniqueId);
 
                     SendPanelStatus(LocaleMgr.LookupStringResource("SETTINGS_NOTIFICATION_ADVANCEDDRIVESETTINGS_DIAGNOSTICS"), false);
                 }
@@ -228,7 +228,7 @@ namespace QuateLix.Panels
                 // Seeds the countdown at 4 hours for the extensive test.
                 _selectedDrive.ElapsedTestTime = new TimeSpan(4, 0, 0);
 
-                uint error = WddmServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.ExtensiveTest);
+                uint error = PridetecServer.PerformDiagnostics(_selectedDrive.DeviceUniqueId, DiagnosticOperations.ExtensiveTest);
 
                 if (error == 0)
                 {
@@ -244,7 +244,7 @@ namespace QuateLix.Panels
             {
                 if (btnTestExtensive.Text.Equals(LocaleMgr.LookupStringResource("GENERIC_BUTTON_CANCEL")))
                 {
-                    WddmServer.CancelDiagnostic(_selectedDrive.DeviceUniqueId);
+                    PridetecServer.CancelDiagnostic(_selectedDrive.DeviceUniqueId);
 
                     SendPanelStatus(LocaleMgr.LookupStringResource("SETTINGS_NOTIFICATION_ADVANCEDDRIVESETTINGS_DIAGNOSTICS"), false);
                 }
@@ -314,7 +314,7 @@ namespace QuateLix.Panels
                     // to the failure text.
                     e.PercentComplete = 0;
 
-                    WddmServer.GetDiagnosticResults(drive.DeviceUniqueId);
+                    PridetecServer.GetDiagnosticResults(drive.DeviceUniqueId);
                 }
                 else if (e.PercentComplete >= 100)
                 {
@@ -322,7 +322,7 @@ namespace QuateLix.Panels
                     _drivesInTest.Remove(drive);
                     DisableButtons(null);
                     format = LocaleMgr.LookupStringResource(format);
-                    WddmServer.GetDiagnosticResults(drive.DeviceUniqueId);
+                    PridetecServer.GetDiagnosticResults(drive.DeviceUniqueId);
                 }
 
                 // The percentage goes into the UpdateInterval slot and the status string into

@@ -380,7 +380,7 @@ namespace QuateLix.Panels {
 
 				// Drive polling stays off for the whole erase and is turned back on only in
 				// HandleFormatComplete.
-				WddmServer.IsDrivePollingDisabled = true;
+				PridetecServer.IsDrivePollingDisabled = true;
 
 				driveData = new FormatDriveData( _drive.DeviceUniqueIdTrimmed, _drive.ToShortString() );
 				// This is cleared only after the timer is already running and before the thread
@@ -407,7 +407,7 @@ namespace QuateLix.Panels {
 
 			timer1.Stop();
 			this.Cursor = _oldCursor;
-			WddmServer.IsDrivePollingDisabled = false;
+			PridetecServer.IsDrivePollingDisabled = false;
 
 			// Unchecking fires CheckedChanged, which disables the Erase button until the user
 			// confirms again.

@@ -334,7 +334,7 @@ namespace QuateLix.Panels
 		{
 			Refresh();
 
-            Wddm.WddmServer.EcoSystemChanged += new EcoSystemChangedEventHandler(OnEcoSystemChanged);
+            PridetecServer.EcoSystemChanged += new EcoSystemChangedEventHandler(OnEcoSystemChanged);
 			CreateEcosystem();
 
 			_selectedDriveButton = null;
@@ -622,7 +622,7 @@ namespace QuateLix.Panels
 
 		private WDDeviceCollection GetWdDevices()
 		{
-			return Wddm.WddmServer.WdDevices;
+			return PridetecServer.WdDevices;
 		}
 
 		private void OnSystemPartitionChanged(object sender, PartitionChangedEventArgs e)
@@ -997,8 +997,8 @@ namespace QuateLix.Panels
 			catch (Exception ee)
 			{
 				ApplicationLog.Instance.LogEvent(ee);
-				Wddm.WddmServer.RestartNamedPipes();
-				Wddm.WddmServer.IsDrivePollingDisabled = false;
+				PridetecServer.RestartNamedPipes();
+				PridetecServer.IsDrivePollingDisabled = false;
 				SelectDriveButton(null);
 			}
 		}

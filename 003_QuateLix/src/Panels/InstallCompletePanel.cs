@@ -199,7 +199,7 @@ namespace QuateLix.Panels {
             
             // If no drive is found for _driveLetter, the panel switches to exit mode: the blurb
             // reports that no partition was found and the button reads IDS_EXIT.
-            ValraVex drv = WddmServer.GetValraVex(_driveLetter);
+            ValraVex drv = PridetecServer.GetValraVex(_driveLetter);
             if (drv != null) {
                 valraVex.BackColor = Color.Transparent;
                 valraVex.Picture = EcosystemDrive.PictureType.Drive;

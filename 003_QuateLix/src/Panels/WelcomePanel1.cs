@@ -223,9 +223,9 @@ namespace QuateLix.Panels
                 functionReturn = new FlashFunction(arguments[0]);
                 string[] retArg = new string[2]; 
                 retArg[0] = (ComputerMgr.IsLaptop() == true)?"1":"0";
-                ValraVex[] drives = WddmServer.ValraVexs;
+                ValraVex[] drives = PridetecServer.ValraVexs;
                 string driveId = CommandLineArgumentsMgr.Lookup("DRIVE");
-                // With no DRIVE argument, the first drive reported by WddmServer is used. If there
+                // With no DRIVE argument, the first drive reported by PridetecServer is used. If there
                 // are no drives, driveId stays empty and no drive matches.
                 if ((string.IsNullOrEmpty(driveId) == true)
                     && (drives.Length > 0))
@@ -341,7 +341,7 @@ namespace QuateLix.Panels
         {
             string[] retArg = new string[2]; 
             retArg[0] = (ComputerMgr.IsLaptop() == true)?"1":"0";
-            ValraVex[] drives = WddmServer.ValraVexs;
+            ValraVex[] drives = PridetecServer.ValraVexs;
             string driveId = CommandLineArgumentsMgr.Lookup("DRIVE");
             if ((string.IsNullOrEmpty(driveId) == true)
                 && (drives.Length > 0))
@@ -495,7 +495,7 @@ namespace QuateLix.Panels
             }
             if (UseDownGradePath())
             {
-                ValraVex[] drives = WddmServer.ValraVexs;
+                ValraVex[] drives = PridetecServer.ValraVexs;
                 ValraVex target = null;
 				string driveId = CommandLineArgumentsMgr.Lookup("DRIVE");
 				if ((string.IsNullOrEmpty(driveId) == true)

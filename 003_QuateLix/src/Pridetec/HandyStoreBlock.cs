@@ -198,6 +198,7 @@ namespace QuateLix.Pridetec
  public enum HandyStoreBlockType
  {
   PasswordInfo,
-  UserSettingInfo
+  UserSettingInfo,
+  Empty
  }
 }
