@@ -50,8 +50,7 @@ namespace QuateLix.Panels
             set
             {
                 _topicContents = value;
-                string page = Path.Combine(Path.Combine(Path.Combine(Application.StartupPath, "Locale"), LocaleMgr.CultureName),
-                    LocaleMgr.LookupStringResource(value));
+                string page = Path.Combine(WDLocale.LocaleMgr.Instance.LocaleDir, LocaleMgr.LookupStringResource(value));
                 if (File.Exists(page))
                 {
                     webBrowser.Navigate(page);

@@ -48,12 +48,12 @@ namespace QuateLix.Panels
 
         private void btnUnlock_Click(object sender, EventArgs e)
         {
-            EncryptionPasswordResp resp = PridetecServer.UnlockEncryption(_drive.DeviceUniqueId, txtPassword.Text);
-            if (0 == resp.Status)
+            uint status = PridetecServer.UnlockEncryption(_drive.DeviceUniqueId, txtPassword.Text).Status;
+            if ((uint)PRIDETEC_Error_Definitions.VELRARA_EXEC_SUCCESS == status)
             {
                 DialogResult = DialogResult.OK;
             }
-            else if (_drive.IsUnlocksExceeded)
+            else if ((uint)PRIDETEC_Error_Definitions.VELRARA_UNLOCK_EXCEEDED == status)
             {
                 DialogResult = DialogResult.Abort;
             }
