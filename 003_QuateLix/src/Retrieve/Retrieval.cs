@@ -305,10 +305,10 @@ namespace QuateLix.Retrieve
                 // Disconnected, display the unplugged warning once.
                 lock (retrieveProgress)
                 {
-                    if (!Settings.Default.RetrieveCompleted)
+                    if (!Properties.Settings.Default.RetrieveCompleted)
                     {
-                        Settings.Default.RetrieveCompleted = true;
-                        Settings.Default.Save();
+                        Properties.Settings.Default.RetrieveCompleted = true;
+                        Properties.Settings.Default.Save();
 
                         DriveUnpluggedDlg dlg = new DriveUnpluggedDlg();
                         dlg.ShowDialog(Program.MainForm);

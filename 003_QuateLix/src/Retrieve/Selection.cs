@@ -8,7 +8,6 @@ using Tanagra.DataClad.Providers;
 using QuateLix.Controls;
 using QuateLix.Gartelix;
 using QuateLix.Panels;
-using QuateLix.Properties;
 using QuateLix.Utilities;
 
 namespace QuateLix.Retrieve
@@ -384,8 +383,8 @@ namespace QuateLix.Retrieve
 
             _errors.Clear();
             _overwriteAll = DialogResult.None;
-            Settings.Default.RetrieveCompleted = false;
-            Settings.Default.Save();
+            Properties.Settings.Default.RetrieveCompleted = false;
+            Properties.Settings.Default.Save();
 
             btnRetrieve.Text = LocaleMgr.LookupStringResource("RETRIEVE_BUTTON_STOPRETRIEVING");
             treeFiles.Enabled = txtSearch.Enabled = false;
@@ -500,8 +499,8 @@ namespace QuateLix.Retrieve
 
         private void OnRetrieveCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            Settings.Default.RetrieveCompleted = true;
-            Settings.Default.Save();
+            Properties.Settings.Default.RetrieveCompleted = true;
+            Properties.Settings.Default.Save();
 
             if (IsDisposed)
                 return;
