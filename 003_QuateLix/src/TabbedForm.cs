@@ -460,6 +460,11 @@ namespace QuateLix
             // Create our mutex
             Program.CreateApplicationMutex();
 
+            // The tray icon is Program's: it opens and exits through this form's menu
+            Program.TrayIcon.ContextMenuStrip = contextMenuStrip1;
+            Program.TrayIcon.DoubleClick += NotifyIconOpen;
+            Program.TrayIcon.Visible = true;
+
             // Start our user input checks
             timer1.Interval = 1000;
             // The user input checks start here and run once a second for the life of the form.
@@ -598,6 +603,8 @@ namespace QuateLix
         }
         private void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            // An exit request, so the close ends the program rather than hiding it to the tray
+            WinApi.SetEvent(Program.hExitEvent);
             this.Close();
         }
 
@@ -671,7 +678,7 @@ namespace QuateLix
                             _isSleeping = false;
 
                             // Wake up our named pipes...
-                            WddmServer.RestartNamedPipes();
+                            PridetecServer.RestartNamedPipes();
 
                             // Log it...
                             ApplicationLog.Instance.LogEvent("!!!Waking up from system suspend!!!");
@@ -682,7 +689,7 @@ namespace QuateLix
                         _isSleeping = true;
 
                         // Halt new connections into our named pipes
-                        WddmServer.HaltNamedPipes();
+                        PridetecServer.HaltNamedPipes();
 
                         // Log it...
                         ApplicationLog.Instance.LogEvent("!!!System is being suspended...going to sleep!!!");
@@ -725,7 +732,7 @@ namespace QuateLix
                                         // Wait a bit for the drive to drop in
                                         System.Threading.Thread.Sleep(1500);
 
-                                        ValraVex wdd = WddmServer.GetValraVex(driveLetter);
+                                        ValraVex wdd = PridetecServer.GetValraVex(driveLetter);
                                         // The window is raised only for a drive the server
                                         // recognizes, and only when the start-on-insertion setting
                                         // is on. The home panel is told of the change for every

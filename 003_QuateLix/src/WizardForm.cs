@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuateLix.Backup;
-using QuateLix.Devcom;
 using QuateLix.Panels;
 using QuateLix.Properties;
 using QuateLix.Pridetec;
@@ -12,9 +11,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Timers;
 using System.IO;
-using Tanagra.Translator;
 using QuateLix.Gartelix;
-using Tanagra.Devcom;
 
 namespace QuateLix
 {
@@ -330,7 +327,7 @@ namespace QuateLix
             this.DestinationDeviceChanged += new DestinationDeviceChangedEventHandler(backupPanel.OnDestinationDeviceChanged);
             SelectSystemDrive();
 
-            ValraVex[] drives = WddmServer.ValraVexs;
+            ValraVex[] drives = PridetecServer.ValraVexs;
             // If no drive matches the letter, selectedDrive stays null, and Backup and Settings
             // refuse to open.
             SelectDriveButtonByDriveLetter(drives, driveLetter);
@@ -393,7 +390,7 @@ namespace QuateLix
             string selectedDeviceId = selectedDrive != null ? selectedDrive.DeviceUniqueId : "";
             selectedDrive = null;
 
-            ValraVex[] drives = WddmServer.ValraVexs;
+            ValraVex[] drives = PridetecServer.ValraVexs;
             SelectDriveButtonByUniqueId(drives, selectedDeviceId);
             if (selectedDrive == null)
             {
