@@ -460,7 +460,8 @@ namespace QuateLix.Retrieve
                         return true;
                 }
 
-                ResultCode rc = BackupEngine.Instance.RestoreFile(store, target, file.Path, instance.InstanceID, instance.Checksum,
+                // The store writes the version into the folder under the file's name.
+                ResultCode rc = BackupEngine.Instance.RestoreFile(store, Path.GetDirectoryName(target), file.Path, instance.InstanceID, instance.Checksum,
                                                                   instance.CreationTimeUtc, instance.LastWriteTimeUtc);
                 if (rc != ResultCode.Success)
                     _errors.Add(new RestoreErrorEventArgs(file.Path, 0, DateTime.Now, rc.ToString()));
