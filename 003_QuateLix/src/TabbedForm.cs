@@ -26,6 +26,7 @@ using Tanagra.DataClad;
 using Tanagra.DataClad.DataAccess;
 using Tanagra.Interop;
 using Tanagra.Utility;
+using CyviZo.Utils;
 
 namespace QuateLix
 {

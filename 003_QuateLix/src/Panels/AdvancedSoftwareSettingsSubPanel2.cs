@@ -33,8 +33,8 @@ namespace QuateLix.Panels
         {
             // Settings.Default is shared by the whole application; other code reads IdleBackupOnly
             // from it.
-            Settings.Default.IdleBackupOnly = this.chkIdleBackupOnly.Checked;
-            Settings.Default.Save();
+            Properties.Settings.Default.IdleBackupOnly = this.chkIdleBackupOnly.Checked;
+            Properties.Settings.Default.Save();
         }
 
         protected override void Dispose(bool disposing)

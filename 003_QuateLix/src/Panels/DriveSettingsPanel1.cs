@@ -663,7 +663,7 @@ namespace QuateLix.Panels
             this.panelLine.Location = new Point(this.panelLine.Location.X, this.pictureBox2.Location.Y);
             lblProductName.Text = LocaleMgr.LookupStringResource("SETTINGS_LABEL_PRODUCTNAME", driveType);
             lblSerialNumber.Text = LocaleMgr.LookupStringResource("SETTINGS_LABEL_SERIALNUMBER", serialNumber);
-            lblSizeOfDrive.Text = LocaleMgr.LookupStringResource("SETTINGS_LABEL_SIZEOFDRIVE", SizeConverter.BytesToString(capacity), "");
+            lblSizeOfDrive.Text = LocaleMgr.LookupStringResource("SETTINGS_LABEL_SIZEOFDRIVE", Utilities.SizeConverter.BytesToString(capacity), "");
             lblOS.Text = LocaleMgr.LookupStringResource("SETTINGS_LABEL_OSOFATTACHEDPC", ComputerMgr.OSVersion);
             
             //Format Firmware revision to have a period before the minor version (i.e. "100a"must be "1.00a")
