@@ -1,3 +1,5 @@
+extern alias winforms;
+
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,10 +9,11 @@ using System.Threading;
 using System.Windows.Forms;
 using Gartelix.API;
 using QuateLix.Gartelix;
-using QuateLix.Retrieve;
 using Tanagra.BMU;
 using Tanagra.DataClad.DataAccess;
 using Xunit;
+using BackupPanel = winforms::QuateLix.Backup.Backup;
+using Selection = winforms::QuateLix.Retrieve.Selection;
 
 namespace QuateLix.Tests
 {
@@ -48,7 +51,7 @@ namespace QuateLix.Tests
             }
         }
 
-        private class BackupStep : Backup.Backup
+        private class BackupStep : BackupPanel
         {
             public BackupStep(string source, string destination)
             {
@@ -62,7 +65,7 @@ namespace QuateLix.Tests
             public CheckBox Category(string id) { return _boxes[id]; }
         }
 
-        private class RetrievalStep : Retrieval
+        private class RetrievalStep : winforms::QuateLix.Retrieve.Retrieval
         {
             public string Next(string sourcePartition, string destination)
             {

@@ -16,6 +16,7 @@ namespace QuateLix.Tests
     /// Gartelix.API over the Tanagra stand-in. Under Mono, Init stops at the Windows account's SID, so the
     /// engine is started here as its own host would (BMUService) and the client attaches with InitRemote.
     /// </summary>
+    [Collection("Tanagra engine")]
     public class GartelixApiTests
     {
         private static string NewDir()
