@@ -16,7 +16,7 @@ namespace QuateLix.Tests
     /// </summary>
     public class DriveServiceFixture : IDisposable
     {
-        private static readonly string[] Attached = { "Security", "Tries", "Hint", "Display", "Standby", "VirtualCD", "Quick", "Extended" };
+        private static readonly string[] Attached = { "Security", "Tries", "Hint", "Display", "Standby", "VirtualCD", "Quick", "Extended", "Erase" };
 
         public readonly string Root = Path.Combine(Path.GetTempPath(), "quatelix-drives-" + Guid.NewGuid().ToString("N"));
 
