@@ -1,46 +1,27 @@
-extern alias winforms;
-
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using Gartelix.API;
 using QuateLix.Gartelix;
 using Tanagra.BMU;
 using Tanagra.DataClad.DataAccess;
+using Tanagra.DataClad.Providers;
+using Tanagra.Utility;
 using Xunit;
-using BackupPanel = winforms::QuateLix.Backup.Backup;
-using Selection = winforms::QuateLix.Retrieve.Selection;
 
 namespace QuateLix.Tests
 {
     /// <summary>
-    /// The rules of the Windows Forms Backup and Retrieve screens, over BackupEngine attached to the Tanagra
-    /// stand-in (its start needs Windows identity, so the engine's host runs here and BackupEngine attaches
-    /// with InitRemote). Mono's Windows Forms need an X display: an Xvfb of their own when none is set.
+    /// The Windows Forms Backup and Retrieve jobs below their screens (whose buttons call Win32 and can't be
+    /// made under Mono): BackupEngine's plan and file-store work, as Backup and Retrieval/Selection call it.
+    /// BackupEngine's start needs Windows identity, so the engine's host runs here and BackupEngine attaches
+    /// to it with InitRemote.
     /// </summary>
     [Collection("Tanagra engine")]
     public class BackupRetrieveScreenTests
     {
-        private static Process _xvfb;
-
-        private static void Display()
-        {
-            lock (typeof(BackupRetrieveScreenTests))
-            {
-                if (Type.GetType("Mono.Runtime") == null || _xvfb != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                    return;
-                string display = ":" + (200 + Process.GetCurrentProcess().Id % 500);
-                _xvfb = Process.Start(new ProcessStartInfo("Xvfb", display + " -nolisten tcp") { UseShellExecute = false });
-                Thread.Sleep(1500);
-                Environment.SetEnvironmentVariable("DISPLAY", display);
-                AppDomain.CurrentDomain.ProcessExit += (s, e) => _xvfb.Kill();
-            }
-        }
-
         private class AttachedEngine : BackupEngine
         {
             public AttachedEngine()
@@ -51,51 +32,6 @@ namespace QuateLix.Tests
             }
         }
 
-        private class BackupStep : BackupPanel
-        {
-            public BackupStep(string source, string destination)
-            {
-                _source = source;
-                _destination = destination;
-                LoadPlans();
-            }
-
-            public Dictionary<string, string> Plans { get { return _plans; } }
-
-            public CheckBox Category(string id) { return _boxes[id]; }
-        }
-
-        private class RetrievalStep : winforms::QuateLix.Retrieve.Retrieval
-        {
-            public string Next(string sourcePartition, string destination)
-            {
-                _sourcePartition = _newSource = sourcePartition;
-                _destinationPartition = _newDestination = destination;
-                CheckSourceAndDestinationFlow();
-                return Tag.ToString();
-            }
-
-            public List<string> Instances { get { return _instances; } }
-        }
-
-        private class SelectionStep : Selection
-        {
-            public SelectionStep(string destination, string restoreLocation, string[] instances)
-                : base(string.Empty, destination, restoreLocation, ComputerName, ' ', "Drive", instances)
-            {
-            }
-
-            public bool Retrieve(string destination, string plan, string path, DialogResult forAll)
-            {
-                Entry file = new Entry(path, false);
-                file.Stores.Add(BackupEngine.Instance.GetFileStore(destination, plan, BackupEngine.Instance.ProviderID(destination, plan)));
-                _overwriteAll = forAll;
-                return Retrieve(file);
-            }
-        }
-
-        private static string ComputerName { get { return Environment.MachineName; } }
-
         private static string NewDir(string name)
         {
             string dir = Path.Combine(Path.GetTempPath(), "screens-" + Guid.NewGuid().ToString("N"), name) + Path.DirectorySeparatorChar;
@@ -105,7 +41,6 @@ namespace QuateLix.Tests
 
         private static void WithEngine(Action<BackupEngine> job)
         {
-            Display();
             BMUService host = new BMUService();
             host.DoOnStart();
             try
@@ -118,68 +53,60 @@ namespace QuateLix.Tests
             }
         }
 
-        // A plan of the source's documents on the destination, backed up once.
-        private static string BackedUpPlan(BackupEngine engine, string source, string destination)
+        // Start Backup (SetPaused) until the store keeps that many versions of the file.
+        private static FileInstance[] BackUp(BackupEngine engine, string plan, object store, string file, int count)
         {
-            string plan = Guid.NewGuid().ToString().ToUpper();
-            engine.CreatePlan(plan, BackupEngine.DOCUMENTS_ID, source, destination, true);
-            engine.SetPaused(plan, false);
-            object store = engine.GetFileStore(destination, plan, engine.ProviderID(destination, plan));
-            for (int wait = 0; wait < 100 && engine.EnumerateInstances(store, Path.Combine(source, "letter.doc")).Length == 0; wait++)
-                Thread.Sleep(100);
-            return plan;
-        }
-
-        [Fact]
-        public void TickingACategoryCreatesItsPlanWhichThePartitionsBackupFindsAndClearingItPausesThePlan()
-        {
-            WithEngine(engine =>
+            FileInstance[] instances = engine.EnumerateInstances(store, file);
+            for (int wait = 0; wait < 100 && instances.Length < count; wait++)
             {
-                string source = NewDir("source");
-                string destination = NewDir("destination");
-
-                BackupStep backup = new BackupStep(source, destination);
-                backup.Category(BackupEngine.DOCUMENTS_ID).Checked = true;
-
-                string plan = backup.Plans[BackupEngine.DOCUMENTS_ID];
-                Assert.True(engine.VerifyPlanCreated(destination, plan));
-                Assert.True(engine.GetSelected(plan));
-
-                // The backup of the source's partition finds this computer's plan on the destination.
-                BackupStep partition = new BackupStep(Path.GetPathRoot(source), destination);
-                Assert.Equal(plan, partition.Plans[BackupEngine.DOCUMENTS_ID]);
-                Assert.True(partition.Category(BackupEngine.DOCUMENTS_ID).Checked);
-                Assert.False(partition.Category(BackupEngine.OTHER_ID).Checked);
-
-                partition.Category(BackupEngine.DOCUMENTS_ID).Checked = false;
-                Assert.False(engine.GetSelected(plan));
-                Assert.True(engine.IsSinkPaused(plan));
-            });
+                engine.SetPaused(plan, false);
+                Thread.Sleep(100);
+                instances = engine.EnumerateInstances(store, file);
+            }
+            return instances;
         }
 
+        // Backup: ticking Documents creates its plan, Start Backup resumes it (SetPaused), clearing it unselects it.
         [Fact]
-        public void RetrievalGoesToSelectDestinationWithThePlansOfThisSourceElseToTheBackedUpVolumes()
+        public void ACategorysPlanIsFoundOnTheDriveBacksUpItsFilesAndStaysPausedOnceUnselected()
         {
             WithEngine(engine =>
             {
                 string source = NewDir("source");
                 File.WriteAllText(Path.Combine(source, "letter.doc"), "v1");
+                File.WriteAllText(Path.Combine(source, "song.mp3"), "la");
                 string destination = NewDir("destination");
-                string plan = BackedUpPlan(engine, source, destination);
-                string partition = Path.GetPathRoot(source);
+                string plan = Guid.NewGuid().ToString().ToUpper();
 
-                RetrievalStep retrieval = new RetrievalStep();
-                Assert.Equal("RTRV_3A", retrieval.Next(partition, destination));
-                Assert.Equal(new[] { plan }, retrieval.Instances);
+                engine.CreatePlan(plan, BackupEngine.DOCUMENTS_ID, source, destination, true);
+                object store = engine.GetFileStore(destination, plan, engine.ProviderID(destination, plan));
+                Assert.NotEmpty(BackUp(engine, plan, store, Path.Combine(source, "letter.doc"), 1));
 
-                // Another partition has no plan there: the user picks a backed up volume.
-                Assert.Equal("RTRV_1A", retrieval.Next(Path.Combine(partition, "elsewhere") + Path.DirectorySeparatorChar, destination));
-                Assert.Null(retrieval.Instances);
+                // What Backup reads back from the drive: this computer's plan, of the source's partition and its category.
+                Dictionary<string, List<string>> volumes = new Dictionary<string, List<string>>();
+                engine.VolumeInstances(destination, ref volumes);
+                KeyValuePair<string, List<string>> volume = Assert.Single(volumes);
+                Assert.Contains("<Machine>" + Environment.MachineName + "</Machine>", volume.Key);
+                Assert.Equal(new[] { plan }, volume.Value);
+                Assert.True(engine.PlanOnSystem(engine.ProviderID(destination, plan)));
+                Assert.Equal(BackupEngine.DOCUMENTS_ID, engine.CategoryID(destination, plan), true);
+                Assert.Contains(engine.Paths(destination, plan), path => PathSpec.PathContainsPath(Path.GetPathRoot(source), path));
+                Assert.True(engine.GetSelected(plan));
+                Assert.False(engine.GetPaused(new[] { plan }));
+
+                Assert.Equal(new[] { "letter.doc" }, engine.EnumerateFiles(store, source));
+
+                // An unselected plan is paused, whatever is asked of it.
+                engine.SetSelected(plan, false);
+                engine.SetPaused(plan, false);
+                Assert.True(engine.IsSinkPaused(plan));
             });
         }
 
+        // Retrieve: the partition's plans lead to Select Files, whose tree is read from the plan's store down to
+        // a file, and the chosen version is written into the retrieve folder.
         [Fact]
-        public void SelectionRetrievesTheNewestVersionAndKeepsOrSkipsAFileThatIsThereAsTheUserChose()
+        public void AChosenVersionOfABackedUpFileIsRestoredFromThePlansFileStore()
         {
             WithEngine(engine =>
             {
@@ -187,24 +114,34 @@ namespace QuateLix.Tests
                 string letter = Path.Combine(source, "letter.doc");
                 File.WriteAllText(letter, "v1");
                 string destination = NewDir("destination");
-                string plan = BackedUpPlan(engine, source, destination);
+                string plan = Guid.NewGuid().ToString().ToUpper();
+                engine.CreatePlan(plan, BackupEngine.DOCUMENTS_ID, source, destination, true);
+                object store = engine.GetFileStore(destination, plan, engine.ProviderID(destination, plan));
+                Assert.Single(BackUp(engine, plan, store, letter, 1));
+
+                File.WriteAllText(letter, "v2");
+                File.SetLastWriteTimeUtc(letter, DateTime.UtcNow.AddMinutes(1));
+                FileInstance[] versions = BackUp(engine, plan, store, letter, 2);
+                Assert.Equal(2, versions.Length);
+
+                // Selection's tree: from the root the plan backs up, folder by folder, to the file.
+                string folder = Assert.Single(engine.Paths(destination, plan));
+                foreach (string name in source.Substring(folder.Length).Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Assert.Contains(name, engine.EnumeratePaths(store, folder));
+                    folder = Path.Combine(folder, name);
+                }
+                Assert.Equal(new[] { "letter.doc" }, engine.EnumerateFiles(store, folder));
+
                 string retrieved = NewDir("retrieved");
-                string target = Path.Combine(retrieved, letter.Replace(":", "_").TrimStart(Path.DirectorySeparatorChar));
-
-                SelectionStep selection = new SelectionStep(destination, retrieved, new[] { plan });
-                Assert.True(selection.Retrieve(destination, plan, letter, DialogResult.None));
-                Assert.Equal("v1", File.ReadAllText(target));
-                Assert.Equal(0, selection.ErrorCount);
-
-                File.WriteAllText(target, "mine");
-                Assert.True(selection.Retrieve(destination, plan, letter, DialogResult.No));
-                Assert.Equal("mine", File.ReadAllText(target));
-                Assert.True(selection.Retrieve(destination, plan, letter, DialogResult.Yes));
-                Assert.Equal("v1", File.ReadAllText(target));
-
-                // A file the store doesn't keep is an error, and the retrieve goes on.
-                Assert.True(selection.Retrieve(destination, plan, Path.Combine(source, "gone.doc"), DialogResult.None));
-                Assert.Equal(1, selection.ErrorCount);
+                FileInstance newest = versions.OrderBy(version => version.InstanceID).Last();
+                FileInstance older = versions.OrderBy(version => version.InstanceID).First();
+                Assert.Equal(ResultCode.Success, engine.RestoreFile(store, retrieved, letter, newest.InstanceID, newest.Checksum,
+                                                                    newest.CreationTimeUtc, newest.LastWriteTimeUtc));
+                Assert.Equal("v2", File.ReadAllText(Path.Combine(retrieved, "letter.doc")));
+                Assert.Equal(ResultCode.Success, engine.RestoreFile(store, retrieved, letter, older.InstanceID, older.Checksum,
+                                                                    older.CreationTimeUtc, older.LastWriteTimeUtc));
+                Assert.Equal("v1", File.ReadAllText(Path.Combine(retrieved, "letter.doc")));
             });
         }
     }
