@@ -81,7 +81,7 @@ namespace QuateLix.Backup
             lnkViewFiles.Text = LocaleMgr.LookupStringResource("GENERIC_HYPERLINK_VIEWFILES");
             lnkViewFiles.LinkArea = new LinkArea(0, lnkViewFiles.Text.Length);
             lblStatus.Text = LocaleMgr.LookupStringResource("BACKUP_NOTIFICATION_CATEGORY_MODE");
-            btnFlowBack.Text = LocaleMgr.LookupStringResource("GENERIC_BUTTON_BACK");
+            btnFlowBack.Text = LocaleMgr.LookupStringResource("GENERIC_BUTTON_BACKTOWELCOME");
             btnFlowNext.Text = LocaleMgr.LookupStringResource("GENERIC_BUTTON_NEXT");
             UpdateStartStop();
         }
@@ -423,7 +423,7 @@ namespace QuateLix.Backup
             foreach (GartelixError error in _errors)
                 files.Add(error.FileName);
 
-            Retrieve.Selection.ShowErrors(LocaleMgr.LookupStringResource("BACKUP_LABEL_FILESNOTBACKEDUP"), files);
+            Retrieve.Selection.ShowErrors(this, LocaleMgr.LookupStringResource("BACKUP_LABEL_FILESNOTBACKEDUP"), files);
         }
 
         private void OnInfo(object sender, EventArgs e)

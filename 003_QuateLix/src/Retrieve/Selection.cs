@@ -112,13 +112,13 @@ namespace QuateLix.Retrieve
             foreach (RestoreErrorEventArgs error in _errors)
                 lines.Add(string.Format("{0}: {1}", error.FileName, error.Message));
 
-            ShowErrors(LocaleMgr.LookupStringResource("RETRIEVE_NOTIFICATION_FILESFAILEDTORETRIEVE", ErrorCount), lines);
+            ShowErrors(Control.FromHandle(_hWndParent), LocaleMgr.LookupStringResource("RETRIEVE_NOTIFICATION_FILESFAILEDTORETRIEVE", ErrorCount), lines);
         }
 
         /// <summary>
         /// A list of files that failed, with a title, in a SmartWareDialog.
         /// </summary>
-        internal static void ShowErrors(string title, List<string> lines)
+        internal static void ShowErrors(IWin32Window owner, string title, List<string> lines)
         {
             SmartWareDialog dlg = new SmartWareDialog();
             dlg.btnInfo.Visible = false;
@@ -136,7 +136,7 @@ namespace QuateLix.Retrieve
             table.Controls.Clear();
             table.Controls.Add(list, 0, 0);
 
-            dlg.ShowDialog(Control.FromHandle(_hWndParent));
+            dlg.ShowDialog(owner);
         }
 
         #region The tree
