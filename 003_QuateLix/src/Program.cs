@@ -118,10 +118,12 @@ namespace QuateLix
         }
 
         /// <summary>
-        /// The wizard has closed: the main window takes over (in the tray unless the wizard cleared VIEW).
+        /// The wizard has closed: the main window takes over (in the tray unless the wizard cleared VIEW), and its
+        /// panels are no longer the wizard's.
         /// </summary>
         public static void OnContinueToHome(object sender, EventArgs e)
         {
+            CommandLineArgumentsMgr.SetKeyValue("FORM", "TABBED");
             _context.CurrentForm = new TabbedForm(String.Empty);
         }
     }
