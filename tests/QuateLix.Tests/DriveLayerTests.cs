@@ -112,23 +112,27 @@ namespace QuateLix.Tests
         {
             string folder = _drives.Folder("Listed");
             string id = DriveServiceFixture.Id(folder);
-            int changes = 0;
-            EcoSystemChangedEventHandler changed = (sender, e) => Interlocked.Increment(ref changes);
+            // For each change: whether the drive was listed then.
+            List<bool> changes = new List<bool>();
+            EcoSystemChangedEventHandler changed = (sender, e) =>
+            {
+                lock (changes) changes.Add(PridetecServer.ValraVexs.Any(v => v.DeviceUniqueId == id));
+            };
             PridetecServer.EcoSystemChanged += changed;
             try
             {
                 Assert.DoesNotContain(PridetecServer.ValraVexs, v => v.DeviceUniqueId == id);
 
                 Directory.CreateDirectory(folder);
+                DriveServiceFixture.WaitFor(() => { lock (changes) return changes.Contains(true); });
                 ValraVex drive = _drives.Drive("Listed");
-                DriveServiceFixture.WaitFor(() => changes == 1);
                 Assert.Equal(ValraVexTypes.MyBookElite, drive.DriveType);
                 Assert.Equal("1140", drive.ProductId);
                 Assert.Equal("1032", drive.FirmwareVersion);
                 Assert.Same(drive, PridetecServer.WdDevices[drive.SerialNumber][0]);
 
                 Directory.Delete(folder);
-                DriveServiceFixture.WaitFor(() => changes == 2);
+                DriveServiceFixture.WaitFor(() => { lock (changes) return changes.SkipWhile(listed => !listed).Contains(false); });
                 Assert.DoesNotContain(PridetecServer.ValraVexs, v => v.DeviceUniqueId == id);
             }
             finally
