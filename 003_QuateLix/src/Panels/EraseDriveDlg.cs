@@ -8,7 +8,6 @@ using QuateLix.Model;
 using QuateLix.Utilities;
 using QuateLix.Pridetec;
 using QuateLix.Controls;
-using QuateLix.Enumerations;
 
 namespace QuateLix.Panels {
 	public class EraseDriveDlg : SmartWareDialog {
@@ -380,7 +379,7 @@ namespace QuateLix.Panels {
 
 				// Drive polling stays off for the whole erase and is turned back on only in
 				// HandleFormatComplete.
-				WddmServer.IsDrivePollingDisabled = true;
+				PridetecServer.IsDrivePollingDisabled = true;
 
 				driveData = new FormatDriveData( _drive.DeviceUniqueIdTrimmed, _drive.ToShortString() );
 				// This is cleared only after the timer is already running and before the thread
@@ -402,12 +401,13 @@ namespace QuateLix.Panels {
 			this.lblProgress.Visible = false;
 
 			// Only exit code 0 counts as success.
+			_eraseSuccess = status == 0;
 			Title.Text = LocaleMgr.LookupStringResource( status == 0 ? "GENERIC_NOTIFICATION_DRIVEISERASED" : "GENERIC_ERROR_ERASEDRIVE" );
 			Title.Visible = true;
 
 			timer1.Stop();
 			this.Cursor = _oldCursor;
-			WddmServer.IsDrivePollingDisabled = false;
+			PridetecServer.IsDrivePollingDisabled = false;
 
 			// Unchecking fires CheckedChanged, which disables the Erase button until the user
 			// confirms again.
