@@ -155,9 +155,9 @@ namespace QuateLix.Tests
 
             drive = _drives.TurnOffAndOn("Security");
             Assert.True(drive.IsDriveLocked);
-            Assert.Equal(WrongPassword, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "guess").Status);
+            Assert.Equal(WrongPassword, drive.Unlock("guess"));
             Assert.True(drive.IsDriveLocked);
-            Assert.Equal(Success, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "secret").Status);
+            Assert.Equal(Success, drive.Unlock("secret"));
             Assert.False(drive.IsDriveLocked);
 
             Assert.Equal(WrongPassword, drive.ChangePassword("guess", "newer"));
@@ -176,9 +176,9 @@ namespace QuateLix.Tests
             drive = _drives.TurnOffAndOn("Tries");
 
             for (int i = 0; i < 4; i++)
-                Assert.Equal(WrongPassword, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "guess").Status);
-            Assert.Equal(TriesUsedUp, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "guess").Status);
-            Assert.Equal(TriesUsedUp, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "secret").Status);
+                Assert.Equal(WrongPassword, drive.Unlock("guess"));
+            Assert.Equal(TriesUsedUp, drive.Unlock("guess"));
+            Assert.Equal(TriesUsedUp, drive.Unlock("secret"));
             Assert.True(drive.IsDriveLocked);
             Assert.NotEqual(Success, drive.ChangePassword("secret", "newer"));
             Assert.True(drive.IsUnlocksExceeded);
@@ -186,8 +186,8 @@ namespace QuateLix.Tests
             // Turned off and on, it has its tries back; the right password gives them all back.
             drive = _drives.TurnOffAndOn("Tries");
             for (int i = 0; i < 4; i++)
-                PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "guess");
-            Assert.Equal(Success, PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "secret").Status);
+                drive.Unlock("guess");
+            Assert.Equal(Success, drive.Unlock("secret"));
             for (int i = 0; i < 4; i++)
                 drive.ChangePassword("guess", "newer");
             Assert.Equal(Success, drive.RemovePassword("secret"));

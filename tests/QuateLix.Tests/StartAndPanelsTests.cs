@@ -46,10 +46,10 @@ namespace QuateLix.Tests
             drive.SetPassword(null, "secret");
             drive = _drives.TurnOffAndOn("Erase");
             File.WriteAllText(Path.Combine(_drives.Folder("Erase"), "letter.txt"), "dear drive");
-            uint status = 0;
+            // As UnlockDlg unlocks: its Abort comes from the drive's tries being used up.
             for (int i = 0; i < 5; i++)
-                status = PridetecServer.UnlockEncryption(drive.DeviceUniqueId, "guess").Status;
-            Assert.Equal((uint)PRIDETEC_Error_Definitions.VELRARA_UNLOCK_EXCEEDED, status);
+                drive.Unlock("guess");
+            Assert.True(drive.IsUnlocksExceeded);
 
             // As EraseDriveDlg runs it: from the program's folder, with the drive's id and volume.
             string eraseDrive = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EraseDrive.exe");

@@ -48,12 +48,11 @@ namespace QuateLix.Panels
 
         private void btnUnlock_Click(object sender, EventArgs e)
         {
-            uint status = PridetecServer.UnlockEncryption(_drive.DeviceUniqueId, txtPassword.Text).Status;
-            if ((uint)PRIDETEC_Error_Definitions.VELRARA_EXEC_SUCCESS == status)
+            if ((uint)PRIDETEC_Error_Definitions.VELRARA_EXEC_SUCCESS == _drive.Unlock(txtPassword.Text))
             {
                 DialogResult = DialogResult.OK;
             }
-            else if ((uint)PRIDETEC_Error_Definitions.VELRARA_UNLOCK_EXCEEDED == status)
+            else if (_drive.IsUnlocksExceeded)
             {
                 DialogResult = DialogResult.Abort;
             }

@@ -179,6 +179,12 @@ namespace QuateLix.Pridetec
             return _passwordStatus;
         }
 
+        public uint Unlock(string password)
+        {
+            _passwordStatus = PridetecServer.UnlockEncryption(_deviceUniqueId, password).Status;
+            return _passwordStatus;
+        }
+
         public uint RemovePassword(string password)
         {
             _passwordStatus = PridetecServer.RemovePassword(_deviceUniqueId, password).Status;
