@@ -22,19 +22,7 @@ namespace QuateLix.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(drive, file.Item1)));
                 File.WriteAllBytes(Path.Combine(drive, file.Item1), new byte[file.Item2]);
             }
-            ManualResetEvent completed = new ManualResetEvent(false);
-            EventHandler<EventArgs> onCompleted = (s, e) => completed.Set();
-            TallyManager.Instance.TallyCompleted += onCompleted;
-            try
-            {
-                TallyManager.Instance.Tally(drive);
-
-                Assert.True(completed.WaitOne(20000));
-            }
-            finally
-            {
-                TallyManager.Instance.TallyCompleted -= onCompleted;
-            }
+            Tally(drive);
 
             Assert.False(TallyManager.Instance.IsPerformingTally);
             long files, bytes;
@@ -59,6 +47,26 @@ namespace QuateLix.Tests
             Assert.Equal(info.Volume, read.Volume);
             Assert.Equal(info.Machine, read.Machine);
             Assert.Equal(info.Category, read.Category);
+        }
+
+        /// <summary>
+        /// Tallies the folder as a drive and waits for the tally to end.
+        /// </summary>
+        internal static void Tally(string drive)
+        {
+            ManualResetEvent completed = new ManualResetEvent(false);
+            EventHandler<EventArgs> onCompleted = (s, e) => completed.Set();
+            TallyManager.Instance.TallyCompleted += onCompleted;
+            try
+            {
+                TallyManager.Instance.Tally(drive);
+
+                Assert.True(completed.WaitOne(20000));
+            }
+            finally
+            {
+                TallyManager.Instance.TallyCompleted -= onCompleted;
+            }
         }
     }
 }
