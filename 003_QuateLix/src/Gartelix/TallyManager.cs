@@ -131,15 +131,14 @@ namespace QuateLix.Gartelix
 
         private FSTally2Command Command(string drive, string[] filters, string[] exceptions, Tally tally)
         {
-            FSTally2 counted = new FSTally2(true);
-            FSTally2Command command = new FSTally2Command(null, counted, new string[] { drive }, true, filters, exceptions, null, Blacklist.Instance, true);
+            FSTally2Command command = new FSTally2Command(null, new FSTally2(true), new string[] { drive }, true, filters, exceptions, null, Blacklist.Instance, true);
 
-            counted.OnFileTallied(delegate (FileInfo file)
+            command.Notify += delegate (object sender, FSTally2Command.Tally2ProgressEventArgs args)
             {
-                tally.AddFiles(1);
-                tally.AddBytes(file.Length);
-            });
-            command.Notify += delegate { Raise(TallyProgress); };
+                tally.Files = args.Tally.TotalFiles;
+                tally.Bytes = args.Tally.TotalBytes;
+                Raise(TallyProgress);
+            };
             command.Completed += OnEnded;
             command.Cancelled += OnEnded;
 
