@@ -21,6 +21,8 @@ namespace Tanagra.DataClad
         {
             internal readonly string Path;
             internal readonly bool SubFolders;
+            internal readonly string[] Filters;
+            internal readonly string[] Exceptions;
             private readonly Regex[] filters;
             private readonly Regex[] exceptions;
 
@@ -28,68 +30,40 @@ namespace Tanagra.DataClad
             {
                 Path = ConfigManager.Local(spec.Path);
                 SubFolders = spec.SubFolders;
-                filters = Array.IndexOf(spec.Filters ?? new string[0], "*.*") < 0 ? Patterns(spec.Filters) : new Regex[0];
-                exceptions = Patterns(spec.Exceptions);
-            }
-
-            internal bool Matches(string name)
-            {
-                return (filters.Length == 0 || Any(filters, name)) && !Any(exceptions, name);
+                Filters = Array.IndexOf(spec.Filters ?? new string[0], "*.*") < 0 ? spec.Filters : null;
+                Exceptions = spec.Exceptions;
+                filters = FSTally2Command.Patterns(Filters);
+                exceptions = FSTally2Command.Patterns(Exceptions);
             }
 
             internal bool Takes(string folder, string name)
             {
-                return PathSpec.PathContainsPath(Path, folder) && (SubFolders || PathSpec.PathContainsPath(folder, Path)) && Matches(name);
+                return PathSpec.PathContainsPath(Path, folder) && (SubFolders || PathSpec.PathContainsPath(folder, Path))
+                    && (filters.Length == 0 || FSTally2Command.Matches(filters, name)) && !FSTally2Command.Matches(exceptions, name);
             }
         }
 
+        /// <summary>
+        /// Each include path is walked by the engine's tally, with the backups folder as its excluded one.
+        /// </summary>
         internal static List<string> Select(ProcessingRules rules, string backups)
         {
             List<Spec> excludes = Specs(rules, "Exclude");
             SortedSet<string> files = new SortedSet<string>(StringComparer.Ordinal);
             foreach (Spec include in Specs(rules, "Include"))
             {
-                Walk(new DirectoryInfo(include.Path), include, excludes, backups, files);
+                FSTally2 tally = new FSTally2(true);
+                tally.OnFileTallied(delegate (FileInfo file)
+                {
+                    if (!excludes.Exists(exclude => exclude.Takes(file.DirectoryName, file.Name)))
+                    {
+                        files.Add(file.FullName);
+                    }
+                });
+                new FSTally2Command(null, tally, new string[] { include.Path }, include.SubFolders, include.Filters, include.Exceptions,
+                    new string[] { ConfigManager.Local(backups) }, Blacklist.Instance, true).Run();
             }
             return new List<string>(files);
-        }
-
-        private static void Walk(DirectoryInfo dir, Spec include, List<Spec> excludes, string backups, SortedSet<string> files)
-        {
-            if (PathSpec.PathContainsPath(backups, dir.FullName) || Blacklist.Instance.Contains(dir.Name))
-            {
-                return;
-            }
-            FileInfo[] found;
-            DirectoryInfo[] subs;
-            try
-            {
-                found = dir.GetFiles();
-                subs = include.SubFolders ? dir.GetDirectories() : new DirectoryInfo[0];
-            }
-            catch (IOException)
-            {
-                return;
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return;
-            }
-            foreach (FileInfo file in found)
-            {
-                if (include.Matches(file.Name) && !Blacklist.Instance.Contains(file.Name)
-                    && !excludes.Exists(exclude => exclude.Takes(dir.FullName, file.Name)))
-                {
-                    files.Add(file.FullName);
-                }
-            }
-            foreach (DirectoryInfo sub in subs)
-            {
-                if ((sub.Attributes & FileAttributes.ReparsePoint) == 0)
-                {
-                    Walk(sub, include, excludes, backups, files);
-                }
-            }
         }
 
         private static List<Spec> Specs(ProcessingRules rules, string action)
@@ -106,16 +80,6 @@ namespace Tanagra.DataClad
                 }
             }
             return specs;
-        }
-
-        private static Regex[] Patterns(string[] list)
-        {
-            return list == null ? new Regex[0] : Array.ConvertAll(list, Blacklist.Wildcard);
-        }
-
-        private static bool Any(Regex[] patterns, string name)
-        {
-            return Array.Exists(patterns, pattern => pattern.IsMatch(name));
         }
     }
 }

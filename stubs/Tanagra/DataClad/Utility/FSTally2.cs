@@ -118,7 +118,7 @@ namespace Tanagra.DataClad.Utility
             cancel = true;
         }
 
-        private void Run()
+        internal void Run()
         {
             foreach (string path in paths)
             {
@@ -189,7 +189,7 @@ namespace Tanagra.DataClad.Utility
             return false;
         }
 
-        private static bool Matches(Regex[] patterns, string name)
+        internal static bool Matches(Regex[] patterns, string name)
         {
             foreach (Regex pattern in patterns)
             {
@@ -201,7 +201,7 @@ namespace Tanagra.DataClad.Utility
             return false;
         }
 
-        private static Regex[] Patterns(string[] list)
+        internal static Regex[] Patterns(string[] list)
         {
             return list == null ? new Regex[0] : Array.ConvertAll(list, Blacklist.Wildcard);
         }
