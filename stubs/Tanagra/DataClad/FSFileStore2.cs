@@ -33,6 +33,14 @@ namespace Tanagra.DataClad
         }
 
         /// <summary>
+        /// The plan's folder &lt;dest&gt;\&lt;GartelixFolder&gt;\&lt;plan&gt;.
+        /// </summary>
+        internal string Folder
+        {
+            get { return folder; }
+        }
+
+        /// <summary>
         /// Copies the instance of filePath into restoreLocation under the file name of instance.Name,
         /// over a file of that name, with the instance's times; NothingToDo when the store has no such instance.
         /// </summary>

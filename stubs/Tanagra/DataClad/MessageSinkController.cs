@@ -19,7 +19,6 @@ namespace Tanagra.DataClad
         private FSFileStore2 store;
         private string name;
         private string dest;
-        private string planFolder;
         private ProcessingRules rules;
         private DateTime pausedUntil = DateTime.MinValue;
         private bool scheduled;
@@ -83,13 +82,12 @@ namespace Tanagra.DataClad
             rules.AcceptChanges();
 
             dest = settings.GetSettingStr(sid, "ProviderSettings", "dest", null);
-            planFolder = dest == null ? null : Path.Combine(dest, RuleConfigInfo.GartelixFolder ?? string.Empty, name);
             store = dest == null ? null : new FSFileStore2(dest, name, sid);
             provider = new HardDiskProvider(dest, store, settings.GetSettingStr(sid, "Instance", "ProviderTypeID", null));
             if (dest != null && Directory.Exists(dest))
             {
-                Directory.CreateDirectory(planFolder);
-                rules.WriteXml(Path.Combine(planFolder, "DataClad.ProcessingRules.mda"));
+                Directory.CreateDirectory(store.Folder);
+                rules.WriteXml(Path.Combine(store.Folder, "DataClad.ProcessingRules.mda"));
             }
         }
 
@@ -303,12 +301,12 @@ namespace Tanagra.DataClad
         /// </summary>
         public long GetBackedUpCount()
         {
-            if (planFolder == null || !Directory.Exists(planFolder))
+            if (store == null || !Directory.Exists(store.Folder))
             {
                 return 0;
             }
-            return Directory.GetFiles(planFolder, "*", SearchOption.AllDirectories).Length
-                - (File.Exists(Path.Combine(planFolder, "DataClad.ProcessingRules.mda")) ? 1 : 0);
+            return Directory.GetFiles(store.Folder, "*", SearchOption.AllDirectories).Length
+                - (File.Exists(Path.Combine(store.Folder, "DataClad.ProcessingRules.mda")) ? 1 : 0);
         }
 
         public void SetIdle(bool idle)
