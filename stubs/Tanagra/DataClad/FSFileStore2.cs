@@ -67,7 +67,7 @@ namespace Tanagra.DataClad
             List<FileInstance> instances = new List<FileInstance>();
             string name;
             long id;
-            foreach (string stored in Stored(StoreFolder(Path.GetDirectoryName(path))))
+            foreach (string stored in Stored(StoreFolder(Path.GetDirectoryName(path)), Path.GetFileName(path) + Mark + "*"))
             {
                 if (Split(stored, out name, out id) && name == Path.GetFileName(path))
                 {
@@ -87,7 +87,7 @@ namespace Tanagra.DataClad
             SortedSet<string> names = new SortedSet<string>(StringComparer.Ordinal);
             string name;
             long id;
-            foreach (string stored in Stored(StoreFolder(path)))
+            foreach (string stored in Stored(StoreFolder(path), "*"))
             {
                 if (Split(stored, out name, out id))
                 {
@@ -182,9 +182,9 @@ namespace Tanagra.DataClad
                 + rest.Substring(drive).TrimStart(Path.DirectorySeparatorChar);
         }
 
-        private static string[] Stored(string dir)
+        private static string[] Stored(string dir, string pattern)
         {
-            return Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
+            return Directory.Exists(dir) ? Directory.GetFiles(dir, pattern) : new string[0];
         }
 
         private static bool Split(string stored, out string name, out long id)
