@@ -99,7 +99,7 @@ namespace QuateLix.Panels
         private void SubPanelStatusHandler(object sender, PanelStatusEventArgs e)
         {
             lblStatus.Text = e.Message;
-            lblStatus.ForeColor = e.IsError ? System.Drawing.Color.FromArgb(255, 193, 39, 45) : Colors.TextColor;
+            lblStatus.ForeColor = e.IsError ? Colors.WarningColor : Colors.TextColor;
         }
 
         private void btnInfo_Click(object sender, EventArgs e)
