@@ -9,6 +9,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using WDRulesService;
+using VolumeInfo = WDIO.VolumeInfo;
 
 namespace WDBackupService
 {
@@ -95,11 +96,6 @@ namespace WDBackupService
             return string.Equals(a ?? string.Empty, b ?? string.Empty, StringComparison.OrdinalIgnoreCase);
         }
 
-        private static string WithSeparator(string folder)
-        {
-            return folder.EndsWith(Path.DirectorySeparatorChar.ToString()) ? folder : folder + Path.DirectorySeparatorChar;
-        }
-
         /// <summary>
         /// Visits the files below a folder, leaving out blacklisted ones, linked folders and the folders that skip names.
         /// Folders are passed with a trailing separator.
@@ -107,7 +103,7 @@ namespace WDBackupService
         public static void Walk(string root, Func<string, bool> skip, Func<bool> stop, Action<string, FileInfo> found)
         {
             Stack<string> folders = new Stack<string>();
-            folders.Push(WithSeparator(root));
+            folders.Push(VolumeInfo.WithSeparator(root));
             while (folders.Count > 0 && !stop())
             {
                 string folder = folders.Pop();
@@ -142,12 +138,12 @@ namespace WDBackupService
         /// </summary>
         public static bool IsExcluded(CategoryRule rule, string source, string folder)
         {
-            Func<string, bool> isBelow = x => !string.IsNullOrEmpty(x) && WithSeparator(x).Length > WithSeparator(source).Length
-                                              && folder.StartsWith(WithSeparator(x), StringComparison.OrdinalIgnoreCase);
-            Func<string, bool> isOnPath = x => !string.IsNullOrEmpty(x) && (folder.StartsWith(WithSeparator(x), StringComparison.OrdinalIgnoreCase)
-                                              || WithSeparator(x).StartsWith(folder, StringComparison.OrdinalIgnoreCase));
+            Func<string, bool> isBelow = x => !string.IsNullOrEmpty(x) && VolumeInfo.WithSeparator(x).Length > VolumeInfo.WithSeparator(source).Length
+                                              && folder.StartsWith(VolumeInfo.WithSeparator(x), StringComparison.OrdinalIgnoreCase);
+            Func<string, bool> isOnPath = x => !string.IsNullOrEmpty(x) && (folder.StartsWith(VolumeInfo.WithSeparator(x), StringComparison.OrdinalIgnoreCase)
+                                              || VolumeInfo.WithSeparator(x).StartsWith(folder, StringComparison.OrdinalIgnoreCase));
             return rule.Excluded.Any(isBelow)
-                || (isBelow(rule.DocumentsFolder) && !Same(WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
+                || (isBelow(rule.DocumentsFolder) && !Same(VolumeInfo.WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
         }
 
         /// <summary>
@@ -186,7 +182,7 @@ namespace WDBackupService
                 List<ItemRule> rules = RulesStore.Instance.ItemRules(user, destination, false);
                 foreach (ItemRule item in rules.Where(r => r.Include))
                 {
-                    volumes.Add(WDIO.VolumeInfo.RootFromPath(item.Path));
+                    volumes.Add(VolumeInfo.RootFromPath(item.Path));
                     FileInfo single = string.IsNullOrEmpty(item.File) ? null : new FileInfo(StoreManifest.Join(item.Path, item.File));
                     if (single != null && single.Exists)
                         selected[single.FullName] = Tuple.Create(item.Path, single, CategoryFlags.None);
@@ -201,7 +197,7 @@ namespace WDBackupService
                 }
             }
 
-            ILookup<string, Tuple<string, FileInfo, CategoryFlags>> byVolume = selected.Values.ToLookup(f => rule != null ? source : WDIO.VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase);
+            ILookup<string, Tuple<string, FileInfo, CategoryFlags>> byVolume = selected.Values.ToLookup(f => rule != null ? source : VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase);
             foreach (string key in byVolume.Select(v => v.Key).Union(volumes, StringComparer.OrdinalIgnoreCase))
             {
                 var volume = byVolume[key];
@@ -212,7 +208,7 @@ namespace WDBackupService
                 {
                     StoreManifest manifest = StoreManifest.Load(storePath);
                     manifest.Volume = key;
-                    manifest.DriveName = WDIO.VolumeInfo.VolumeDriveLetter(key);
+                    manifest.DriveName = VolumeInfo.VolumeDriveLetter(key);
                     List<string> errors = new List<string>();
 
                     foreach (var f in volume)

@@ -100,7 +100,7 @@ namespace WDBackupService
         {
             string relative = sourceFolder.StartsWith(Volume, StringComparison.OrdinalIgnoreCase) ? sourceFolder.Substring(Volume.Length) : sourceFolder;
             relative = relative.TrimStart(Path.DirectorySeparatorChar);
-            return relative.Length == 0 || relative.EndsWith(Path.DirectorySeparatorChar.ToString()) ? relative : relative + Path.DirectorySeparatorChar;
+            return WDIO.VolumeInfo.WithSeparator(relative);
         }
 
         public BackupFile Find(string folder, string name)

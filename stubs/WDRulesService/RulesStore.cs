@@ -331,7 +331,7 @@ namespace WDRulesService
                 return true;
             lock (this)
             {
-                string folder = path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
+                string folder = WDIO.VolumeInfo.WithSeparator(path);
                 return _retrieveFolders.Values.Any(r => folder.StartsWith(r, StringComparison.OrdinalIgnoreCase));
             }
         }
