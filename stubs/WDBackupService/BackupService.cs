@@ -62,7 +62,7 @@ namespace WDBackupService
 
                 // Enabled plans are backed up; the other subscribed pairs are only counted.
                 List<string[]> pairs = plans.Select(p => new string[] { p[0], p[1], p[2], "copy" }).ToList();
-                pairs.AddRange(subscriptions.Where(s => !plans.Any(p => Same(p[0], s.Item2) && Same(p[1], s.Item3) && Same(p[2], s.Item4)))
+                pairs.AddRange(subscriptions.Where(s => !plans.Any(p => ItemRule.Same(p[0], s.Item2) && ItemRule.Same(p[1], s.Item3) && ItemRule.Same(p[2], s.Item4)))
                                             .Select(s => new string[] { s.Item2, s.Item3, s.Item4, null }));
                 foreach (string[] pair in pairs)
                 {
@@ -80,7 +80,7 @@ namespace WDBackupService
                         // The destination can't be written: the plan waits for the next pass.
                         continue;
                     }
-                    foreach (var s in subscriptions.Where(s => Same(s.Item2, pair[0]) && Same(s.Item3, pair[1]) && Same(s.Item4, pair[2])))
+                    foreach (var s in subscriptions.Where(s => ItemRule.Same(s.Item2, pair[0]) && ItemRule.Same(s.Item3, pair[1]) && ItemRule.Same(s.Item4, pair[2])))
                         s.Item1.RaiseStatistics(s.Item2, s.Item3, s.Item4, initial, statistics);
                 }
 
@@ -89,11 +89,6 @@ namespace WDBackupService
 
                 RulesStore.Instance.Changed.WaitOne(TimeSpan.FromSeconds(seconds));
             }
-        }
-
-        private static bool Same(string a, string b)
-        {
-            return string.Equals(a ?? string.Empty, b ?? string.Empty, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
@@ -143,7 +138,7 @@ namespace WDBackupService
             Func<string, bool> isOnPath = x => !string.IsNullOrEmpty(x) && (folder.StartsWith(VolumeInfo.WithSeparator(x), StringComparison.OrdinalIgnoreCase)
                                               || VolumeInfo.WithSeparator(x).StartsWith(folder, StringComparison.OrdinalIgnoreCase));
             return rule.Excluded.Any(isBelow)
-                || (isBelow(rule.DocumentsFolder) && !Same(VolumeInfo.WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
+                || (isBelow(rule.DocumentsFolder) && !ItemRule.Same(VolumeInfo.WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
         }
 
         /// <summary>
@@ -268,7 +263,7 @@ namespace WDBackupService
             {
                 string file = Path.Combine(DataFolder, "directories.txt");
                 List<string> lines = File.Exists(file) ? File.ReadAllLines(file).ToList() : new List<string>();
-                int index = lines.FindIndex(l => Same(l, volume + "\t" + folder));
+                int index = lines.FindIndex(l => ItemRule.Same(l, volume + "\t" + folder));
                 if (index < 0)
                 {
                     Directory.CreateDirectory(DataFolder);
