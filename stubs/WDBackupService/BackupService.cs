@@ -9,6 +9,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using WDRulesService;
+using VolumeInfo = WDIO.VolumeInfo;
 
 namespace WDBackupService
 {
@@ -61,7 +62,7 @@ namespace WDBackupService
 
                 // Enabled plans are backed up; the other subscribed pairs are only counted.
                 List<string[]> pairs = plans.Select(p => new string[] { p[0], p[1], p[2], "copy" }).ToList();
-                pairs.AddRange(subscriptions.Where(s => !plans.Any(p => Same(p[0], s.Item2) && Same(p[1], s.Item3) && Same(p[2], s.Item4)))
+                pairs.AddRange(subscriptions.Where(s => !plans.Any(p => ItemRule.Same(p[0], s.Item2) && ItemRule.Same(p[1], s.Item3) && ItemRule.Same(p[2], s.Item4)))
                                             .Select(s => new string[] { s.Item2, s.Item3, s.Item4, null }));
                 foreach (string[] pair in pairs)
                 {
@@ -79,7 +80,7 @@ namespace WDBackupService
                         // The destination can't be written: the plan waits for the next pass.
                         continue;
                     }
-                    foreach (var s in subscriptions.Where(s => Same(s.Item2, pair[0]) && Same(s.Item3, pair[1]) && Same(s.Item4, pair[2])))
+                    foreach (var s in subscriptions.Where(s => ItemRule.Same(s.Item2, pair[0]) && ItemRule.Same(s.Item3, pair[1]) && ItemRule.Same(s.Item4, pair[2])))
                         s.Item1.RaiseStatistics(s.Item2, s.Item3, s.Item4, initial, statistics);
                 }
 
@@ -90,16 +91,6 @@ namespace WDBackupService
             }
         }
 
-        private static bool Same(string a, string b)
-        {
-            return string.Equals(a ?? string.Empty, b ?? string.Empty, StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static string WithSeparator(string folder)
-        {
-            return folder.EndsWith(Path.DirectorySeparatorChar.ToString()) ? folder : folder + Path.DirectorySeparatorChar;
-        }
-
         /// <summary>
         /// Visits the files below a folder, leaving out blacklisted ones, linked folders and the folders that skip names.
         /// Folders are passed with a trailing separator.
@@ -107,7 +98,7 @@ namespace WDBackupService
         public static void Walk(string root, Func<string, bool> skip, Func<bool> stop, Action<string, FileInfo> found)
         {
             Stack<string> folders = new Stack<string>();
-            folders.Push(WithSeparator(root));
+            folders.Push(VolumeInfo.WithSeparator(root));
             while (folders.Count > 0 && !stop())
             {
                 string folder = folders.Pop();
@@ -142,12 +133,12 @@ namespace WDBackupService
         /// </summary>
         public static bool IsExcluded(CategoryRule rule, string source, string folder)
         {
-            Func<string, bool> isBelow = x => !string.IsNullOrEmpty(x) && WithSeparator(x).Length > WithSeparator(source).Length
-                                              && folder.StartsWith(WithSeparator(x), StringComparison.OrdinalIgnoreCase);
-            Func<string, bool> isOnPath = x => !string.IsNullOrEmpty(x) && (folder.StartsWith(WithSeparator(x), StringComparison.OrdinalIgnoreCase)
-                                              || WithSeparator(x).StartsWith(folder, StringComparison.OrdinalIgnoreCase));
+            Func<string, bool> isBelow = x => !string.IsNullOrEmpty(x) && VolumeInfo.WithSeparator(x).Length > VolumeInfo.WithSeparator(source).Length
+                                              && folder.StartsWith(VolumeInfo.WithSeparator(x), StringComparison.OrdinalIgnoreCase);
+            Func<string, bool> isOnPath = x => !string.IsNullOrEmpty(x) && (folder.StartsWith(VolumeInfo.WithSeparator(x), StringComparison.OrdinalIgnoreCase)
+                                              || VolumeInfo.WithSeparator(x).StartsWith(folder, StringComparison.OrdinalIgnoreCase));
             return rule.Excluded.Any(isBelow)
-                || (isBelow(rule.DocumentsFolder) && !Same(WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
+                || (isBelow(rule.DocumentsFolder) && !ItemRule.Same(VolumeInfo.WithSeparator(rule.DocumentsFolder), folder) && !isOnPath(rule.UserFolder) && !isOnPath(rule.PublicFolder));
         }
 
         /// <summary>
@@ -186,7 +177,7 @@ namespace WDBackupService
                 List<ItemRule> rules = RulesStore.Instance.ItemRules(user, destination, false);
                 foreach (ItemRule item in rules.Where(r => r.Include))
                 {
-                    volumes.Add(WDIO.VolumeInfo.RootFromPath(item.Path));
+                    volumes.Add(VolumeInfo.RootFromPath(item.Path));
                     FileInfo single = string.IsNullOrEmpty(item.File) ? null : new FileInfo(StoreManifest.Join(item.Path, item.File));
                     if (single != null && single.Exists)
                         selected[single.FullName] = Tuple.Create(item.Path, single, CategoryFlags.None);
@@ -201,7 +192,7 @@ namespace WDBackupService
                 }
             }
 
-            ILookup<string, Tuple<string, FileInfo, CategoryFlags>> byVolume = selected.Values.ToLookup(f => rule != null ? source : WDIO.VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase);
+            ILookup<string, Tuple<string, FileInfo, CategoryFlags>> byVolume = selected.Values.ToLookup(f => rule != null ? source : VolumeInfo.RootFromPath(f.Item1), StringComparer.OrdinalIgnoreCase);
             foreach (string key in byVolume.Select(v => v.Key).Union(volumes, StringComparer.OrdinalIgnoreCase))
             {
                 var volume = byVolume[key];
@@ -212,7 +203,7 @@ namespace WDBackupService
                 {
                     StoreManifest manifest = StoreManifest.Load(storePath);
                     manifest.Volume = key;
-                    manifest.DriveName = WDIO.VolumeInfo.VolumeDriveLetter(key);
+                    manifest.DriveName = VolumeInfo.VolumeDriveLetter(key);
                     List<string> errors = new List<string>();
 
                     foreach (var f in volume)
@@ -272,7 +263,7 @@ namespace WDBackupService
             {
                 string file = Path.Combine(DataFolder, "directories.txt");
                 List<string> lines = File.Exists(file) ? File.ReadAllLines(file).ToList() : new List<string>();
-                int index = lines.FindIndex(l => Same(l, volume + "\t" + folder));
+                int index = lines.FindIndex(l => ItemRule.Same(l, volume + "\t" + folder));
                 if (index < 0)
                 {
                     Directory.CreateDirectory(DataFolder);
