@@ -26,7 +26,7 @@ namespace QuateLix.Panels
             Title.Text = LocaleMgr.LookupStringResource("UNLOCK_NOTIFICATION_UNLOCKYOURDRIVE");
             Blurb.Text = LocaleMgr.LookupStringResource("UNLOCK_LABEL_UNLOCKDRIVE", _drive.ToShortString());
 
-            string hint = _drive.GetPasswordHint().TrimEnd('\0');
+            string hint = _drive.GetPasswordHint();
             lblHint.Text = String.IsNullOrEmpty(hint) ?
                 LocaleMgr.LookupStringResource("GENERIC_LABEL_NOSAVEDHINT", _drive.ToShortString()) :
                 LocaleMgr.LookupStringResource("GENERIC_LABEL_PASSWORDHINT") + ": " + hint;
