@@ -290,9 +290,10 @@ namespace QuateLix.Tests
                     Assert.False(progress.HasErrors);
                 }
 
+                // Opened for reading too, a pipe's opening never waits for its reader.
                 foreach (string name in names)
                 {
-                    using (FileStream writer = new FileStream(Path.Combine(_drives.Folder(name), "slow"), FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                    using (FileStream writer = new FileStream(Path.Combine(_drives.Folder(name), "slow"), FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
                         writer.WriteByte(1);
                 }
                 DriveServiceFixture.WaitFor(() => reportsOf(quick).Last().PercentComplete == 100 && reportsOf(extended).Last().PercentComplete == 100, 20);

@@ -60,7 +60,10 @@ namespace QuateLix.Tests
             start.UseShellExecute = false;
             using (Process process = Process.Start(start))
             {
-                Assert.True(process.WaitForExit(59000));
+                bool exited = process.WaitForExit(59000);
+                if (!exited)
+                    process.Kill();
+                Assert.True(exited);
                 Assert.Equal(0, process.ExitCode);
             }
 
