@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Tanagra.DataClad.Providers;
 using Tanagra.DataClad.Utility;
 using Tanagra.Utility;
@@ -238,7 +239,7 @@ namespace Tanagra.DataClad
 
         /// <summary>
         /// Reloads the plan from its instance settings and the rules file; a new id becomes a new plan
-        /// and raises OnMessageSinkAdded.
+        /// and raises OnMessageSinkAdded on a thread of the engine's.
         /// </summary>
         public void ConfigMessageSink(Guid id)
         {
@@ -259,7 +260,18 @@ namespace Tanagra.DataClad
             MessageSinksChangedHandler handler = OnMessageSinkAdded;
             if (added && handler != null)
             {
-                handler(this, new MessageSinksChangedEventArgs(id));
+                // As an engine's events come: from its own thread, not the caller's.
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    try
+                    {
+                        handler(this, new MessageSinksChangedEventArgs(id));
+                    }
+                    catch (Exception e)
+                    {
+                        DBG.ERROR("### OnMessageSinkAdded of " + id + " failed - " + e.Message);
+                    }
+                });
             }
         }
 
@@ -279,12 +291,16 @@ namespace Tanagra.DataClad
             }
         }
 
+        /// <summary>
+        /// Writes the plan's folder and rules file to its destination again, as loading it does.
+        /// </summary>
         public void VerifyMessageSink(Guid id, bool force)
         {
             MessageSinkController sink = (MessageSinkController)GetMessageSinkControllerById(id);
             if (sink != null)
             {
                 sink.Verifying = true;
+                sink.Load();
             }
         }
 

@@ -107,8 +107,8 @@ namespace Tanagra.DataClad
         }
 
         /// <summary>
-        /// FAILED while the destination is gone, else UserSuspended while paused, else Processing
-        /// during a pass, else Waiting (Ready).
+        /// FAILED while the destination is gone, else UserSuspended while paused (and Ready too once
+        /// no pass runs), else Processing during a pass, else Waiting (Ready).
         /// </summary>
         public StatusCode GetStatus()
         {
@@ -118,7 +118,7 @@ namespace Tanagra.DataClad
             }
             if (IsPaused())
             {
-                return StatusCode.UserSuspended;
+                return running ? StatusCode.UserSuspended : StatusCode.UserSuspended | StatusCode.Ready;
             }
             return running ? StatusCode.Processing : StatusCode.Waiting;
         }
@@ -181,8 +181,8 @@ namespace Tanagra.DataClad
         /// Copies each file the rules select that changed since its newest copy, keeps the versions that
         /// [ProviderSettings] revisions allows (when revisions_enabled), counts the files and bytes in the
         /// backup, and saves the files that failed as the plan's errors and the pass's end as
-        /// [Instance] LastUpdateTime. A pause stops the pass before its next file; a full disk ends it
-        /// with Backup_OutOfSpace.
+        /// [Instance] LastUpdateTime. Before each file it backs off while the user works (BackedOff); a
+        /// pause stops the pass before its next file; a full disk ends it with Backup_OutOfSpace.
         /// </summary>
         private void Backup()
         {
@@ -200,6 +200,7 @@ namespace Tanagra.DataClad
             Interlocked.Exchange(ref tipSpace, 0);
             foreach (string file in files)
             {
+                CyviZo.Utils.BackedOff.Instance.BackOffNeeded();
                 if (IsPaused())
                 {
                     break;
