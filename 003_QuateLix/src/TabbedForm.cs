@@ -474,6 +474,9 @@ namespace QuateLix
 
         private void OnSourceDeviceChanged(object sender, SourceDeviceChangedEventArgs e)
         {
+            // The partition Home chose is tallied, as the wizard tallies its source.
+            TallyManager.Instance.Tally(e.SourceDevice.Name);
+
             // If there's subscribers, notify them that our source device changed...
             if (this.SourceDeviceChanged != null)
             {

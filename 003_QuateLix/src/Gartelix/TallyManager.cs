@@ -11,8 +11,10 @@ namespace QuateLix.Gartelix
     /// <summary>
     /// Tallies a drive by the backup categories: the files under it whose names match a category's
     /// filters in config\DefaultRules.xml, Other counting those that match no other category, blacklisted
-    /// names (config\blacklist.txt) left out. Each category is counted on a thread of its own; TallyProgress
-    /// comes as they go, TallyStarted and TallyCompleted around the whole tally.
+    /// names (config\blacklist.txt) left out. What the plans leave out is counted apart, as they leave it
+    /// out: Retrieved is the retrieve folder, System the excluded folders and the files Other excludes.
+    /// Each category is counted on a thread of its own; TallyProgress comes as they go, TallyStarted and
+    /// TallyCompleted around the whole tally.
     /// </summary>
     public sealed class TallyManager
     {
@@ -72,6 +74,22 @@ namespace QuateLix.Gartelix
             List<FSTally2Command> commands = new List<FSTally2Command>();
             List<string> categorized = new List<string>();
 
+            List<PathSpec> exclusions = new List<PathSpec>();
+            BackupEngine.Instance.Exclusions(ref exclusions, AsFolder(drive));
+            List<string> system = exclusions.ConvertAll(spec => spec.Path);
+            List<string> excluded = new List<string>(system);
+            string retrieved = BackupEngine.Instance.RetrieveContentFolder;
+
+            tallies[CategoryConstants.RETRIEVED_ID] = new Tally();
+            if (PathSpec.PathContainsPath(drive, retrieved))
+            {
+                excluded.Add(retrieved);
+                commands.Add(Command(new string[] { retrieved }, null, null, null, tallies[CategoryConstants.RETRIEVED_ID]));
+            }
+            tallies[CategoryConstants.SYSTEM_FOLDER_ID] = new Tally();
+            commands.Add(Command(system.ToArray(), null, null, null, tallies[CategoryConstants.SYSTEM_FOLDER_ID]));
+            commands.Add(Command(new string[] { drive }, BackupEngine.Instance.OtherExcluded, null, excluded, tallies[CategoryConstants.SYSTEM_FOLDER_ID]));
+
             foreach (string category in categories)
             {
                 string[] filters = new string[] { };
@@ -83,11 +101,12 @@ namespace QuateLix.Gartelix
 
                 categorized.AddRange(filters);
                 tallies[category] = new Tally();
-                commands.Add(Command(drive, filters, null, tallies[category]));
+                commands.Add(Command(new string[] { drive }, filters, null, excluded, tallies[category]));
             }
 
+            categorized.AddRange(BackupEngine.Instance.OtherExcluded);
             tallies[BackupEngine.OTHER_ID] = new Tally();
-            commands.Add(Command(drive, null, categorized.ToArray(), tallies[BackupEngine.OTHER_ID]));
+            commands.Add(Command(new string[] { drive }, null, categorized.ToArray(), excluded, tallies[BackupEngine.OTHER_ID]));
 
             lock (_drives)
             {
@@ -129,14 +148,22 @@ namespace QuateLix.Gartelix
             return (ulong)new FileInfo(path).Length;
         }
 
-        private FSTally2Command Command(string drive, string[] filters, string[] exceptions, Tally tally)
+        /// <summary>
+        /// A command that adds what it counts to the tally (which more than one command may share).
+        /// </summary>
+        private FSTally2Command Command(string[] paths, string[] filters, string[] exceptions, List<string> excluded, Tally tally)
         {
-            FSTally2Command command = new FSTally2Command(null, new FSTally2(true), new string[] { drive }, true, filters, exceptions, null, Blacklist.Instance, true);
+            FSTally2Command command = new FSTally2Command(null, new FSTally2(true), paths, true, filters, exceptions,
+                excluded == null ? null : excluded.ToArray(), Blacklist.Instance, true);
+            long files = 0;
+            long bytes = 0;
 
             command.Notify += delegate (object sender, FSTally2Command.Tally2ProgressEventArgs args)
             {
-                tally.Files = args.Tally.TotalFiles;
-                tally.Bytes = args.Tally.TotalBytes;
+                tally.AddFiles(args.Tally.TotalFiles - files);
+                tally.AddBytes(args.Tally.TotalBytes - bytes);
+                files = args.Tally.TotalFiles;
+                bytes = args.Tally.TotalBytes;
                 Raise(TallyProgress);
             };
             command.Completed += OnEnded;

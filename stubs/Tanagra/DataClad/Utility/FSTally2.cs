@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Tanagra.Utility;
 
 namespace Tanagra.DataClad.Utility
 {
@@ -93,11 +94,11 @@ namespace Tanagra.DataClad.Utility
             string[] exclusionPaths, Blacklist blacklist, bool init)
         {
             this.tally = tally;
-            this.paths = paths;
+            this.paths = Array.ConvertAll(paths, ConfigManager.Local);
             this.subFolders = subFolders;
             this.filters = Patterns(filters);
             this.exceptions = Patterns(exceptions);
-            this.exclusionPaths = exclusionPaths ?? new string[0];
+            this.exclusionPaths = Array.ConvertAll(exclusionPaths ?? new string[0], ConfigManager.Local);
             this.blacklist = blacklist;
             this.init = init;
         }
