@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using Gartelix.API;
 using QuateLix.Gartelix;
+using QuateLix.Retrieve;
 using Tanagra.BMU;
 using Tanagra.DataClad.DataAccess;
 using Tanagra.DataClad.Providers;
@@ -142,6 +145,40 @@ namespace QuateLix.Tests
                 Assert.Equal(ResultCode.Success, engine.RestoreFile(store, retrieved, letter, older.InstanceID, older.Checksum,
                                                                     older.CreationTimeUtc, older.LastWriteTimeUtc));
                 Assert.Equal("v1", File.ReadAllText(Path.Combine(retrieved, "letter.doc")));
+            });
+        }
+
+        // Retrieve through Select Backup (BackupVolumes): the files of a volume of this computer may go back to their
+        // place, another computer's go to the retrieve folder, whatever the automatic path chose before.
+        [Fact]
+        public void AVolumeChosenInSelectBackupGoesBackToItsPlaceOnlyWhenItIsThisComputers()
+        {
+            WithEngine(engine =>
+            {
+                string source = NewDir("source");
+                string destination = NewDir("destination");
+                string plan = Guid.NewGuid().ToString().ToUpper();
+                engine.CreatePlan(plan, BackupEngine.DOCUMENTS_ID, source, destination, true);
+                Dictionary<string, List<string>> volumes = new Dictionary<string, List<string>>();
+                engine.VolumeInstances(destination, ref volumes);
+                KeyValuePair<string, List<string>> ours = Assert.Single(volumes);
+                List<string> others = new List<string> { Guid.NewGuid().ToString().ToUpper() };
+                volumes[ours.Key.Replace("<Machine>" + Environment.MachineName, "<Machine>OTHER-PC")] = others;
+
+                // Retrieval's window can't be made here (its buttons measure their text through gdi32): its flow alone,
+                // left by the automatic path with this computer's name.
+                Retrieval retrieval = (Retrieval)FormatterServices.GetUninitializedObject(typeof(Retrieval));
+                Func<string, FieldInfo> field = name => typeof(Retrieval).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                field("btnFlowNext").SetValue(retrieval, new QuateLix.Controls.PrimaryButton());
+                field("_volumeInstances").SetValue(retrieval, volumes);
+                field("_restoreComputerName").SetValue(retrieval, Environment.MachineName);
+                MethodInfo volumeSelected = typeof(Retrieval).GetMethod("OnVolumeSelected", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                volumeSelected.Invoke(retrieval, new object[] { null, new RestoreMachineVolumeEventArgs(others) });
+                Assert.Equal(string.Empty, field("_restoreComputerName").GetValue(retrieval));
+
+                volumeSelected.Invoke(retrieval, new object[] { null, new RestoreMachineVolumeEventArgs(ours.Value) });
+                Assert.Equal(Environment.MachineName, field("_restoreComputerName").GetValue(retrieval));
             });
         }
     }

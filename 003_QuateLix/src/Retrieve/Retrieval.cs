@@ -410,9 +410,12 @@ namespace QuateLix.Retrieve
 
                         btnFlowBack.Tag = Flow.RTRV_1A;
 
-                        // The destination view is told whether a restore location has already been
-                        // chosen.
-                        SelectDestination selectDestination = new SelectDestination(string.IsNullOrEmpty(_restoreLocation));
+                        // Another computer's volume goes to the retrieve folder only. The destination
+                        // view is told whether a restore location has already been chosen.
+                        if (string.IsNullOrEmpty(_restoreComputerName))
+                            _restoreLocation = BackupEngine.Instance.RetrieveContentFolder;
+                        SelectDestination selectDestination = new SelectDestination(string.IsNullOrEmpty(_restoreLocation),
+                                                                                    !string.IsNullOrEmpty(_restoreComputerName));
                         selectDestination.RestoreLocationChanged += new EventHandler<RestoreLocationEventArgs>(OnRestoreLocationChanged);
 
                         panelRetrievalFlow.MinimumSize = new System.Drawing.Size(0, selectDestination.Height);
@@ -635,6 +638,23 @@ namespace QuateLix.Retrieve
             // The list is copied from the event, so later changes in the volume view do not affect
             // it.
             _instances = new List<string>(e.Instances);
+
+            // A volume of this computer may go back to its original place; another computer's goes to the
+            // retrieve folder.
+            _restoreComputerName = string.Empty;
+            foreach (KeyValuePair<string, List<string>> kvp in _volumeInstances)
+            {
+                if (kvp.Value.Count == _instances.Count && _instances.TrueForAll(kvp.Value.Contains))
+                {
+                    XmlDocument document = new XmlDocument();
+                    document.XmlResolver = null;
+                    document.LoadXml(kvp.Key);
+                    XmlNode machine = document.SelectSingleNode("/Root/Machine");
+
+                    if (machine != null && 0 == string.Compare(machine.InnerText, ComputerMgr.ComputerName, true))
+                        _restoreComputerName = ComputerMgr.ComputerName;
+                }
+            }
         }
 
         private void OnInfo(object sender, EventArgs e)

@@ -9,13 +9,14 @@ namespace QuateLix.Retrieve
     /// <summary>
     /// The retrieve flow's step "Select Destination" (RTRV_3A): the files go back to their original
     /// place, or to the retrieve folder. RestoreLocationChanged carries an empty location for the
-    /// original place and the folder otherwise, as RetrievedContentPanel's RestoreLocation did.
+    /// original place and the folder otherwise, as RetrievedContentPanel's RestoreLocation did. The
+    /// original place is offered only for a backup of this computer.
     /// </summary>
     public class SelectDestination : UserControl
     {
         public event EventHandler<RestoreLocationEventArgs> RestoreLocationChanged;
 
-        public SelectDestination(bool originalLocation)
+        public SelectDestination(bool originalLocation, bool originalPlace)
         {
             InitializeComponent();
 
@@ -26,6 +27,8 @@ namespace QuateLix.Retrieve
                                                                                    BackupEngine.Instance.RetrieveContentFolder);
             btnSelectOriginalLocation.Text = LocaleMgr.LookupStringResource("RETRIEVE_BUTTON_SELECT");
             btnSelectRetrievedContentLocation.Text = LocaleMgr.LookupStringResource("RETRIEVE_BUTTON_SELECT");
+
+            btnSelectOriginalLocation.Enabled = originalPlace;
 
             // The choice already made is shown checked; the flow holds its location already.
             if (originalLocation)
