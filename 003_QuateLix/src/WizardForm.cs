@@ -609,10 +609,14 @@ namespace QuateLix
         {
             // The mutex is created only once the window is actually shown, not at construction.
             Program.CreateApplicationMutex();        
+
+            // While the wizard is open, its drive going away is noticed.
+            PridetecServer.EcoSystemChanged += new EcoSystemChangedEventHandler(OnEcoSystemChanged);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            PridetecServer.EcoSystemChanged -= new EcoSystemChangedEventHandler(OnEcoSystemChanged);
             base.OnFormClosed(e);
             // OnContinueToHome runs at most once for this form.
             if (!closed)
