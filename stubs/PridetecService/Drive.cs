@@ -13,8 +13,9 @@ using QuateLix.Pridetec;
 namespace PridetecService
 {
     /// <summary>
-    /// A drive that a folder stands for: one model with security, a display and a virtual CD. It
-    /// keeps its password (as the hash the program sends), lock state and wrong tries, its handy
+    /// A drive that a folder stands for: a model (product id 1140 unless given) with security, a
+    /// display and a virtual CD. It keeps its password (as the hash the program sends), lock state
+    /// and wrong tries, its handy
     /// store blocks, display label and invert flag, standby time, configuration page and self-test
     /// state. A drive with a password is locked when its folder comes back; turning it off and on
     /// (the folder going and coming) or erasing it gives back the tries. Its volume is its folder:
@@ -22,7 +23,7 @@ namespace PridetecService
     /// </summary>
     public class Drive
     {
-        public const int ProductId = 0x1140;
+        public const string DefaultProductId = "1140";
         public const string FirmwareVersion = "1032";
         /// <summary>
         /// The password length the drive reports (bytes of the hash it takes).
@@ -46,9 +47,10 @@ namespace PridetecService
         // Each test started or aborted counts one; a test goes on while its number is the last.
         private volatile int _run;
 
-        public Drive(string folder)
+        public Drive(string folder, string productId)
         {
             _folder = folder;
+            ProductId = productId;
             DeviceUniqueId = UniqueId(folder);
             SerialNumber = "WX" + DeviceUniqueId.Substring(0, 10);
             HandyStore = new Dictionary<int, byte[]>();
@@ -70,6 +72,7 @@ namespace PridetecService
 
         public string DeviceUniqueId { get; private set; }
         public string SerialNumber { get; private set; }
+        public string ProductId { get; private set; }
         public bool IsAttached { get; private set; }
         public Dictionary<int, byte[]> HandyStore { get; private set; }
         /// <summary>

@@ -13,7 +13,9 @@ namespace PridetecService
 {
     /// <summary>
     /// The drive service. Its drives are the folders listed in QUATELIX_DRIVES (separated by
-    /// Path.PathSeparator, ';' on Windows); a listed folder that exists is an attached drive. Each
+    /// Path.PathSeparator, ';' on Windows); a listed folder that exists is an attached drive. A folder
+    /// may be followed by "=" and the drive's product id (as 1112); one followed by "=NAS" is a network
+    /// drive, which is none of this service's. Each
     /// message on the pipe is its length (4 bytes) and its bytes, as ClientPipeConnection sends
     /// them; each reply is the command with the drive's answer filled in and the status set in its
     /// header.
@@ -34,9 +36,12 @@ namespace PridetecService
         {
             foreach (string entry in (drives ?? string.Empty).Split(Path.PathSeparator))
             {
-                if (entry.Trim().Length > 0)
+                int model = entry.LastIndexOf('=');
+                string folder = (model < 0 ? entry : entry.Substring(0, model)).Trim();
+                string productId = model < 0 ? string.Empty : entry.Substring(model + 1).Trim();
+                if (folder.Length > 0 && string.Compare(productId, "NAS", true) != 0)
                 {
-                    _drives.Add(new Drive(Path.GetFullPath(entry.Trim())));
+                    _drives.Add(new Drive(Path.GetFullPath(folder), productId.Length > 0 ? productId : Drive.DefaultProductId));
                 }
             }
         }
@@ -266,7 +271,7 @@ namespace PridetecService
             {
                 ConverterWriter.Write(reply, drive.SerialNumber, 16);
                 ConverterWriter.Write(reply, drive.VolumeLetters, 26);
-                ConverterWriter.Write(reply, Drive.ProductId.ToString("X4"), 4);
+                ConverterWriter.Write(reply, drive.ProductId, 4);
                 ConverterWriter.Write(reply, drive.DeviceUniqueId, 32);
                 ConverterWriter.Write(reply, Drive.FirmwareVersion, 4);
             }
