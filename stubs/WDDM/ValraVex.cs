@@ -238,9 +238,13 @@ namespace WDDM
 
         #region Security
 
+        /// <summary>
+        /// A network drive has no password of its own (nor label or drive settings: its dashboard
+        /// is where they are).
+        /// </summary>
         public bool DriveSecurity()
         {
-            return true;
+            return !IsNAS;
         }
 
         /// <summary>
@@ -390,7 +394,7 @@ namespace WDDM
 
         public bool IsLabelSupported
         {
-            get { return true; }
+            get { return !IsNAS; }
         }
 
         public bool IsInvertedLabel { get; private set; }
@@ -646,7 +650,7 @@ namespace WDDM
 
         public bool SupportsDriveSettings
         {
-            get { return true; }
+            get { return !IsNAS; }
         }
 
         public bool SupportsLearningCenter

@@ -35,7 +35,8 @@ namespace WDDM
         public static bool IsDriveErasing { get; set; }
 
         /// <summary>
-        /// Fills Available. includeNetworkDrives has no effect: no network drive stands here.
+        /// Fills Available. includeNetworkDrives has no effect: the network drives given in
+        /// QUATELIX_DRIVES are listed with the others.
         /// </summary>
         public static void InitAvailable(Dispatcher dispatcher, bool includeNetworkDrives)
         {
