@@ -131,6 +131,7 @@ namespace QuateLix.Panels
 
         private void InitializeComponent()
         {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvancedSoftwareSettingsPanel1));
             this.lblStatus = new QuateLix.Controls.NotificationLabel();
             this.btnInfo = new QuateLix.Controls.InfoButton();
             this.btnBack = new QuateLix.Controls.PrimaryButton();
@@ -148,6 +149,9 @@ namespace QuateLix.Panels
             // btnInfo
             // 
             this.btnInfo.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            this.btnInfo.ImageMouseOver = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImageMouseOver")));
+            this.btnInfo.ImageNormal = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImageNormal")));
+            this.btnInfo.ImagePressed = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImagePressed")));
             this.btnInfo.Location = new System.Drawing.Point(962, 6);
             this.btnInfo.Name = "btnInfo";
             this.btnInfo.Click += new System.EventHandler(this.btnInfo_Click);
