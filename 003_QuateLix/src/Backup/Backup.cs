@@ -467,6 +467,7 @@ namespace QuateLix.Backup
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Backup));
             this.btnInfo = new QuateLix.Controls.InfoButton();
             this.flowStatus = new System.Windows.Forms.FlowLayoutPanel();
             this.lblStatus = new QuateLix.Controls.NotificationLabel();
@@ -488,6 +489,9 @@ namespace QuateLix.Backup
             // btnInfo
             // 
             this.btnInfo.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            this.btnInfo.ImageMouseOver = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImageMouseOver")));
+            this.btnInfo.ImageNormal = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImageNormal")));
+            this.btnInfo.ImagePressed = ((System.Drawing.Image)(resources.GetObject("btnInfo.ImagePressed")));
             this.btnInfo.Location = new System.Drawing.Point(642, 6);
             this.btnInfo.Padding = new System.Windows.Forms.Padding(4);
             this.btnInfo.Click += new System.EventHandler(this.OnInfo);
