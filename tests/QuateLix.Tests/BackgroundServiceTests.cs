@@ -7,7 +7,25 @@ using Xunit;
 
 namespace QuateLix.Tests
 {
-    public class BackgroundServiceTests
+    /// <summary>
+    /// The service's log (LocalApplicationData\ServiceTest) in a folder of the class's own, through XDG_DATA_HOME.
+    /// Mono reads that variable at every GetFolderPath call of the process, so the class runs while no other does.
+    /// </summary>
+    public class ServiceLogFolder : TestDataFolder
+    {
+        public ServiceLogFolder()
+        {
+            Set("XDG_DATA_HOME", Path.Combine(Root, "data"));
+        }
+    }
+
+    [CollectionDefinition("Service log", DisableParallelization = true)]
+    public class ServiceLogCollection
+    {
+    }
+
+    [Collection("Service log")]
+    public class BackgroundServiceTests : IClassFixture<ServiceLogFolder>
     {
         [Fact]
         public void StartValraVexInfoRunsTheProgramThroughTheServiceUrlAndWaitsForIt()

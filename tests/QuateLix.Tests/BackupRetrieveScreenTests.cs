@@ -20,7 +20,7 @@ namespace QuateLix.Tests
     /// to it with InitRemote.
     /// </summary>
     [Collection("Tanagra engine")]
-    public class BackupRetrieveScreenTests
+    public class BackupRetrieveScreenTests : IClassFixture<EngineDataFolder>
     {
         private class AttachedEngine : BackupEngine
         {

@@ -17,11 +17,41 @@ using Xunit;
 namespace QuateLix.Tests
 {
     /// <summary>
+    /// The engine's data folder (ApplicationData\Tanagra\Gartelix: its plans, rules and log) in a folder of the
+    /// class's own, through XDG_CONFIG_HOME; the category folders that a test sets (XDG_*_DIR) are set back too.
+    /// </summary>
+    public class EngineDataFolder : TestDataFolder
+    {
+        public EngineDataFolder()
+        {
+            Set("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+            foreach (string folder in new[] { "PICTURES", "DESKTOP", "MUSIC", "VIDEOS" })
+                Keep("XDG_" + folder + "_DIR");
+        }
+
+        public override void Dispose()
+        {
+            // Init sets the rules file to the one in the class's folder: it follows the data folder again.
+            ProcessingRulesManager.PathToRules = null;
+            base.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Mono reads XDG_CONFIG_HOME and XDG_*_DIR at every GetFolderPath call of the process, so the engine's
+    /// classes run one after another while no other class does.
+    /// </summary>
+    [CollectionDefinition("Tanagra engine", DisableParallelization = true)]
+    public class TanagraEngineCollection
+    {
+    }
+
+    /// <summary>
     /// Gartelix.API over the Tanagra stand-in. Under Mono, Init stops at the Windows account's SID, so the
     /// engine is started here as its own host would (BMUService) and the client attaches with InitRemote.
     /// </summary>
     [Collection("Tanagra engine")]
-    public class GartelixApiTests
+    public class GartelixApiTests : IClassFixture<EngineDataFolder>
     {
         private static string NewDir()
         {

@@ -12,10 +12,21 @@ using Xunit;
 namespace QuateLix.Tests
 {
     /// <summary>
+    /// The rules service's file (WDRULES_FILE, read by its store only, once) in a folder of the class's own.
+    /// </summary>
+    public class RulesFileFolder : TestDataFolder
+    {
+        public RulesFileFolder()
+        {
+            Set("WDRULES_FILE", Path.Combine(Root, "rules.xml"));
+        }
+    }
+
+    /// <summary>
     /// The backup rules go through RulesEngineProxy to the rules service and come back. Each test
     /// works for its own user, so the rules of one never meet those of another.
     /// </summary>
-    public class RulesEngineProxyTests
+    public class RulesEngineProxyTests : IClassFixture<RulesFileFolder>
     {
         private const string Documents = "f3bc90b5-6f14-41d3-abab-35bd837b3b6b";
         private const string Mail = "64922e64-4c9a-45bc-bc84-b889fc50553c";
