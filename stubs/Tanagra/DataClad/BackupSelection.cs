@@ -61,7 +61,7 @@ namespace Tanagra.DataClad
                     }
                 });
                 new FSTally2Command(null, tally, new string[] { include.Path }, include.SubFolders, include.Filters, include.Exceptions,
-                    new string[] { ConfigManager.Local(backups) }, Blacklist.Instance, true).Run();
+                    new string[] { backups }, Blacklist.Instance, true).Run();
             }
             return new List<string>(files);
         }
