@@ -225,11 +225,12 @@ namespace Gartelix.API
 			mCommand.Completed += new EventHandler(mCommand_Completed);
 			mCommand.Cancelled += new EventHandler(mCommand_Cancelled);
 
-			// The previous connection is closed but the handle is not cleared. Unless
-			// TallyFileName is set, IsDBOpen then still reports true for a closed handle.
+			// The previous connection is closed and the handle is cleared, so IsDBOpen reports
+			// false unless TallyFileName opens a new one.
 			if (mManifestHandle != null)
 			{
 				mManifestHandle.CloseDbConnection();
+				mManifestHandle = null;
 			}
 
 			if (mTallyFileName)
@@ -293,11 +294,11 @@ namespace Gartelix.API
 					foreach (string s in tmp)
 					{
 						//If the current path contains s, remove it.
-						if (s.Contains(specialPathVal))
+						if (IsSameOrUnder(s, specialPathVal))
 						{	
 							specialPath.Remove(s);
 						}
-						else if (specialPathVal.Contains(s))
+						else if (IsSameOrUnder(specialPathVal, s))
 						{	
 							//If the specialPath value already exists
 							//in our list, skip this item
@@ -322,6 +323,15 @@ namespace Gartelix.API
 				}
 			}
 			return retVal;
+		}
+
+		private static bool IsSameOrUnder(string child, string parent)
+		{
+			char[] seps = new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+			string c = child.TrimEnd(seps);
+			string p = parent.TrimEnd(seps);
+			return string.Equals(c, p, StringComparison.OrdinalIgnoreCase)
+				|| c.StartsWith(p + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
 		}
 
 		#endregion
