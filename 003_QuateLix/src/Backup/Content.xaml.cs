@@ -437,7 +437,7 @@ namespace QuateLix.Backup
                 string newPartition = app.SelectedDevice != null ? app.SelectedDevice.MountPointWin32 : string.Empty;
                 string oldPartition = this.PART_Destination.SelectedPartition != null ? this.PART_Destination.SelectedPartition.Volume : string.Empty;
 
-                if (!newPartition.Equals(oldPartition))
+                if ((app.SelectedDevice != null) && !newPartition.Equals(oldPartition))
                 {
                     isPartitionChanged = true;
 
