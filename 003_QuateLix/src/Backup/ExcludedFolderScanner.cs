@@ -11,6 +11,7 @@ namespace QuateLix.Backup
         private static object _classLock = typeof(ExcludedFolderScanner);
 
         private bool _scanActive;
+        private readonly object _scanLock = new object();
 
         public Boolean IsScanning
         {
@@ -43,7 +44,7 @@ namespace QuateLix.Backup
 
         public void StartScan()
         {
-            lock (_classLock)
+            lock (_scanLock)
             {
                 if (!_scanActive)
                 {
