@@ -1018,7 +1018,19 @@ namespace QuateLix.Backup
                             // The folder is listed while the lock is held, so the rule checks for
                             // the new File objects run against the same rules as the blacklist
                             // check.
-                            string[] strList = Directory.GetFiles(x.Path);
+                            string[] strList;
+                            try
+                            {
+                                strList = Directory.GetFiles(x.Path);
+                            }
+                            catch (UnauthorizedAccessException)
+                            {
+                                strList = new string[0];
+                            }
+                            catch (IOException)
+                            {
+                                strList = new string[0];
+                            }
                             foreach (string str in strList)
                             {
                                 // Don't show blacklisted files.
