@@ -42,6 +42,7 @@ namespace QuateLix.Controls
             this.pictureBox1.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
             this.pictureBox1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseDown);
             this.pictureBox1.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
+            this.pictureBox1.Click += new System.EventHandler(this.pictureBox1_Click);
             //
             // CloseButton
             //
@@ -84,6 +85,12 @@ namespace QuateLix.Controls
                 pictureBox1.Image = global::QuateLix.Properties.Resources.Close_Pressed;
         }
 
+        private void pictureBox1_Click(object sender, EventArgs e)
+        {
+            if (Enabled)
+                pictureBox1.Image = global::QuateLix.Properties.Resources.Close_Rollover;
+        }
+
         #region IButtonControl Members
 
         public void NotifyDefault(bool value)
@@ -100,6 +107,9 @@ namespace QuateLix.Controls
             // does not click.
             if (CanSelect)
             {
+                Form form = FindForm();
+                if (form != null)
+                    form.DialogResult = _dr;
                 OnClick(EventArgs.Empty);
             }
         }
