@@ -151,7 +151,8 @@ namespace QuateLix.Controls
 
         /// <summary>
         /// With AutoSize on, the text is wrapped to the proposed width. The triangle width is added
-        /// unless it is centred, plus 2 px, and the height is at least the triangle height.
+        /// unless it is centred, plus a further 6 px when it is on the left (matching the 8 px text
+        /// gap in OnPaint), plus 2 px, and the height is at least the triangle height.
         /// </summary>
         public override Size GetPreferredSize(Size proposedSize)
         {
@@ -170,6 +171,10 @@ namespace QuateLix.Controls
                     if ((CheckAlign & anyCenter) == 0)
                     {
                         sz.Width += Math.Max(Resources.disclosure_triangle_right.Width, Resources.disclosure_triangle_down.Width);
+                        if ((CheckAlign & anyRight) == 0)
+                        {
+                            sz.Width += 6;
+                        }
                     }
                     sz.Width += 2;
                     return new Size((int)Math.Ceiling(sz.Width), Math.Max((int)Math.Ceiling(sz.Height), Math.Max(Resources.disclosure_triangle_right.Height, Resources.disclosure_triangle_down.Height)));
