@@ -223,6 +223,8 @@ namespace QuateLix.Controls
             imageAttribute.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
             e.Graphics.DrawImage(offscreen, this.ClientRectangle, 0, 0, offscreen.Width, offscreen.Height, GraphicsUnit.Pixel, imageAttribute);
+            g.Dispose();
+            offscreen.Dispose();
         }
         #region Component Designer generated code
         /// <summary>
