@@ -105,9 +105,13 @@ namespace QuateLix.Controls
 			/// </summary>
 			protected void CreateBiptmaps()
 			{
+				DisposeBitmaps();
 				_normal = null;
 				_pressed = null;
 				_hot = null;
+
+				if (Width <= 0 || Height <= 0)
+					return;
 
 				// A premultiplied 32-bit format keeps the transparent corners, which
 				// Clear(Color.Transparent) leaves in DrawButton.
@@ -118,6 +122,13 @@ namespace QuateLix.Controls
 				DrawNormal(_normal, ClientRectangle);
 				DrawRollover(_hot, ClientRectangle);
 				DrawPressed(_pressed, ClientRectangle);
+			}
+
+			private void DisposeBitmaps()
+			{
+				if (_normal != null) _normal.Dispose();
+				if (_pressed != null) _pressed.Dispose();
+				if (_hot != null) _hot.Dispose();
 			}
 
 
@@ -234,6 +245,8 @@ namespace QuateLix.Controls
 					Rectangle lowerRect = new Rectangle(rect.X, rect.Y + halfHeight,
 							  rect.Width, heights);
 					// Create upper and lower brushes
+					if (halfHeight > 0 && rect.Width > 0)
+					{
 					LinearGradientBrush upper =
 					  new LinearGradientBrush(upperRect, 
 							colors.MiddleUpper1, colors.MiddleUpper2,
@@ -248,6 +261,7 @@ namespace QuateLix.Controls
 					lowerRegion.Intersect(lowerRect);
 					graphics.FillRegion(upper, upperRegion);
 					graphics.FillRegion(lower, lowerRegion);
+					}
 					// The top layer is drawn 1 pixel inside this one, so this layer's edge stays
 					// visible as a thin border.
 					rect.Inflate(-1, -1);
@@ -270,6 +284,8 @@ namespace QuateLix.Controls
 					Rectangle lowerRect = new Rectangle(rect.X, rect.Y + halfHeight,
 							  rect.Width, heights);
 					// Create upper and lower brushes
+					if (halfHeight > 0 && rect.Width > 0)
+					{
 					LinearGradientBrush upper =
 					  new LinearGradientBrush(upperRect,
 							colors.TopUpper1, colors.TopUpper2,
@@ -284,6 +300,7 @@ namespace QuateLix.Controls
 					lowerRegion.Intersect(lowerRect);
 					graphics.FillRegion(upper, upperRegion);
 					graphics.FillRegion(lower, lowerRegion);
+					}
 					// The text step uses whatever rect is left after this 2-pixel inset.
 					rect.Inflate(-2, -2);
 				}
@@ -396,6 +413,8 @@ namespace QuateLix.Controls
 				{
 					CreateBiptmaps();
 				}
+				if (_normal == null || _pressed == null || _hot == null)
+					return;
 
 				ColorMatrix m = new ColorMatrix();
 				if (!Enabled)
@@ -513,6 +532,7 @@ namespace QuateLix.Controls
 				{
 					components.Dispose();
 				}
+				DisposeBitmaps();
 			}
 			base.Dispose( disposing );
 		}
