@@ -254,8 +254,10 @@ namespace QuateLix.Controls
 			User32.PAINTSTRUCT ps = new User32.PAINTSTRUCT();
 			IntPtr hdc = User32.BeginPaint(Handle, ref ps);
 
-			Graphics graphics = Graphics.FromHdc(hdc);
-			DoPaint(graphics);
+			using (Graphics graphics = Graphics.FromHdc(hdc))
+			{
+				DoPaint(graphics);
+			}
 
 			User32.EndPaint(Handle, ref ps);
 		}
@@ -305,6 +307,7 @@ namespace QuateLix.Controls
 					maxWidth = (int)Math.Max(maxWidth, Math.Ceiling(ItemSize.Width + 10.0F));
 				} 
 			}
+			graphics.Dispose();
 
 			// The width must be set before base.OnDropDown so that the list opens at the new size.
 			this.DropDownWidth = maxWidth;
@@ -453,8 +456,10 @@ namespace QuateLix.Controls
 			else
 			{
 				// Its the edit box that needs updating
-				Graphics graphics = Graphics.FromHwnd(Handle);
-				DoPaint(graphics);
+				using (Graphics graphics = Graphics.FromHwnd(Handle))
+				{
+					DoPaint(graphics);
+				}
 			}
 		}
 		/// <summary>
