@@ -122,8 +122,8 @@ namespace QuateLix.Controls {
         private Brush GradientBrush {
             get {
                 if (gradientBrush == null) {
-                    // The brush is built once, from the ClientRectangle at first use, and the same
-                    // instance is returned on every later call.
+                    // The brush is built from the ClientRectangle at first use after a size change,
+                    // and the same instance is returned until the next size change.
                     gradientBrush = new LinearGradientBrush(ClientRectangle, _gradientStartColor, _gradientEndColor, LinearGradientMode.Vertical);
                 }
                 return gradientBrush;
@@ -144,6 +144,10 @@ namespace QuateLix.Controls {
             base.OnSizeChanged(e);
             // The bitmap is rebuilt on every size change so it always matches the current Width
             // and Height.
+            if (gradientBrush != null) {
+                gradientBrush.Dispose();
+                gradientBrush = null;
+            }
             CreateBackgroundImage();
         }
 
@@ -225,6 +229,9 @@ namespace QuateLix.Controls {
             // before.
             if (Width > 0 && Height > 0) {
                 // A fresh bitmap is created on every call, in premultiplied 32-bit ARGB.
+                if (_bitmap != null) {
+                    _bitmap.Dispose();
+                }
                 _bitmap = new Bitmap(Width, Height, PixelFormat.Format32bppPArgb);
                 CreateBackgroundImage(_bitmap);
             }
