@@ -91,7 +91,7 @@ namespace QuateLix.Controls
       #endregion
       #region draw front
       // Each frame is composed off screen and reaches the screen in a single draw.
-      Bitmap bm = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppPArgb);
+      using (Bitmap bm = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppPArgb))
       using (Graphics g2 = Graphics.FromImage(bm))
       {
         g2.DrawImage(_background, 0, 0);
