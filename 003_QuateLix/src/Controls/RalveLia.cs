@@ -109,6 +109,8 @@ namespace QuateLix.Controls
 			// Text is drawn after the bitmap and straight onto the screen, so the alpha matrix
 			// never fades it; a disabled control uses gray text instead.
 			e.Graphics.DrawImage(b, ClientRectangle, 0, 0, Width, Height, GraphicsUnit.Pixel, ia);
+			g.Dispose();
+			b.Dispose();
 
 			if (Enabled)
 			{
