@@ -238,6 +238,10 @@ namespace QuateLix.Controls
             {
                 e.Graphics.DrawString(this.Text, Font, Brushes.Gray, bounds, format);
             }
+            attr.Dispose();
+            format.Dispose();
+            g.Dispose();
+            image.Dispose();
         }
 
         /// <summary>
