@@ -46,10 +46,10 @@ namespace QuateLix
             Window owner = Window.GetWindow(placementTarget);
 
             // Sync location
-            owner.LocationChanged += (a, b) => OnSizeLocationChanged();
+            owner.LocationChanged += (a, b) => { if (Owner != null && PresentationSource.FromVisual(this) != null) OnSizeLocationChanged(); };
 
             // Sync size
-            placementTarget.SizeChanged += (a, b) => OnSizeLocationChanged();
+            placementTarget.SizeChanged += (a, b) => { if (Owner != null && PresentationSource.FromVisual(this) != null) OnSizeLocationChanged(); };
 
             // WPF throws if Owner is set to a window that has never been shown, so ownership and
             // Show wait for visibility.
@@ -69,6 +69,7 @@ namespace QuateLix
                     {
                         Owner = owner;
                         Show();
+                        InvokeSizeLocationChanged();
                     }
                 };
             }
