@@ -421,7 +421,7 @@ namespace QuateLix
                         break;
                     case "Source":
                         // Settings TabItem initial enabled state should be set when home page loaded 
-                        PART_Settings.IsEnabled = true;
+                        PART_Settings.IsEnabled = !IsDriveSettingsOnly || (null != PART_HomeContent.Information.SelectedDrive && !PART_HomeContent.Information.SelectedDrive.IsNAS && PART_HomeContent.Information.SelectedDrive.SupportsDriveSettings);
                         if (!IsDriveSettingsOnly && null != PART_Settings)
                             PART_SettingsContent.SelectedDrive = PART_HomeContent.Information.SelectedDrive;                        
                         break;
