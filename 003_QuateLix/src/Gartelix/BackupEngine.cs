@@ -1756,10 +1756,10 @@ namespace QuateLix.Gartelix
                         }
                         else
                         {
-                            // Resume is repeated, pumping UI messages, until the sink reports it
-                            // is no longer paused, since one call may not take effect at once. If
-                            // the sink never un-pauses, this loop does not end.
-                            while (msc.IsPaused())
+                            // Resume is called, pumping UI messages, if the sink reports it is paused,
+                            // and once more below, since one call may not take effect at once. A
+                            // sink that stays paused does not block this call.
+                            if (msc.IsPaused())
                             {
                                 msc.Resume();
                                 Application.DoEvents();
@@ -1847,7 +1847,7 @@ namespace QuateLix.Gartelix
         }
 
         /// <summary>
-        /// This is the batch form of SetPaused: it resumes without the IsPaused wait loop and
+        /// This is the batch form of SetPaused: it resumes without the IsPaused check and
         /// without BackupNow, and saves once at the end if any plan with a sink changed.
         /// </summary>
         public void SetPaused(string[] plans, bool value)
