@@ -249,9 +249,17 @@ namespace QuateLix.Gartelix {
             bool notify_running = false;
             // Waits at most 100 ms for a tick already running; if it is still busy, this tick is
             // dropped without re-arming the timer.
-            if ((this._backupViewProgress != null) && this._EventTick.WaitOne (100, true)) {
-
-                this._EventTick.Reset ();
+            bool tickAcquired = false;
+            if (this._backupViewProgress != null) {
+                lock (this._EventTick) {
+                    tickAcquired = this._EventTick.WaitOne (100, true);
+                    if (tickAcquired) {
+                        this._EventTick.Reset ();
+                    }
+                }
+            }
+            if (tickAcquired) {
+                try {
 
                 TotalEventArgs totalEventAll = null;
                 // Sorted set of category ids whose totals changed this tick. BinarySearch with
@@ -598,9 +606,10 @@ namespace QuateLix.Gartelix {
                 }else if (this.UpdateViews) {
                     this._stateTimer.Change (1000, -1);
                 }
-                // Releases the gate for the next tick. An exception above would leave it cleared,
-                // and later ticks would then only wait and return.
-                this._EventTick.Set ();
+                } finally {
+                    // Releases the gate for the next tick, even when the work above throws.
+                    this._EventTick.Set ();
+                }
             }
         }
 
