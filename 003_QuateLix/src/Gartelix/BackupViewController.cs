@@ -277,10 +277,14 @@ namespace QuateLix.Gartelix {
                         this._tick_mapSinkToNotify = new Dictionary<Guid, List<GartelixViewControllerEvents>> (this._mapSinkToNotify);
                         this._tick_mapCategoryToSink = new Dictionary<string, IMessageSinkController> (this._mapCategoryToSink);
 
-                        int notifyListCount = this._notifyList.Count;
+                        List<GartelixViewControllerEvents> notifies;
+                        lock (this.SyncNotify) {
+                            notifies = new List<GartelixViewControllerEvents> (this._notifyList);
+                        }
+                        int notifyListCount = notifies.Count;
                         if (notifyListCount > 0) {
                             for (int i = 0; i < notifyListCount; ++i) {
-                                GartelixViewControllerEvents notify = this._notifyList[i];
+                                GartelixViewControllerEvents notify = notifies[i];
                                 string [] categories = notify.Categories;
                                 foreach (string category in categories) {
                                     // Categories without a sink are tracked only through the

@@ -217,15 +217,19 @@ namespace QuateLix.Gartelix {
         }
 
         /// <summary>
-        /// Refreshes a single category across all views without taking SyncNotify, so it can
-        /// overlap with AddNotify and RemoveNotify.
+        /// Refreshes a single category across all views, using a copy of the list taken under
+        /// SyncNotify, so it can overlap with AddNotify and RemoveNotify.
         /// </summary>
         protected virtual void UpdateCategoryView (
             string category
         ) {
-            int nNotifies = _notifyList.Count;
+            List<GartelixViewControllerEvents> notifies;
+            lock (this.SyncNotify) {
+                notifies = new List<GartelixViewControllerEvents> (_notifyList);
+            }
+            int nNotifies = notifies.Count;
             for (int nNotify = 0; nNotify < nNotifies; ++nNotify) {
-                this.DoNotify (_notifyList[nNotify], category);
+                this.DoNotify (notifies[nNotify], category);
             }
         }
 
