@@ -163,7 +163,10 @@ namespace QuateLix.Gartelix
             get
             {
                 // Returns a copy; later changes to the list do not show in it.
-                return _watchGUID.ToArray();
+                lock (SyncRoot)
+                {
+                    return _watchGUID.ToArray();
+                }
             }
         }
 
@@ -172,7 +175,11 @@ namespace QuateLix.Gartelix
             get
             {
                 List<string> planList = new List<string>();
-                planList.AddRange(_mapPlan2Cateory.Keys);
+                // Synchronize access
+                lock (SyncRoot)
+                {
+                    planList.AddRange(_mapPlan2Cateory.Keys);
+                }
 
                 return planList.ToArray();
             }
