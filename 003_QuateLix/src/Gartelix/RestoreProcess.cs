@@ -246,8 +246,7 @@ namespace QuateLix.Gartelix
                 }
 
                 // Waits on the command's Done or Cancelled callback. If Restore returns without
-                // creating a command, nothing ever clears _job and only Stop or Cancel ends this
-                // loop.
+                // creating a command, it clears _job itself so this loop moves on.
                 while (_job != null)
                 {
                     // Cancelling also clears the queue and sets Stop, so the inner and outer loops
@@ -760,11 +759,10 @@ namespace QuateLix.Gartelix
                         // Normalize the local path.
                         RestoreItem newItem = new RestoreItem(item.Provider, item.Path, item.Instance);
                         string localPath = null;
-                        // With no restore path, every item gets the same fixed local path, so
-                        // every item after the first goes through the renaming branch.
+                        // With no restore path, every item keeps its own source path.
                         if (String.IsNullOrEmpty(_restorePath))
                         {
-                            localPath = @"C:\Documents and Settings\someuser\My Documents\Retrieved Contents\bob.bmp";
+                            localPath = newItem.Path;
                         }
                         else
                         {
@@ -831,6 +829,7 @@ namespace QuateLix.Gartelix
 
                     if (!Provider.ReadyToProcess(true))
                     {
+                        process._job = null;
                         return;
                     }
 
