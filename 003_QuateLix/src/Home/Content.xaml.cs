@@ -1290,7 +1290,7 @@ namespace QuateLix.Home
                 bool unlocked = TryUnlockDrive(drive, stack);
                 stack.IsUnpartitioned       = (0 == drive.Partitions.Count);
                 stack.RadioButton.IsChecked = unlocked &&
-                                              stack.IsUnpartitioned;
+                                              !stack.IsUnpartitioned;
                 Information.SelectedDrive   = stack.IsLocked ? null : drive;
             }
         }
