@@ -118,7 +118,7 @@ namespace QuateLix
 
         private void OnSkipBackupClick(object sender, RoutedEventArgs e)
         {
-            if (SelectedDrive.SupportsDriveSettings)
+            if (SelectedDrive != null && SelectedDrive.SupportsDriveSettings)
             {
                 // Pins the minimum height to the current height so the settings view cannot make
                 // the window shorter than the backup view.
@@ -138,7 +138,7 @@ namespace QuateLix
 
         private void OnContinueToSettingsClick(object sender, RoutedEventArgs e)
         {
-            if (SelectedDrive.SupportsDriveSettings)
+            if (SelectedDrive != null && SelectedDrive.SupportsDriveSettings)
             {
                 MinHeight = ActualHeight;
                 ShowDeviceSettings();
