@@ -240,6 +240,10 @@ namespace QuateLix.Panels
                 // Registration and diagnostics are read from persisted settings keyed by the
                 // drive's serial number, so a drive counts only if its serial is in the stored
                 // collection.
+                if (_selectedDrive == null)
+                {
+                    return;
+                }
                 lblSecurityValue.Text = _selectedDrive.IsSecuritySet ?
                     LocaleMgr.LookupStringResource("SETTINGS_LABEL_SECURITYSET") :
                     LocaleMgr.LookupStringResource("SETTINGS_LABEL_NOSECURITYSET");
@@ -282,9 +286,12 @@ namespace QuateLix.Panels
                         sTime = LocaleMgr.LookupStringResource("GENERIC_NUMBER_90");
                     }
 
-                    // A successful reply of zero or above 54000 leaves the minute text empty, but
-                    // the "after N minutes" format is still used.
-                    s = LocaleMgr.LookupStringResource("SETTINGS_MENUITEM_AFTERNMINUTES", sTime);
+                    // A successful reply of zero or above 54000 leaves the minute text empty, and
+                    // the "never" text is kept.
+                    if (sTime.Length > 0)
+                    {
+                        s = LocaleMgr.LookupStringResource("SETTINGS_MENUITEM_AFTERNMINUTES", sTime);
+                    }
                 }
 
                 lblTimerValue.Text = s;
