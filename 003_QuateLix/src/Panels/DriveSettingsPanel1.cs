@@ -452,7 +452,7 @@ namespace QuateLix.Panels
             Form parent = WindowUtilities.GetParentForm(this);
             string strURL = "SETTINGS_INFO_URL_FP_SETS3A";
             string strTopic = "SETTINGS_INFO_TOPIC_FP_SETS3A"; ;
-            switch (_selectedDrive.DriveType)
+            switch (_selectedDrive != null ? _selectedDrive.DriveType : ValraVexTypes.Unknown)
             {
                 case ValraVexTypes.MyBookStudio:
                 case ValraVexTypes.MyPassportStudio:
@@ -685,7 +685,7 @@ namespace QuateLix.Panels
         private void OnCheckChanged(object sender, EventArgs e)
         {
             TertiaryNavigationButton btnSelected = sender as TertiaryNavigationButton;
-            if (btnSelected != null)
+            if (btnSelected != null && btnSelected.Checked)
             {
                 // Buttons without a panel in Tag (or with no drive selected) cannot show anything,
                 // so the previous selection is re-checked to keep the radio group consistent with
