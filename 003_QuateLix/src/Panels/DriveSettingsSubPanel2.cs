@@ -530,8 +530,7 @@ namespace QuateLix.Panels
                 txtPassword2.Text = String.Empty;
                 txtPasswordHint.Text = String.Empty;
                 // Unchecking here fires OnCheckIUnderstand, which disables Save. The assignment a
-                // few lines below then enables Save whenever the VCD is on, before the box is
-                // ticked.
+                // few lines below keeps Save disabled until the box is ticked.
                 chkIUnderstand.Checked = false;
 
                 lblVCSBlurb.Visible = _vcdDisabled;
@@ -546,7 +545,7 @@ namespace QuateLix.Panels
                 lblWarning.Enabled = !_vcdDisabled;
                 lblWarningBlurb.Enabled = !_vcdDisabled;
                 chkIUnderstand.Enabled = !_vcdDisabled;
-                btnSave.Enabled = !_vcdDisabled;
+                btnSave.Enabled = !_vcdDisabled && chkIUnderstand.Checked;
                                 
                 // The wizard flow and the advanced-settings flow show different status prompts.
                 string msg = IsWizardMode ? LocaleMgr.LookupStringResource("SETTINGS_LABEL_SECUREYOURDRIVE") :
