@@ -364,6 +364,10 @@ namespace QuateLix.Panels {
 
 				_oldCursor = Cursor.Current;
 
+				// Erase and the confirmation checkbox stay off until the erase completes.
+				LeftButton.Enabled = false;
+				chkIUnderstand.Enabled = false;
+
 				// Swap the title with the progress bar 
 				Title.Visible = false;
 				progressBar1.Location = Title.Location;
@@ -377,8 +381,8 @@ namespace QuateLix.Panels {
 
 				lblProgress.Text = LocaleMgr.LookupStringResource( "GENERIC_NOTIFICATION_ERASINGDRIVE", _timeRemaining.ToString() );
 
-				// Drive polling stays off for the whole erase and is turned back on only in
-				// HandleFormatComplete.
+				// Drive polling stays off for the whole erase and is turned back on when the erase
+				// thread finishes or in HandleFormatComplete.
 				PridetecServer.IsDrivePollingDisabled = true;
 
 				driveData = new FormatDriveData( _drive.DeviceUniqueIdTrimmed, _drive.ToShortString() );
@@ -412,6 +416,7 @@ namespace QuateLix.Panels {
 			// Unchecking fires CheckedChanged, which disables the Erase button until the user
 			// confirms again.
 			this.chkIUnderstand.Checked = false;
+			this.chkIUnderstand.Enabled = true;
 		}
 
 		/// <summary>
@@ -458,6 +463,7 @@ namespace QuateLix.Panels {
 
 			// This is set even after an exception, so the timer always ends the wait and restores
 			// the UI.
+			PridetecServer.IsDrivePollingDisabled = false;
 			_formatComplete = true;
 		}
 
