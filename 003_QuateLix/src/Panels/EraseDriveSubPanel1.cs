@@ -79,7 +79,7 @@ namespace QuateLix.Panels
   {
    try
    {
-    if (_selectedDrive != null)
+    if (_selectedDrive != null && _formatComplete)
     {
      // Search up parent list to main form
      Control parent = this.Parent;
