@@ -533,7 +533,7 @@ namespace QuateLix.Panels
 					{
 						for (int i = 0; i < device.NumberOfVolumes; i++)
 						{
-							if (device[i].DeviceUniqueId.Equals(uniqueId))
+							if (device[i].DeviceUniqueIdTrimmed.Equals(uniqueId))
 							{
 								// Setting Checked raises OnWdDeviceChanged, which performs the
 								// unlock and the selection.
@@ -981,7 +981,7 @@ namespace QuateLix.Panels
 								eraseDriveDlg.Owner = result;
 								if (eraseDriveDlg.ShowDialog(result) == DialogResult.OK)
 								{
-									CreateEcosystem();
+									UpdateEcosystem();
 									return;
 								}
 							}
@@ -1170,7 +1170,7 @@ namespace QuateLix.Panels
 					// from tally events while hidden.
 					BackupEngine.TallyTotalsController.UpdateViews = Visible;
 
-					foreach (KeyValuePair<string, DriveGauge> pair in _apolloDrives)
+					foreach (KeyValuePair<string, DriveGauge> pair in new List<KeyValuePair<string, DriveGauge>>(_apolloDrives))
 					{
 						if (pair.Value.Gauge.Controller != null)
 						{
