@@ -122,9 +122,8 @@ namespace QuateLix.Panels
 
                     case RestoreCommand.MessageTypes.Error:
                     default:
-                        // Error and unknown types update the label directly on the calling thread;
-                        // any exception here, such as a cross-thread access, is caught and logged.
-                        this.UpdateMessage(args.Message);
+                        // Error and unknown types are marshalled to the UI thread like progress text.
+                        base.BeginInvoke(this.delegateUpdateMessage, parameters);
                         break;
                 }
             }
