@@ -93,8 +93,7 @@ namespace QuateLix.Panels
             cbxTurnOffTime.DataSource = sleeperTimeInfoCollection;
             cbxTurnOffTime.DisplayMember = "Description";
 
-            resp = _selectedDrive.GetStandbyTimer();
-            if (resp.Status == 0) {
+            if ((_selectedDrive != null) && ((resp = _selectedDrive.GetStandbyTimer()).Status == 0)) {
                 // A drive time is rounded up to the next listed value. For example, 7000 falls in
                 // the 6001 to 9000 range and selects minutes15.
                 if ((resp.StanbyTime > 0) && (resp.StanbyTime <= minutes10)) {
