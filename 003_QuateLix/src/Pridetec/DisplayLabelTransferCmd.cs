@@ -124,9 +124,9 @@ namespace QuateLix.Pridetec
     if (value == null || value.Length == 0)
      throw new ArgumentNullException();
 
-    // The setter resizes the array to _segmentMapLength. A value longer than that throws. An array
-    // shorter than 64 makes ToBytes throw, because it always writes 64 bytes.
-    _segmentMap = new byte[_segmentMapLength];
+    // The setter copies the value into a 64-byte array, the size ToBytes always writes. A value
+    // longer than 64 throws.
+    _segmentMap = new byte[SegmentMapSize];
     value.CopyTo(_segmentMap, 0);
    }
   }
