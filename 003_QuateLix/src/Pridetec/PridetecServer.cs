@@ -131,8 +131,8 @@ namespace QuateLix.Pridetec {
          PridetecServer.IsDrivePollingDisabled = true;
          if(this._pipeClient != null) {
             this._pipeClient.Close();
+            this._pipeClient.Dispose();
          }
-         this._pipeClient.Dispose();
          this._pipeClient = null;
          this._pollTimer.Stop();
          this._pollTimer.Elapsed -= new ElapsedEventHandler(this.HandlePollTimedExpired);
@@ -236,6 +236,20 @@ namespace QuateLix.Pridetec {
          return drives;
       }
       /// <summary>
+      /// Sends one request and reads its fixed-size reply. A pipe failure re-enables polling before
+      /// rethrowing.
+      /// </summary>
+      private static Byte[] Exchange(Byte[] request, Int32 replySize) {
+         try {
+            Instance._pipeClient.WriteBytes(request);
+            return Instance._pipeClient.ReadBytes(replySize);
+         }
+         catch {
+            IsDrivePollingDisabled = false;
+            throw;
+         }
+      }
+      /// <summary>
       /// Runs on a thread-pool thread. The lock serialises refreshes with event subscription
       /// changes, and the disabled flag lets foreground commands keep their write/read pairs from
       /// interleaving with poll traffic.
@@ -311,9 +325,8 @@ namespace QuateLix.Pridetec {
       private static HandyStoreBlock GetHandyStoreData(string deviceUniqueId, int blockNumber) {
          HandyStoreTransferCmd cmd = new HandyStoreTransferCmd(deviceUniqueId, blockNumber, true);
          PridetecServer.IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          HandyStoreTransferResp resp;
-         Byte[] data = PridetecServer.Instance._pipeClient.ReadBytes(620);
+         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), 620);
          resp = new HandyStoreTransferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp.HandyStoreData;
@@ -329,9 +342,8 @@ namespace QuateLix.Pridetec {
 
          cmd.HandyStoreData = data;
          cmd.IsRead = false;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
 
-         Byte[] temp = PridetecServer.Instance._pipeClient.ReadBytes(620);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 620);
          HandyStoreTransferResp resp = new HandyStoreTransferResp(temp);
          PridetecServer.IsDrivePollingDisabled = false;
       }
@@ -364,10 +376,9 @@ namespace QuateLix.Pridetec {
       /// </summary>
       public static OperationsPageXferResp GetInvertLabelStatus(String deviceUniqueId) {
          OperationsPageXferCmd cmd = new OperationsPageXferCmd(deviceUniqueId, true, false);
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          OperationsPageXferResp resp;
          Byte[] data;
-         data = PridetecServer.Instance._pipeClient.ReadBytes(119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
          resp = new OperationsPageXferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -375,10 +386,9 @@ namespace QuateLix.Pridetec {
       public static OperationsPageXferResp InvertDriveLabel(String deviceUniqueId, Boolean invertLabel) {
          OperationsPageXferCmd cmd = new OperationsPageXferCmd(deviceUniqueId, false, invertLabel);
          PridetecServer.IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          OperationsPageXferResp resp;
          Byte[] data;
-         data = PridetecServer.Instance._pipeClient.ReadBytes(119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
          resp = new OperationsPageXferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -387,9 +397,8 @@ namespace QuateLix.Pridetec {
       public static DisplayLabelTransferResp DriveLabelGet(String deviceUniqueId) {
          DisplayLabelTransferCmd cmd = new DisplayLabelTransferCmd(deviceUniqueId, 168, true);
          IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          DisplayLabelTransferResp resp;
-         Byte[] temp = PridetecServer.Instance._pipeClient.ReadBytes(177);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 177);
          resp = new DisplayLabelTransferResp(temp);
          IsDrivePollingDisabled = false;
          return resp;
@@ -398,9 +407,8 @@ namespace QuateLix.Pridetec {
       public static DisplayLabelTransferResp DriveLabelSet(String deviceUniqueId, String driveLabel) {
          DisplayLabelTransferCmd cmd = new DisplayLabelTransferCmd(deviceUniqueId, driveLabel, 168, false);
          IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          DisplayLabelTransferResp resp;
-         Byte[] temp = PridetecServer.Instance._pipeClient.ReadBytes(177);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 177);
          resp = new DisplayLabelTransferResp(temp);
          IsDrivePollingDisabled = false;
          return resp;
@@ -409,10 +417,9 @@ namespace QuateLix.Pridetec {
       public static EncryptionGetStatusResp GetEncryptionStatus(String deviceUniqueId) {
          EncryptionGetStatusCmd cmd = new EncryptionGetStatusCmd(deviceUniqueId);
          IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          EncryptionGetStatusResp resp;
          Byte[] data;
-         data = PridetecServer.Instance._pipeClient.ReadBytes(186);
+         data = PridetecServer.Exchange(cmd.ToBytes(), 186);
          resp = new EncryptionGetStatusResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -462,8 +469,7 @@ namespace QuateLix.Pridetec {
          cmd.PasswordLength = status.PasswordLength;
          PridetecServer.IsDrivePollingDisabled = true;
          System.Threading.Thread.Sleep(250);
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         Byte[] temp = PridetecServer.Instance._pipeClient.ReadBytes(236);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 236);
          resp = new EncryptionPasswordResp(temp);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -475,10 +481,9 @@ namespace QuateLix.Pridetec {
       /// </summary>
       public static EncryptionResetResp ResetDeviceEncryptionKey(String deviceUniqueId) {
          EncryptionResetCmd cmd = new EncryptionResetCmd(deviceUniqueId);
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
          EncryptionResetResp resp;
          Byte[] data;
-         data = PridetecServer.Instance._pipeClient.ReadBytes(174);
+         data = PridetecServer.Exchange(cmd.ToBytes(), 174);
          resp = new EncryptionResetResp(data);
          return resp;
       }
@@ -494,10 +499,8 @@ namespace QuateLix.Pridetec {
          IsDrivePollingDisabled = true;
 
          DeviceConfigurationPageXferCmd cmd = new DeviceConfigurationPageXferCmd(deviceUniqueId, 1, true);
-         // Write the data
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         // Read the data
-         data = PridetecServer.Instance._pipeClient.ReadBytes(119);
+         // Write the data and read the reply
+         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -513,10 +516,8 @@ namespace QuateLix.Pridetec {
          Byte[] data;
          IsDrivePollingDisabled = true;
          DeviceConfigurationPageXferCmd cmd = new DeviceConfigurationPageXferCmd(deviceUniqueId, 0, true);
-         // Write the data
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         // Read the data
-         data = PridetecServer.Instance._pipeClient.ReadBytes(119);
+         // Write the data and read the reply
+         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -531,10 +532,8 @@ namespace QuateLix.Pridetec {
          Byte[] data;
          IsDrivePollingDisabled = true;
          cmd.IsRead = false;
-         // Write the data
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         // Read the data
-         data = PridetecServer.Instance._pipeClient.ReadBytes(119);
+         // Write the data and read the reply
+         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -554,13 +553,14 @@ namespace QuateLix.Pridetec {
             entity.Code = DiagnosticOperationToSelfTestCode(operation);
             if(operation != DiagnosticOperations.PassFailTest) {
                entity.DeviceUniqueId = deviceUniqueId;
-               Instance._diagnosticsOps.Add(entity);
+               lock(Instance._diagnosticsOps) {
+                  Instance._diagnosticsOps.Add(entity);
+               }
             }
 
             SelfTestCmd cmd = new SelfTestCmd(deviceUniqueId, entity.Code);
-            Instance._pipeClient.WriteBytes(cmd.ToBytes());
             SelfTestResp resp;
-            Byte[] data = Instance._pipeClient.ReadBytes(107);
+            Byte[] data = Exchange(cmd.ToBytes(), 107);
             resp = new SelfTestResp(data);
             status = resp.Status;
             if(status == 0) {
@@ -576,20 +576,24 @@ namespace QuateLix.Pridetec {
       public static UInt32 CancelDiagnostic(String deviceUniqueId) {
          IsDrivePollingDisabled = true;
          SelfTestCmd cmd = new SelfTestCmd(deviceUniqueId, SelfTestCodes.Abort);
-         Instance._pipeClient.WriteBytes(cmd.ToBytes());
          SelfTestResp resp;
-         Byte[] data = Instance._pipeClient.ReadBytes(107);
+         Byte[] data = Exchange(cmd.ToBytes(), 107);
          resp = new SelfTestResp(data);
          UInt32 status = resp.Status;
          if(status == 0) {
-            // Assumes the drive was tracked; cancelling a test not in _diagnosticsOps, such as a
-            // pass/fail test, makes diagnosticEntity null here.
-            DriveDiagnosticEntity diagnosticEntity = Instance._diagnosticsOps.Find(deviceUniqueId);
-            Instance._diagnosticsOps.Remove(deviceUniqueId);
+            // Cancelling a test not in _diagnosticsOps, such as a pass/fail test, makes
+            // diagnosticEntity null here and raises no status event.
+            DriveDiagnosticEntity diagnosticEntity;
+            lock(Instance._diagnosticsOps) {
+               diagnosticEntity = Instance._diagnosticsOps.Find(deviceUniqueId);
+               Instance._diagnosticsOps.Remove(deviceUniqueId);
+            }
 
-            DiagnosticStatusEventArgs args = new DiagnosticStatusEventArgs(deviceUniqueId,
-               SelfTestCodeToDiagnosticOperation(diagnosticEntity.Code), "cancelled", 100);
-            Instance.OnDiagnosticStatusEvent(args);
+            if(diagnosticEntity != null) {
+               DiagnosticStatusEventArgs args = new DiagnosticStatusEventArgs(deviceUniqueId,
+                  SelfTestCodeToDiagnosticOperation(diagnosticEntity.Code), "cancelled", 100);
+               Instance.OnDiagnosticStatusEvent(args);
+            }
          }
          IsDrivePollingDisabled = false;
          return status;
@@ -598,10 +602,9 @@ namespace QuateLix.Pridetec {
       public static SelfTestResultsResp GetDiagnosticResults(String deviceUniqueId) {
          SelfTestResultsCmd cmd = new SelfTestResultsCmd(deviceUniqueId);
          IsDrivePollingDisabled = true;
-         Instance._pipeClient.WriteBytes(cmd.ToBytes());
 
          SelfTestResultsResp resp;
-         Byte[] data = Instance._pipeClient.ReadBytes(510);
+         Byte[] data = Exchange(cmd.ToBytes(), 510);
          resp = new SelfTestResultsResp(data);
          
          IsDrivePollingDisabled = false;
@@ -619,8 +622,7 @@ namespace QuateLix.Pridetec {
          foreach(ValraVex d in Instance._valraVexs) {
             if(d.DeviceUniqueId.Equals(deviceUniqueId)) {
                SelfTestSmartDataCmd cmd = new SelfTestSmartDataCmd(deviceUniqueId, d.DiagnosticId);
-               Instance._pipeClient.WriteBytes(cmd.ToBytes());
-               Byte[] data = Instance._pipeClient.ReadBytes(619);
+               Byte[] data = Exchange(cmd.ToBytes(), 619);
                resp = new SelfTestSmartDataResp(data);
                break;
             }
@@ -631,8 +633,7 @@ namespace QuateLix.Pridetec {
       public static ChangeStandbyTimerResp SetStandByTime(String deviceUniqueId, UInt32 standbyTime) {
          ChangeStandbyTimerCmd cmd = new ChangeStandbyTimerCmd(deviceUniqueId, standbyTime);
          PridetecServer.IsDrivePollingDisabled = true;
-         PridetecServer.Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         Byte[] data = PridetecServer.Instance._pipeClient.ReadBytes(111);
+         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), 111);
          ChangeStandbyTimerResp resp = new ChangeStandbyTimerResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -643,8 +644,7 @@ namespace QuateLix.Pridetec {
          ChangeStandbyTimerCmd cmd = new ChangeStandbyTimerCmd(deviceUniqueId, 0xFFFFFFFF);
          IsDrivePollingDisabled = true;
          cmd.IsRead = true;
-         Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         Byte[] data = Instance._pipeClient.ReadBytes(111);
+         Byte[] data = Exchange(cmd.ToBytes(), 111);
          ChangeStandbyTimerResp resp = new ChangeStandbyTimerResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -655,8 +655,7 @@ namespace QuateLix.Pridetec {
          SelfTestResultsResp resp;
          DiagnosticOperations diagInProcess = DiagnosticOperations.None;
          IsDrivePollingDisabled = true;
-         Instance._pipeClient.WriteBytes(cmd.ToBytes());
-         Byte[] data = Instance._pipeClient.ReadBytes(510);
+         Byte[] data = Exchange(cmd.ToBytes(), 510);
          resp = new SelfTestResultsResp(data);
          if(resp.IsTestInProgress) {
             diagInProcess = resp.SelfTestCommand;
@@ -715,18 +714,28 @@ namespace QuateLix.Pridetec {
       /// <summary>
       /// Each tracked test gets one SMART query per tick. A self-test status from 1 to 14 below 100
       /// percent is reported as a failure but stays tracked, so it is reported again on every tick.
-      /// Entries that reach 100 percent are removed after the loop, because removing while
-      /// enumerating would invalidate the enumerator.
+      /// Entries that reach 100 percent, or whose drive is no longer present, are removed after the
+      /// loop, because removing while enumerating would invalidate the enumerator.
       /// </summary>
       private void DiagnosticPollExpired(Object source, ElapsedEventArgs e) {
          List<DriveDiagnosticEntity> completedOps = new List<DriveDiagnosticEntity>();
          SelfTestSmartDataResp resp;
          DiagnosticStatusEventArgs args;
          String message;
+         List<DriveDiagnosticEntity> trackedOps = new List<DriveDiagnosticEntity>();
+         lock(this._diagnosticsOps) {
+            foreach(DriveDiagnosticEntity ent in this._diagnosticsOps) {
+               trackedOps.Add(ent);
+            }
+         }
 
-         foreach(DriveDiagnosticEntity ent in this._diagnosticsOps) {
+         foreach(DriveDiagnosticEntity ent in trackedOps) {
             message = String.Empty;
             resp = PridetecServer.GetDiagnosticsSmartData(ent.DeviceUniqueId);
+            if(resp == null) {
+               completedOps.Add(ent);
+               continue;
+            }
             if(resp.PercentComplete < 100) {
                if(resp.SelfTestStatus > 0 && resp.SelfTestStatus < 15) {
                   message = String.Format("Failed with code: {0}", resp.SelfTestStatus);
@@ -748,11 +757,13 @@ namespace QuateLix.Pridetec {
                completedOps.Add(ent);
             }
          }
-         foreach(DriveDiagnosticEntity ent in completedOps) {
-            this._diagnosticsOps.Remove(ent);
-         }
-         if(this._diagnosticsOps.Count == 0) {
-            this._diagnosticTimer.Stop();
+         lock(this._diagnosticsOps) {
+            foreach(DriveDiagnosticEntity ent in completedOps) {
+               this._diagnosticsOps.Remove(ent);
+            }
+            if(this._diagnosticsOps.Count == 0) {
+               this._diagnosticTimer.Stop();
+            }
          }
       }
       #endregion
