@@ -183,6 +183,7 @@ namespace QuateLix.Retrieve
         {
             public Dispatcher Dispatcher { get; set; }
             public string Filter { get; set; }
+            public ManualResetEvent Done { get; set; }
         }
 
         private RetrieveItemComparer comparer = new RetrieveItemComparer();
@@ -314,6 +315,8 @@ namespace QuateLix.Retrieve
             SearchFilter info = new SearchFilter();
             info.Dispatcher = dispatcher;
             info.Filter = filter;
+            info.Done = new ManualResetEvent(false);
+            _activeFilter = info;
             
             _workerFilter = new BackgroundWorker();
             _workerFilter.WorkerSupportsCancellation = true;
@@ -370,7 +373,7 @@ namespace QuateLix.Retrieve
                                 // Results go through the dispatcher, so every SearchItems insert
                                 // runs on the dispatcher's thread, while SearchResult itself is
                                 // counted here on the worker thread.
-                                info.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, _SearchResult, folder);
+                                PostIfActive(info, _SearchResult.Invoke, folder);
                             }
 
                             IBackupFiles fileslocal = store.GetFiles(folder.SourcePath);
@@ -429,7 +432,7 @@ namespace QuateLix.Retrieve
                                             SearchExpand.Add(local);
 
                                         if (!local.IsDeleted || ShowDeleted)
-                                            info.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, _SearchResult, local);
+                                            PostIfActive(info, _SearchResult.Invoke, local);
                                     }
                                 }
                             }
@@ -482,8 +485,10 @@ namespace QuateLix.Retrieve
             {
                 if (worker.CancellationPending)
                     break;
-                info.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, _SearchExpand, item);
+                PostIfActive(info, _SearchExpand.Invoke, item);
             }
+            if (null != info && null != info.Done)
+                info.Done.Set();
 
             return;
         }
@@ -503,15 +508,16 @@ namespace QuateLix.Retrieve
         }
         public void CancelFilter()
         {
-            // CancelAsync only sets a flag; this loop spins until OnFilter clears Searching, so
+            // CancelAsync only sets a flag; this waits until OnFilter signals it has finished, so
             // clearing the collections below does not race the search thread.
             if (null != _workerFilter)
             {// Stop and wait for thread to cancel
                 _workerFilter.CancelAsync();
-                while (Searching)
-                    Thread.Sleep(10);
+                if (null != _activeFilter && null != _activeFilter.Done)
+                    _activeFilter.Done.WaitOne();
                 _workerFilter = null;
             }
+            _activeFilter = null;
 
             lock (SyncRoot)
             {
@@ -789,12 +795,13 @@ namespace QuateLix.Retrieve
                             if (item.IsDeleted)
                             {// Insert after last item
                                 int index = -1;
-                                // The first file row goes after the folder row plus one row per
-                                // subfolder; later ones go after the row of the file before them.
+                                // The first file row goes after the last row of the folder's
+                                // subfolders; later ones go after the row of the file before them.
                                 if (null == lastItem)
                                 {
                                     index = FolderItems.IndexOf(folder);
-                                    index += folder.Folders.Count;
+                                    foreach (RetrieveItem sub in folder.Folders)
+                                        index = Math.Max(index, LastRow(sub));
                                 }
                                 else
                                 {
@@ -833,6 +840,34 @@ namespace QuateLix.Retrieve
         #region PRIVATE
         private BackgroundWorker _worker;
         private BackgroundWorker _workerFilter;
+        private SearchFilter _activeFilter;
+
+        private void PostIfActive(SearchFilter info, Action<RetrieveItem> method, RetrieveItem item)
+        {
+            info.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
+            {
+                if (info == _activeFilter)
+                    method(item);
+            }));
+        }
+
+        private int LastRow(RetrieveItem item)
+        {
+            int index = FolderItems.IndexOf(item);
+            BackupFile file = item as BackupFile;
+            if (null != file)
+                foreach (RetrieveItem instance in file.Instances)
+                    index = Math.Max(index, FolderItems.IndexOf(instance));
+            BackupDirectory directory = item as BackupDirectory;
+            if (null != directory && directory.IsExpanded)
+            {
+                foreach (RetrieveItem folder in directory.Folders)
+                    index = Math.Max(index, LastRow(folder));
+                foreach (RetrieveItem _file in directory.Files)
+                    index = Math.Max(index, LastRow(_file));
+            }
+            return index;
+        }
         protected void OnLoad(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
