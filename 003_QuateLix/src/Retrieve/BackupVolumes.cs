@@ -308,6 +308,8 @@ namespace QuateLix.Retrieve
 
 			// The row is drawn onto the list in a single call.
 			e.Graphics.DrawImage(off, new Point(e.Bounds.Left, e.Bounds.Top));
+			gr.Dispose();
+			off.Dispose();
 		}
 
 		private void OnSelectedIndexChanged(object sender, EventArgs e)
