@@ -320,6 +320,9 @@ namespace QuateLix.Retrieve
             // discarded.
             _restoreLocation = string.Empty;
             _restoreComputerName = string.Empty;
+
+            if (!string.Equals(_newDestination, _destination, StringComparison.OrdinalIgnoreCase))
+                CheckSourceAndDestinationFlow();
         }
 
         public override void InformDeviceChanged()
