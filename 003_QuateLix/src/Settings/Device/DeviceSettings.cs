@@ -877,10 +877,17 @@ namespace QuateLix.Settings.Device
                         break;
                     case "IsLabelSet":
                         // During onboarding, a set label marks that step done and moves to the
-                        // security step.
+                        // security step, or to registration if the drive has no security.
                         if (IsOnBoarding)
                         {
-                            IsSetSecurityChecked = true;
+                            if (null != SelectedDrive && SelectedDrive.DriveSecurity())
+                            {
+                                IsSetSecurityChecked = true;
+                            }
+                            else
+                            {
+                                IsRegistrationChecked = true;
+                            }
                             SetLabelCheckMarkVisibility = Visibility.Visible;
                         }
                         break;
