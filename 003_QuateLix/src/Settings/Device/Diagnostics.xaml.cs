@@ -63,6 +63,7 @@ namespace QuateLix.Settings.Device
                         break;
                      case SelfTestCodes.extended_test:
                         {
+                           _isPerformingQuickDriveTest = false;
                            IsCanceled = false;
                            IsCompleteDriveTestCancel = true;
                            IsQuickSMARTStatusEnabled = false;
@@ -77,6 +78,7 @@ namespace QuateLix.Settings.Device
                         break;
                      case SelfTestCodes.shorttest_captive:
                         {
+                           _isPerformingQuickDriveTest = true;
                            IsCanceled = false;
                            IsQuickDriveTestCancel = true;
                            IsQuickSMARTStatusEnabled = false;
@@ -190,8 +192,8 @@ namespace QuateLix.Settings.Device
                Information.NotificationForground = NotificationInformation.TextBrush;
                if (e.HasErrors == true)
                {
-                  // This flag comes only from the click handlers. For a test picked up through
-                  // SelectedDrive, it keeps its earlier value, which is false at first.
+                  // This flag is set by the click handlers and by SelectedDrive for a test that is
+                  // already running.
                   string text = _isPerformingQuickDriveTest ? @"SETTINGS_NOTIFICATION_QUICKDRIVETESTFAILED" : @"SETTINGS_NOTIFICATION_COMPLETEDRIVETESTFAILED";
                   IsQuickSMARTStatusEnabled = true;
                   IsQuickDriveTestEnabled = true;
