@@ -302,6 +302,8 @@ namespace QuateLix.Settings.Device
                 catch (Exception ex)
                 {
                     ApplicationLog.Instance.LogEvent(ex);
+                    Timer.Stop();
+                    PART_CheckboxIUnderstand.IsEnabled = true;
                     Information.NotificationForground = NotificationInformation.WarningBrush;
                     Information.Notification = LocaleMgr.Instance.LookupString("GENERIC_ERROR_ERASEDRIVE");
 
