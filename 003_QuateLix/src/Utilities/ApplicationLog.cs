@@ -73,13 +73,16 @@ namespace QuateLix.Utilities
 
         // AppendText creates the file if it is absent. Each entry opens and closes the file, so it
         // is not held open between calls.
-        StreamWriter sw = File.AppendText(_filePath);
+        lock (syncRoot)
+        {
+            StreamWriter sw = File.AppendText(_filePath);
 
-        String message = String.Format("{0}>> {1}", timeStamp.ToString("MM-dd-yyyy hh:mm:ss"), eventToLog);
+            String message = String.Format("{0}>> {1}", timeStamp.ToString("MM-dd-yyyy hh:mm:ss"), eventToLog);
 
-        sw.WriteLine(message);
-        sw.WriteLine(String.Empty);
-        sw.Close();
+            sw.WriteLine(message);
+            sw.WriteLine(String.Empty);
+            sw.Close();
+        }
     }
 
     /// <summary>
