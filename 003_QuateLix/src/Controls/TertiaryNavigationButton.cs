@@ -395,6 +395,7 @@ namespace QuateLix.Controls
                     g.DrawString(this.Text, this.Font, textBrush, textRec, stringFormat);
                 }
             }
+            g.Dispose();
         }
 
         protected void DrawNormal(Bitmap image, ControlColors drawColors)
@@ -460,6 +461,7 @@ namespace QuateLix.Controls
                 }
 
             }
+            g.Dispose();
         }
 
         /// <summary>
@@ -469,6 +471,9 @@ namespace QuateLix.Controls
         /// </summary>
         protected void CreateBiptmaps()
         {
+            if (_checked != null) _checked.Dispose();
+            if (_unchecked != null) _unchecked.Dispose();
+            if (_hot != null) _hot.Dispose();
             _checked = null;
             _unchecked = null;
             _hot = null;
