@@ -134,9 +134,16 @@ namespace QuateLix.Tests
                 Directory.Delete(folder);
                 DriveServiceFixture.WaitFor(() => { lock (changes) return changes.SkipWhile(listed => !listed).Contains(false); });
                 Assert.DoesNotContain(PridetecServer.ValraVexs, v => v.DeviceUniqueId == id);
+
+                // Halted twice, then a command on the halted pipe: the drives are polled again after it.
+                PridetecServer.HaltNamedPipes();
+                PridetecServer.HaltNamedPipes();
+                Assert.ThrowsAny<Exception>(() => PridetecServer.GetStandByTime(id));
+                Assert.False(PridetecServer.IsDrivePollingDisabled);
             }
             finally
             {
+                PridetecServer.RestartNamedPipes();
                 PridetecServer.EcoSystemChanged -= changed;
             }
         }
@@ -306,6 +313,10 @@ namespace QuateLix.Tests
                 Assert.False(results.IsTestInProgress);
                 Assert.Equal(DiagnosticOperations.ExtensiveTest, PridetecServer.GetDiagnosticResults(extended.DeviceUniqueId).SelfTestCommand);
                 Assert.Equal(DiagnosticOperations.None, PridetecServer.DiagnosticsInProcess(extended.DeviceUniqueId));
+                // With no test under way there is nothing to cancel, and no report.
+                int reported = reportsOf(quick).Length;
+                Assert.Equal(Success, PridetecServer.CancelDiagnostic(quick.DeviceUniqueId));
+                Assert.Equal(reported, reportsOf(quick).Length);
             }
             finally
             {

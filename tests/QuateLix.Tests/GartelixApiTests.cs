@@ -193,6 +193,18 @@ namespace QuateLix.Tests
             Assert.Equal(30, byName["MUSIC"].TallyInfo.TotalBytes);
             Assert.False(byName["DESKTOP"].Row.Enabled);
             Assert.Equal("Include", byName["DESKTOP"].Row.Action);
+
+            // A rule's two folders side by side, one's name beginning the other's, are both tallied.
+            ProcessingRules rules = new ProcessingRules();
+            rules.ReadXml(new StringReader("<ProcessingRules><ProcessingRule ID=\"Two\" Description=\"Two\" Action=\"Include\" Enabled=\"true\" Hidden=\"false\" RuleType=\"Backup\">"
+                + "<Path SubFolders=\"true\" Filters=\"*.*\">" + Folder(root, "Photos", ("a.jpg", 1)) + "</Path>"
+                + "<Path SubFolders=\"true\" Filters=\"*.*\">" + Folder(root, "Photos2", ("b.jpg", 1)) + "</Path></ProcessingRule></ProcessingRules>"));
+            CategoryItem both = new CategoryItem(rules.ProcessingRule.Cast<ProcessingRules.ProcessingRuleRow>().Single(), root);
+            ManualResetEvent tallied = new ManualResetEvent(false);
+            both.AddCompletedHandler((s, a) => tallied.Set());
+            both.StartTally(rules);
+            Assert.True(tallied.WaitOne(20000));
+            Assert.Equal(2, both.TallyInfo.TotalFiles);
         }
 
         [Fact]
