@@ -170,7 +170,7 @@ namespace QuateLix.Settings.Device
                             canDisable = true;
                             break;
                         case "111D":
-                            // FFE Black Solo mini - Bug 18076
+                            // FFE Black Solo mini
                             canDisable = true;
                             break;
                         // Any other PID needs firmware 1032 or higher. For example, 1031 gives
