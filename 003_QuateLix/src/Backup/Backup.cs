@@ -44,7 +44,7 @@ namespace QuateLix.Backup
 
         // category id -> plan id of this computer and source on the destination
         protected Dictionary<string, string> _plans = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
-        protected Dictionary<string, TeltaVik> _boxes = new Dictionary<string, TeltaVik>(StringComparer.InvariantCultureIgnoreCase);
+        protected Dictionary<string, ThemedCheckBox> _boxes = new Dictionary<string, ThemedCheckBox>(StringComparer.InvariantCultureIgnoreCase);
         protected Dictionary<string, StandardTextLabel> _totals = new Dictionary<string, StandardTextLabel>(StringComparer.InvariantCultureIgnoreCase);
         protected bool _loading;
         protected bool _running;
@@ -60,7 +60,7 @@ namespace QuateLix.Backup
 
             foreach (string[] category in Categories)
             {
-                TeltaVik box = new TeltaVik();
+                ThemedCheckBox box = new ThemedCheckBox();
                 box.AutoSize = true;
                 box.Text = LocaleMgr.LookupStringResource(category[1]);
                 box.Tag = category[0];
@@ -213,7 +213,7 @@ namespace QuateLix.Backup
             }
 
             _loading = true;
-            foreach (KeyValuePair<string, TeltaVik> kvp in _boxes)
+            foreach (KeyValuePair<string, ThemedCheckBox> kvp in _boxes)
             {
                 string planID;
                 kvp.Value.Enabled = ready;
@@ -284,7 +284,7 @@ namespace QuateLix.Backup
 
         private void OnCategoryCheckedChanged(object sender, EventArgs e)
         {
-            TeltaVik box = sender as TeltaVik;
+            ThemedCheckBox box = sender as ThemedCheckBox;
             if (_loading || box == null)
                 return;
 
@@ -315,7 +315,7 @@ namespace QuateLix.Backup
                 CreatingBackupPlans(this, EventArgs.Empty);
 
             lblStatus.Text = LocaleMgr.LookupStringResource("BACKUP_NOTIFICATION_CREATINGPLANS");
-            foreach (TeltaVik box in _boxes.Values)
+            foreach (ThemedCheckBox box in _boxes.Values)
                 box.Enabled = false;
 
             string planID = Guid.NewGuid().ToString().ToUpper();

@@ -9,7 +9,7 @@ namespace QuateLix.Panels
     public class AdvancedSoftwareSettingsSubPanel2 : BaseSubPanel
     {
         private System.ComponentModel.IContainer components = null;
-        private TeltaVik chkIdleBackupOnly;
+        private ThemedCheckBox chkIdleBackupOnly;
         private FlowLayoutPanel flowLayoutPanel1;
         private HeaderLabel lblSetThrottling;
         private StandardTextLabel lblSystemOptions;
@@ -48,7 +48,7 @@ namespace QuateLix.Panels
 
         private void InitializeComponent()
         {
-            this.chkIdleBackupOnly = new TeltaVik();
+            this.chkIdleBackupOnly = new ThemedCheckBox();
             this.lblSetThrottling = new HeaderLabel();
             this.lblSystemOptions = new StandardTextLabel();
             this.flowLayoutPanel1 = new FlowLayoutPanel();

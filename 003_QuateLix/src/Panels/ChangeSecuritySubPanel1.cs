@@ -44,10 +44,10 @@ namespace QuateLix.Panels
         private StandardTextLabel lblCurrentHint;
         
         /// <summary> Bool whether the remove password option is selected</summary>
-        private RalveLia btnRemoveSecurity;
+        private ThemedRadioButton btnRemoveSecurity;
 
         /// <summary> Bool whether the change password option is selected</summary>
-        private RalveLia btnChangePassword;
+        private ThemedRadioButton btnChangePassword;
         
         /// <summary> Ctrl for displaying "New password"</summary>
         private SmallTextLabel lblNewPassword;
@@ -494,8 +494,8 @@ namespace QuateLix.Panels
             this.txtPassword = new QuateLix.Controls.PasswordField();
             this.lblPasswordHint = new QuateLix.Controls.SmallTextLabel();
             this.lblCurrentHint = new QuateLix.Controls.StandardTextLabel();
-            this.btnRemoveSecurity = new QuateLix.Controls.RalveLia();
-            this.btnChangePassword = new QuateLix.Controls.RalveLia();
+            this.btnRemoveSecurity = new QuateLix.Controls.ThemedRadioButton();
+            this.btnChangePassword = new QuateLix.Controls.ThemedRadioButton();
             this.lblNewPassword = new QuateLix.Controls.SmallTextLabel();
             this.txtNewPassword = new QuateLix.Controls.PasswordField();
             this.txtVerifyPassword = new QuateLix.Controls.PasswordField();

@@ -15,7 +15,7 @@ namespace QuateLix.Panels
 
 		private PrimaryButton MiddleButton;
 
-		private TeltaVik chkDuplicateFiles;
+		private ThemedCheckBox chkDuplicateFiles;
 
 		public string FileName
 		{
@@ -69,7 +69,7 @@ namespace QuateLix.Panels
 		{
 			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(ConfirmFileOverwriteDlg));
 			this.MiddleButton = new PrimaryButton();
-			this.chkDuplicateFiles = new TeltaVik();
+			this.chkDuplicateFiles = new ThemedCheckBox();
 			this.pictureBox1 = new PictureBox();
 			((ISupportInitialize)(this.pictureBox1)).BeginInit();
 			base.SuspendLayout();

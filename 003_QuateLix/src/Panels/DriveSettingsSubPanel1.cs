@@ -16,7 +16,7 @@ namespace QuateLix.Panels
         private BodyTextLabel lblBlurb;
         private SmallTextLabel lblLabel;
         private EntryField txtLabel;
-        private TeltaVik chkInvert;
+        private ThemedCheckBox chkInvert;
         private SecondaryButton btnSave;
         private FlowLayoutPanel flowLayoutPanel1;
 
@@ -107,7 +107,7 @@ namespace QuateLix.Panels
             this.lblBlurb = new QuateLix.Controls.BodyTextLabel();
             this.lblLabel = new QuateLix.Controls.SmallTextLabel();
             this.txtLabel = new QuateLix.Controls.EntryField();
-            this.chkInvert = new QuateLix.Controls.TeltaVik();
+            this.chkInvert = new QuateLix.Controls.ThemedCheckBox();
             this.btnSave = new QuateLix.Controls.SecondaryButton();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.flowLayoutPanel1.SuspendLayout();

@@ -41,7 +41,7 @@ namespace QuateLix.Panels
         private QuateLix.Controls.PasswordField txtPassword2;
         private QuateLix.Controls.PasswordField txtPassword1;
         private QuateLix.Controls.HeaderLabel lblTitle;
-        private QuateLix.Controls.TeltaVik chkIUnderstand;
+        private QuateLix.Controls.ThemedCheckBox chkIUnderstand;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
         private QuateLix.Controls.SmallTextLabel lblVerifyPasswordError;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel3;
@@ -83,7 +83,7 @@ namespace QuateLix.Panels
             this.txtPassword2 = new QuateLix.Controls.PasswordField();
             this.txtPassword1 = new QuateLix.Controls.PasswordField();
             this.lblTitle = new QuateLix.Controls.HeaderLabel();
-            this.chkIUnderstand = new QuateLix.Controls.TeltaVik();
+            this.chkIUnderstand = new QuateLix.Controls.ThemedCheckBox();
             this.btnSave = new QuateLix.Controls.SecondaryButton();
             this.lblVerifyPasswordError = new QuateLix.Controls.SmallTextLabel();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();

@@ -22,7 +22,7 @@ namespace QuateLix.Panels
         private EntryField txtLastName;
         private SmallTextLabel lblEmail;
         private EntryField txtEmail;
-        private TeltaVik chkOptIn;
+        private ThemedCheckBox chkOptIn;
         private SecondaryButton btnRegister;
         private FlowLayoutPanel flowLayoutPanel1;
 
@@ -119,7 +119,7 @@ namespace QuateLix.Panels
             this.txtLastName = new QuateLix.Controls.EntryField();
             this.lblEmail = new QuateLix.Controls.SmallTextLabel();
             this.txtEmail = new QuateLix.Controls.EntryField();
-            this.chkOptIn = new QuateLix.Controls.TeltaVik();
+            this.chkOptIn = new QuateLix.Controls.ThemedCheckBox();
             this.btnRegister = new QuateLix.Controls.SecondaryButton();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.flowLayoutPanel1.SuspendLayout();

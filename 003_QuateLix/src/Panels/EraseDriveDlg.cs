@@ -19,7 +19,7 @@ namespace QuateLix.Panels {
 		private LocaleMgrExtender localeMgrExtender1;
 		private QuateLix.Controls.WarningLabel lblWarning;
 		private QuateLix.Controls.SmallTextLabel lblWarningDescription;
-		private QuateLix.Controls.TeltaVik chkIUnderstand;
+		private QuateLix.Controls.ThemedCheckBox chkIUnderstand;
 		private QuateLix.Controls.ProgressBar progressBar1;
 		private QuateLix.Controls.StandardTextLabel lblProgress;
 		private System.Windows.Forms.Timer timer1;
@@ -54,7 +54,7 @@ namespace QuateLix.Panels {
 			this.localeMgrExtender1 = new QuateLix.Controls.LocaleMgrExtender( this.components );
 			this.lblWarning = new QuateLix.Controls.WarningLabel();
 			this.lblWarningDescription = new QuateLix.Controls.SmallTextLabel();
-			this.chkIUnderstand = new QuateLix.Controls.TeltaVik();
+			this.chkIUnderstand = new QuateLix.Controls.ThemedCheckBox();
 			this.lblProgress = new QuateLix.Controls.StandardTextLabel();
 			this.progressBar1 = new QuateLix.Controls.ProgressBar();
 			this.timer1 = new System.Windows.Forms.Timer( this.components );

@@ -28,7 +28,7 @@ namespace QuateLix.Panels
 
   private Controls.HeaderLabel lblEraseDrive;
   private Controls.BodyTextLabel lblYouWillLoseData;
-  private Controls.TeltaVik chkIUnderstand;
+  private Controls.ThemedCheckBox chkIUnderstand;
   private Controls.SecondaryButton btnEraseDriveData;
   private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
   private System.Windows.Forms.Timer timer1;
@@ -318,7 +318,7 @@ namespace QuateLix.Panels
             this.components = new System.ComponentModel.Container();
             this.lblEraseDrive = new QuateLix.Controls.HeaderLabel();
             this.lblYouWillLoseData = new QuateLix.Controls.BodyTextLabel();
-            this.chkIUnderstand = new QuateLix.Controls.TeltaVik();
+            this.chkIUnderstand = new QuateLix.Controls.ThemedCheckBox();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.flowLayoutPanel2 = new System.Windows.Forms.FlowLayoutPanel();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();

@@ -16,8 +16,8 @@ namespace QuateLix.Panels
         private System.ComponentModel.IContainer components;
         private HeaderLabel lblTitle;
         private FlowLayoutPanel flowLayoutPanel1;
-        private RalveLia btnAlwaysShowVCD;
-        private RalveLia btnAlwaysHideVCD;
+        private ThemedRadioButton btnAlwaysShowVCD;
+        private ThemedRadioButton btnAlwaysHideVCD;
         private SecondaryButton btnApply;
         private BodyTextLabel lblInstructions;
         private Hyperlink linkFirmware;
@@ -52,8 +52,8 @@ namespace QuateLix.Panels
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.lblInstructions = new BodyTextLabel();
             this.linkFirmware = new Hyperlink();
-            this.btnAlwaysShowVCD = new RalveLia();
-            this.btnAlwaysHideVCD = new RalveLia();
+            this.btnAlwaysShowVCD = new ThemedRadioButton();
+            this.btnAlwaysHideVCD = new ThemedRadioButton();
             this.btnApply = new SecondaryButton();
             this.lblPowerCycle = new BodyTextLabel();
             this.lblBlurb = new BodyTextLabel();

@@ -21,7 +21,7 @@ namespace QuateLix.Panels
 		private QuateLix.Controls.WelcomeButton btnSettings;
 		private QuateLix.Controls.WelcomeButton btnBackup;
 		private QuateLix.Controls.NotificationLabel lblStatus;
-        private QuateLix.Controls.TeltaVik cbDontShowAgain;
+        private QuateLix.Controls.ThemedCheckBox cbDontShowAgain;
         private System.Windows.Forms.Panel panelDownGrade;
         private System.Windows.Forms.PictureBox pictureBox1;
         private InfoButton btnInfo;
@@ -43,7 +43,7 @@ namespace QuateLix.Panels
 		private void InitializeComponent()
 		{
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WelcomePanel1));
-            this.cbDontShowAgain = new QuateLix.Controls.TeltaVik();
+            this.cbDontShowAgain = new QuateLix.Controls.ThemedCheckBox();
             this.lblStatus = new QuateLix.Controls.NotificationLabel();
             this.btnSettings = new QuateLix.Controls.WelcomeButton();
             this.btnBackup = new QuateLix.Controls.WelcomeButton();

@@ -10,8 +10,8 @@ using QuateLix.Utilities;
 
 namespace QuateLix.Controls
 {
-	[Designer(typeof (RalveLia.RalveLiaDesigner))]
-	public class RalveLia : RadioButton
+	[Designer(typeof (ThemedRadioButton.ThemedRadioButtonDesigner))]
+	public class ThemedRadioButton : RadioButton
 	{
 		// declare the members
 		protected Font _font;
@@ -27,7 +27,7 @@ namespace QuateLix.Controls
 			this.ResumeLayout(false);
 		}
 
-		public RalveLia()
+		public ThemedRadioButton()
 		{
 			InitializeComponent();
 
@@ -148,7 +148,7 @@ namespace QuateLix.Controls
 			return result;
 		}
 
-		public class RalveLiaDesigner : System.Windows.Forms.Design.ControlDesigner
+		public class ThemedRadioButtonDesigner : System.Windows.Forms.Design.ControlDesigner
 		{
 			protected override void PreFilterProperties(System.Collections.IDictionary properties)
 			{

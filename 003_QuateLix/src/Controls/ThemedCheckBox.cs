@@ -16,13 +16,13 @@ namespace QuateLix.Controls
     /// The designer hides Font, BackColor, ForeColor and Padding from the property grid, because
     /// this control sets them itself.
     /// </summary>
-    [Designer(typeof(TeltaVik.TeltaVikDesigner))]
-    public class TeltaVik : CheckBox
+    [Designer(typeof(ThemedCheckBox.ThemedCheckBoxDesigner))]
+    public class ThemedCheckBox : CheckBox
     {
         protected Font _font;
         private CheckBoxState state;
 
-        public TeltaVik()
+        public ThemedCheckBox()
         {
             // Fixed width and height stop layout from resizing the box; its size comes from
             // GetPreferredSize.
@@ -288,7 +288,7 @@ namespace QuateLix.Controls
             this.Invalidate();
         }
 
-        public class TeltaVikDesigner : ControlDesigner
+        public class ThemedCheckBoxDesigner : ControlDesigner
         {
             protected override void PreFilterProperties(System.Collections.IDictionary properties)
             {
