@@ -19,11 +19,11 @@ namespace QuateLix.Panels
         /// </summary>
         private const int WM_NCHITTEST = 0x0084;
         private const int WM_NCLBUTTONDBLCLK = 0x00A3;
-        private const int HTCAPTION = 1;
-        private const int HTCLIENT = 2;
+        private const int HTCAPTION = 2;
+        private const int HTCLIENT = 1;
         /// <summary>
-        /// Height in pixels of the drawn title strip. Caption hits above this row are reported as
-        /// client hits.
+        /// Height in pixels of the drawn title strip. Client hits above this row are reported as
+        /// caption hits.
         /// </summary>
         private const int TitleBarHeight = 35;
 
@@ -352,15 +352,15 @@ namespace QuateLix.Panels
         {
             switch (message.Msg)
             {
-                // Report caption hits inside the title bar area as client hits
+                // Report client hits inside the title bar area as caption hits
                 case WM_NCHITTEST:
                 {
-                    // The default handler classifies the point first. Only an HTCAPTION answer is
+                    // The default handler classifies the point first. Only an HTCLIENT answer is
                     // rewritten.
                     base.WndProc(ref message);
 
-                    // Only interested in hits reported as caption
-                    if ((int)message.Result != HTCAPTION)
+                    // Only interested in hits reported as client
+                    if ((int)message.Result != HTCLIENT)
                     {
                         return;
                     }
@@ -378,9 +378,9 @@ namespace QuateLix.Panels
                         return;
                     }
 
-                    // Caption hits in the title strip become client hits, so the window cannot be
-                    // dragged from there. Caption hits lower down keep HTCAPTION.
-                    message.Result = (IntPtr)HTCLIENT;
+                    // Client hits in the title strip become caption hits, so the window can be
+                    // dragged from there. Client hits lower down keep HTCLIENT.
+                    message.Result = (IntPtr)HTCAPTION;
                     return;
                 }
 
