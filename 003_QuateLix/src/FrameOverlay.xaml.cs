@@ -119,16 +119,16 @@ namespace QuateLix
             p = ownerTarget.TransformToDevice.Transform(p);
             size = ownerTarget.TransformToDevice.Transform(size);
 
-            Win32a.POINT pt = new Win32a.POINT(p);
-            Win32a.ClientToScreen(ownerSource.Handle, ref pt);
+            NativeMethods.POINT pt = new NativeMethods.POINT(p);
+            NativeMethods.ClientToScreen(ownerSource.Handle, ref pt);
 
-            Win32a.POINT ptSize = new Win32a.POINT(size);
-            Win32a.MoveWindow(((HwndSource)PresentationSource.FromVisual(this)).Handle, pt.X, pt.Y, ptSize.X, ptSize.Y, true);
+            NativeMethods.POINT ptSize = new NativeMethods.POINT(size);
+            NativeMethods.MoveWindow(((HwndSource)PresentationSource.FromVisual(this)).Handle, pt.X, pt.Y, ptSize.X, ptSize.Y, true);
         }
     }
 }
 
-static class Win32a
+static class NativeMethods
 {
     /// <summary>
     /// Sequential layout of two 32-bit ints matches the Win32 POINT structure.

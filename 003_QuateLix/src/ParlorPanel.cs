@@ -14,7 +14,7 @@ namespace QuateLix
     /// <summary>
     /// The pages of the main window (TabbedForm).
     /// </summary>
-    public enum ParlorPanel2
+    public enum TabbedFormPanel
     {
         Home,
         Backup,

@@ -232,7 +232,7 @@ namespace QuateLix
 
 
             // Three TabbedPanels share tabSettings. Which settings view shows depends only on the
-            // ParlorPanel2 value passed to DisplayPanel.
+            // TabbedFormPanel value passed to DisplayPanel.
             _advancedDriveSettingsTabPanel = new TabbedPanel(this.tabSettings, this.advancedDriveSettingsPanel);
             _advancedDriveSettingsTabPanel.Visible = false;
             _advancedDriveSettingsTabPanel.Location = new System.Drawing.Point(6, this.tabHome.Location.Y);
@@ -526,25 +526,25 @@ namespace QuateLix
         /// </summary>
         private void tabButton1_CheckedChanged(object sender, EventArgs e)
         {
-            this.DisplayPanel(ParlorPanel2.Home);
+            this.DisplayPanel(TabbedFormPanel.Home);
             tabHome.Visible = !tabHome.Checked;
         }
 
         private void tabButton2_CheckedChanged(object sender, EventArgs e)
         {
-            this.DisplayPanel(ParlorPanel2.Backup);
+            this.DisplayPanel(TabbedFormPanel.Backup);
             tabBackup.Visible = !tabBackup.Checked;
         }
 
         private void tabButton3_CheckedChanged(object sender, EventArgs e)
         {
-            this.DisplayPanel(ParlorPanel2.Retrieve);
+            this.DisplayPanel(TabbedFormPanel.Retrieve);
             tabRetrieve.Visible = !tabRetrieve.Checked;
         }
 
         private void tabButton4_CheckedChanged(object sender, EventArgs e)
         {
-            this.DisplayPanel(ParlorPanel2.DriveSettings);
+            this.DisplayPanel(TabbedFormPanel.DriveSettings);
             tabSettings.Visible = !tabSettings.Checked;
         }
 
@@ -552,33 +552,33 @@ namespace QuateLix
         /// Shows the panel for the given index and hides the one shown before. An index with no
         /// panel, or the panel already shown, leaves everything unchanged.
         /// </summary>
-        public void DisplayPanel(ParlorPanel2 index)
+        public void DisplayPanel(TabbedFormPanel index)
         {
             //  Pick the panel that belongs to the requested index
             TabbedPanel panel = null;
             switch (index)
             {
-                case ParlorPanel2.Home:
+                case TabbedFormPanel.Home:
                     panel = _homeTabPanel;
                     break;
 
-                case ParlorPanel2.Backup:
+                case TabbedFormPanel.Backup:
                     panel = _backupTabPanel;
                     break;
 
-                case ParlorPanel2.Retrieve:
+                case TabbedFormPanel.Retrieve:
                     panel = _retrieveTabPanel;
                     break;
 
-                case ParlorPanel2.DriveSettings:
+                case TabbedFormPanel.DriveSettings:
                     panel = _settingsTabPanelTabPanel;
                     break;
 
-                case ParlorPanel2.AdvancedDriveSettings:
+                case TabbedFormPanel.AdvancedDriveSettings:
                     panel = _advancedDriveSettingsTabPanel;
                     break;
 
-                case ParlorPanel2.AdvancedSoftwareSettings:
+                case TabbedFormPanel.AdvancedSoftwareSettings:
                     panel = _advancedSoftwareSettingsTabPanel;
                     break;
             }

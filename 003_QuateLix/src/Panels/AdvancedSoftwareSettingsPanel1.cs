@@ -112,7 +112,7 @@ namespace QuateLix.Panels
             TabbedForm parentForm = WindowUtilities.GetParentForm(this) as TabbedForm;
             if (parentForm != null)
             {
-                parentForm.DisplayPanel(ParlorPanel2.DriveSettings);
+                parentForm.DisplayPanel(TabbedFormPanel.DriveSettings);
             }
         }
 

@@ -506,7 +506,7 @@ namespace QuateLix.Panels
                 }
                 else if (parentForm is TabbedForm)
                 {
-                    ((TabbedForm)parentForm).DisplayPanel(ParlorPanel2.DriveSettings);
+                    ((TabbedForm)parentForm).DisplayPanel(TabbedFormPanel.DriveSettings);
                 }   
             }
 

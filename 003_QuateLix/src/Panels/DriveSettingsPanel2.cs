@@ -107,7 +107,7 @@ namespace QuateLix.Panels
             // nothing.
             if (parentForm != null && parentForm is TabbedForm)
             {
-                ((TabbedForm)parentForm).DisplayPanel(ParlorPanel2.AdvancedSoftwareSettings);
+                ((TabbedForm)parentForm).DisplayPanel(TabbedFormPanel.AdvancedSoftwareSettings);
             }
         }
 
@@ -116,7 +116,7 @@ namespace QuateLix.Panels
             Form parentForm = WindowUtilities.GetParentForm(this);
             if (parentForm != null && parentForm is TabbedForm)
             {
-                ((TabbedForm)parentForm).DisplayPanel(ParlorPanel2.AdvancedDriveSettings);
+                ((TabbedForm)parentForm).DisplayPanel(TabbedFormPanel.AdvancedDriveSettings);
             }
         }
 
