@@ -39,7 +39,7 @@ namespace QuateLix.Pridetec
    _scsiResponse = new ScsiResponse();
    _isRead = readData;
    _isClear = false;
-   _segmentMap = new byte[64];
+   _segmentMap = new byte[SegmentMapSize];
    _numberOfSegment = numberOfSegment;
    // The encoded label is copied into the 64-byte map. An encoding longer than 64 bytes throws.
    byte[] segmentMap = InkLetterDecoder.Decode(driveLabel);
@@ -74,8 +74,8 @@ namespace QuateLix.Pridetec
    ConverterReader.Read(ms, ref _numberOfSegment);   
    ConverterReader.Read(ms, ref _segmentMapLength);
 
-   _segmentMap = new byte[64];
-   ms.Read(_segmentMap, 0, 64);
+   _segmentMap = new byte[SegmentMapSize];
+   ms.Read(_segmentMap, 0, SegmentMapSize);
   }
 
   public bool IsClear
@@ -150,7 +150,7 @@ namespace QuateLix.Pridetec
    ConverterWriter.Write(bytes, _segmentMapLength);
 
    // Always writes exactly 64 bytes, so the map must hold at least 64.
-   bytes.Write(_segmentMap, 0, 64);
+   bytes.Write(_segmentMap, 0, SegmentMapSize);
 
    return bytes.ToArray();
   }

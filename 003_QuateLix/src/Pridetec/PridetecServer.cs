@@ -227,7 +227,7 @@ namespace QuateLix.Pridetec {
             GetDeviceAbbreviatedCmd cmd = new GetDeviceAbbreviatedCmd();
             data = cmd.ToBytes();
             this._pipeClient.WriteBytes(data);
-            data = this._pipeClient.ReadBytes(21000);
+            data = this._pipeClient.ReadBytes(GetDeviceAbbreviatedCmd.GetDeviceAbbreviatedReplySize);
             drives = this.ProcessGetDeviceAbbreviatedResponse(data);
          }
          catch(Exception ex) {
@@ -326,7 +326,7 @@ namespace QuateLix.Pridetec {
          HandyStoreTransferCmd cmd = new HandyStoreTransferCmd(deviceUniqueId, blockNumber, true);
          PridetecServer.IsDrivePollingDisabled = true;
          HandyStoreTransferResp resp;
-         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), 620);
+         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), HandyStoreTransferCmd.HandyStoreXferStructSize);
          resp = new HandyStoreTransferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp.HandyStoreData;
@@ -343,7 +343,7 @@ namespace QuateLix.Pridetec {
          cmd.HandyStoreData = data;
          cmd.IsRead = false;
 
-         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 620);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), HandyStoreTransferCmd.HandyStoreXferStructSize);
          HandyStoreTransferResp resp = new HandyStoreTransferResp(temp);
          PridetecServer.IsDrivePollingDisabled = false;
       }
@@ -378,7 +378,7 @@ namespace QuateLix.Pridetec {
          OperationsPageXferCmd cmd = new OperationsPageXferCmd(deviceUniqueId, true, false);
          OperationsPageXferResp resp;
          Byte[] data;
-         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), OperationsPageXferCmd.OperationsPageXferSize);
          resp = new OperationsPageXferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -388,7 +388,7 @@ namespace QuateLix.Pridetec {
          PridetecServer.IsDrivePollingDisabled = true;
          OperationsPageXferResp resp;
          Byte[] data;
-         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), OperationsPageXferCmd.OperationsPageXferSize);
          resp = new OperationsPageXferResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -398,7 +398,7 @@ namespace QuateLix.Pridetec {
          DisplayLabelTransferCmd cmd = new DisplayLabelTransferCmd(deviceUniqueId, 168, true);
          IsDrivePollingDisabled = true;
          DisplayLabelTransferResp resp;
-         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 177);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), DisplayLabelTransferCmd.DisplayLabelTransferStructSize);
          resp = new DisplayLabelTransferResp(temp);
          IsDrivePollingDisabled = false;
          return resp;
@@ -408,7 +408,7 @@ namespace QuateLix.Pridetec {
          DisplayLabelTransferCmd cmd = new DisplayLabelTransferCmd(deviceUniqueId, driveLabel, 168, false);
          IsDrivePollingDisabled = true;
          DisplayLabelTransferResp resp;
-         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 177);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), DisplayLabelTransferCmd.DisplayLabelTransferStructSize);
          resp = new DisplayLabelTransferResp(temp);
          IsDrivePollingDisabled = false;
          return resp;
@@ -469,7 +469,7 @@ namespace QuateLix.Pridetec {
          cmd.PasswordLength = status.PasswordLength;
          PridetecServer.IsDrivePollingDisabled = true;
          System.Threading.Thread.Sleep(250);
-         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), 236);
+         Byte[] temp = PridetecServer.Exchange(cmd.ToBytes(), EncryptionPasswordCmd.EncryptionPasswordStructSize);
          resp = new EncryptionPasswordResp(temp);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -483,7 +483,7 @@ namespace QuateLix.Pridetec {
          EncryptionResetCmd cmd = new EncryptionResetCmd(deviceUniqueId);
          EncryptionResetResp resp;
          Byte[] data;
-         data = PridetecServer.Exchange(cmd.ToBytes(), 174);
+         data = PridetecServer.Exchange(cmd.ToBytes(), EncryptionResetCmd.EncryptionResetStructSize);
          resp = new EncryptionResetResp(data);
          return resp;
       }
@@ -500,7 +500,7 @@ namespace QuateLix.Pridetec {
 
          DeviceConfigurationPageXferCmd cmd = new DeviceConfigurationPageXferCmd(deviceUniqueId, 1, true);
          // Write the data and read the reply
-         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), DeviceConfigurationPageXferCmd.DeviceConfigurationPageXferSize);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -517,7 +517,7 @@ namespace QuateLix.Pridetec {
          IsDrivePollingDisabled = true;
          DeviceConfigurationPageXferCmd cmd = new DeviceConfigurationPageXferCmd(deviceUniqueId, 0, true);
          // Write the data and read the reply
-         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), DeviceConfigurationPageXferCmd.DeviceConfigurationPageXferSize);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -533,7 +533,7 @@ namespace QuateLix.Pridetec {
          IsDrivePollingDisabled = true;
          cmd.IsRead = false;
          // Write the data and read the reply
-         data = PridetecServer.Exchange(cmd.ToBytes(), 119);
+         data = PridetecServer.Exchange(cmd.ToBytes(), DeviceConfigurationPageXferCmd.DeviceConfigurationPageXferSize);
          resp = new DeviceConfigurationPageXferResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -560,7 +560,7 @@ namespace QuateLix.Pridetec {
 
             SelfTestCmd cmd = new SelfTestCmd(deviceUniqueId, entity.Code);
             SelfTestResp resp;
-            Byte[] data = Exchange(cmd.ToBytes(), 107);
+            Byte[] data = Exchange(cmd.ToBytes(), SelfTestResp.SelfTestResponseStructSize);
             resp = new SelfTestResp(data);
             status = resp.Status;
             if(status == 0) {
@@ -577,7 +577,7 @@ namespace QuateLix.Pridetec {
          IsDrivePollingDisabled = true;
          SelfTestCmd cmd = new SelfTestCmd(deviceUniqueId, SelfTestCodes.Abort);
          SelfTestResp resp;
-         Byte[] data = Exchange(cmd.ToBytes(), 107);
+         Byte[] data = Exchange(cmd.ToBytes(), SelfTestResp.SelfTestResponseStructSize);
          resp = new SelfTestResp(data);
          UInt32 status = resp.Status;
          if(status == 0) {
@@ -604,7 +604,7 @@ namespace QuateLix.Pridetec {
          IsDrivePollingDisabled = true;
 
          SelfTestResultsResp resp;
-         Byte[] data = Exchange(cmd.ToBytes(), 510);
+         Byte[] data = Exchange(cmd.ToBytes(), SelfTestResultsCmd.SelfTestResultsStructSize);
          resp = new SelfTestResultsResp(data);
          
          IsDrivePollingDisabled = false;
@@ -622,7 +622,7 @@ namespace QuateLix.Pridetec {
          foreach(ValraVex d in Instance._valraVexs) {
             if(d.DeviceUniqueId.Equals(deviceUniqueId)) {
                SelfTestSmartDataCmd cmd = new SelfTestSmartDataCmd(deviceUniqueId, d.DiagnosticId);
-               Byte[] data = Exchange(cmd.ToBytes(), 619);
+               Byte[] data = Exchange(cmd.ToBytes(), SelfTestSmartDataCmd.SelfTestSmartDataStructSize);
                resp = new SelfTestSmartDataResp(data);
                break;
             }
@@ -633,7 +633,7 @@ namespace QuateLix.Pridetec {
       public static ChangeStandbyTimerResp SetStandByTime(String deviceUniqueId, UInt32 standbyTime) {
          ChangeStandbyTimerCmd cmd = new ChangeStandbyTimerCmd(deviceUniqueId, standbyTime);
          PridetecServer.IsDrivePollingDisabled = true;
-         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), 111);
+         Byte[] data = PridetecServer.Exchange(cmd.ToBytes(), ChangeStandbyTimerCmd.ChangeStandbyTimerStructSize);
          ChangeStandbyTimerResp resp = new ChangeStandbyTimerResp(data);
          PridetecServer.IsDrivePollingDisabled = false;
          return resp;
@@ -644,7 +644,7 @@ namespace QuateLix.Pridetec {
          ChangeStandbyTimerCmd cmd = new ChangeStandbyTimerCmd(deviceUniqueId, 0xFFFFFFFF);
          IsDrivePollingDisabled = true;
          cmd.IsRead = true;
-         Byte[] data = Exchange(cmd.ToBytes(), 111);
+         Byte[] data = Exchange(cmd.ToBytes(), ChangeStandbyTimerCmd.ChangeStandbyTimerStructSize);
          ChangeStandbyTimerResp resp = new ChangeStandbyTimerResp(data);
          IsDrivePollingDisabled = false;
          return resp;
@@ -655,7 +655,7 @@ namespace QuateLix.Pridetec {
          SelfTestResultsResp resp;
          DiagnosticOperations diagInProcess = DiagnosticOperations.None;
          IsDrivePollingDisabled = true;
-         Byte[] data = Exchange(cmd.ToBytes(), 510);
+         Byte[] data = Exchange(cmd.ToBytes(), SelfTestResultsCmd.SelfTestResultsStructSize);
          resp = new SelfTestResultsResp(data);
          if(resp.IsTestInProgress) {
             diagInProcess = resp.SelfTestCommand;
