@@ -712,7 +712,7 @@ namespace QuateLix
                     switch (message.WParam.ToInt32())
                     {
                         //  A device or piece of media has been inserted and becomes available.
-                        case 0x8000:
+                        case (int)WinApi.WindowsDeviceDetectEvent.DBT_DEVICEARRIVAL:
 
                             // Offset 4 of the broadcast header is the device type field. It is
                             // read before the message is treated as a volume structure.
@@ -772,7 +772,7 @@ namespace QuateLix
                             break;
 
                         //  A device or piece of media has been removed.
-                        case 0x8004:
+                        case (int)WinApi.WindowsDeviceDetectEvent.DBT_DEVICEREMOVECOMPLETE:
 
                             devType = Marshal.ReadInt32(message.LParam, 4);
                             //  Volume device?

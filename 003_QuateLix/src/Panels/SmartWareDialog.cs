@@ -200,7 +200,7 @@ namespace QuateLix.Panels
                 outerBorder.Inflate(-5, -5);
                 // Pushes the panel top down to y 35, below the title strip. For 625x265,
                 // 7,7,611,251 becomes 7,35,611,223.
-                outerBorder.Intersect(new Rectangle(0, 35, Width, Height));
+                outerBorder.Intersect(new Rectangle(0, TitleBarHeight, Width, Height));
                 using (GraphicsPath innerBorder = GraphicsUtilities.GetRoundPath(outerBorder, innerCornerSize, corners))
                 {
                     // First draw the black line at the outer edge
