@@ -672,9 +672,9 @@ namespace QuateLix
 
                     // Any of the three resume codes restarts the pipes, but only once after each
                     // suspend, because _isSleeping guards it.
-                    if (7 == message.WParam.ToInt32() ||  //  PBT_APMRESUMECRITICAL
-                        18 == message.WParam.ToInt32() || //  PBT_APMRESUMESUSPEND
-                        6 == message.WParam.ToInt32()  //  PBT_APMRESUMEAUTOMATIC
+                    if (7 == message.WParam.ToInt32() ||  //  PBT_APMRESUMESUSPEND
+                        18 == message.WParam.ToInt32() || //  PBT_APMRESUMEAUTOMATIC
+                        6 == message.WParam.ToInt32()  //  PBT_APMRESUMECRITICAL
                         )
                     {
                         if (_isSleeping)
