@@ -65,8 +65,9 @@ namespace QuateLix.Pridetec
                 //Disable Whitelist - Disable Srial number Restriction
                 //Reserved - 14
                 _deviceConfigurationPage = new byte[DeviceConfigurationPageSize];
-                // Byte 0 holds the id size, 32 (0x20), and also shares the PS flag in bit 0x80. So
-                // PS reads false by default, and setting it turns the byte into 0xA0.
+                // Byte 0 holds the page code, 0x20 (the value of DeviceUniqueIdSize), and also
+                // shares the PS flag in bit 0x80. So PS reads false by default, and setting it
+                // turns the byte into 0xA0.
                 _deviceConfigurationPage[0] = Convert.ToByte(DeviceUniqueIdSize);
                 // PageLength reads this byte.
                 _deviceConfigurationPage[1] = Convert.ToByte(6); 
@@ -111,7 +112,7 @@ namespace QuateLix.Pridetec
         #region Properties
 
                 /// <summary>
-                /// Bit 0x80 of byte 0. The setter changes only that bit, so the id size in the low
+                /// Bit 0x80 of byte 0. The setter changes only that bit, so the page code in the low
                 /// bits survives.
                 /// </summary>
                 public bool PS
