@@ -31,7 +31,7 @@ namespace QuateLix
         /// Shared argument bag for every rule call. Every method calls RemoveAll before adding
         /// keys, so no key from an earlier request reaches the next rule.
         /// </summary>
-        private WDDictionary _rulesDictionary = new WDDictionary() as WDDictionary;
+        private WDDictionary _rulesDictionary = new WDDictionary();
         private IWDRules _rulesService = new WDRules() as IWDRules;
         #endregion Protected Members
 

@@ -885,8 +885,8 @@ namespace QuateLix
                     if (BackupEngine.Instance.ArePlansActive() == true)
                     {
                         SmartWareDialog xDialog = new SmartWareDialog();
-                        xDialog.AcceptButton = xDialog.RightButton as IButtonControl;
-                        xDialog.CancelButton = xDialog.LeftButton as IButtonControl;
+                        xDialog.AcceptButton = xDialog.RightButton;
+                        xDialog.CancelButton = xDialog.LeftButton;
 
                         xDialog.btnInfo.Visible = false;
 
@@ -900,7 +900,7 @@ namespace QuateLix
                         xDialog.LeftButton.DialogResult = DialogResult.Cancel;
 
                         // Show the dialog
-                        if (DialogResult.Cancel == xDialog.ShowDialog((IWin32Window)Program.MainForm))
+                        if (DialogResult.Cancel == xDialog.ShowDialog(Program.MainForm))
                         {
                             //  Cancel out without doing anything!
                             e.Cancel = true;

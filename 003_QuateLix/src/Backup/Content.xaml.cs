@@ -478,18 +478,18 @@ namespace QuateLix.Backup
                 this.Information.DestinationTotalCapacity = totalBytes;
 
                 GaugeStatistics.SetBindings(Source, Destination.MountPointRules, this.PART_Source, false, false,
-                    PART_FilesTally as FrameworkElement,
-                    PART_BytesTally as FrameworkElement,
+                    PART_FilesTally,
+                    PART_BytesTally,
                     null,
                     null,
                     this.IsFileFolder);
                 // In file/folder mode the destination gauge is bound with an empty source, because
                 // that mode is not tied to the source partition.
                 GaugeStatistics.SetBindings(this.IsFileFolder ? string.Empty : Source, Destination.MountPointRules, this.PART_Destination, true, false,
-                    PART_FilesBackup as FrameworkElement,
-                    PART_BytesBackup as FrameworkElement,
-                    PART_FilesError as FrameworkElement,
-                    PART_BytesError as FrameworkElement,
+                    PART_FilesBackup,
+                    PART_BytesBackup,
+                    PART_FilesError,
+                    PART_BytesError,
                     this.IsFileFolder);
 
                 this.Information.SuccessVisiblity = Visibility.Collapsed;

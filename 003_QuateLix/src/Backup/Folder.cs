@@ -333,7 +333,7 @@ namespace QuateLix.Backup
                 WinApi.SHFILEINFO shfi = new WinApi.SHFILEINFO();
                 uint att = WinApi.GetFileAttributes(Path);
                 // The shell display name, which for a drive root can differ from the folder name.
-                WinApi.SHGetFileInfo(this.Path, (uint)0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.SHGFI.DisplayName);
+                WinApi.SHGetFileInfo(this.Path, 0, ref shfi, (uint)Marshal.SizeOf(shfi), WinApi.SHGFI.DisplayName);
                 return shfi.szDisplayName;
             }
         }
@@ -388,7 +388,7 @@ namespace QuateLix.Backup
 
                 // A nonzero return means the shell handed back an icon handle that this code must
                 // destroy.
-                if (IntPtr.Zero != WinApi.SHGetFileInfo(this.Path, (uint)0, ref shfi, (uint)Marshal.SizeOf(shfi),
+                if (IntPtr.Zero != WinApi.SHGetFileInfo(this.Path, 0, ref shfi, (uint)Marshal.SizeOf(shfi),
                     WinApi.SHGFI.Icon))
                 {
                     // Icon.FromHandle does not take ownership, so disposing it leaves the handle

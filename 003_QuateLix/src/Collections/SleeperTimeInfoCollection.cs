@@ -51,31 +51,25 @@ namespace QuateLix.Collections
         public int FindItem(UInt32 actualTime)
         {
             _findTime = actualTime;
-            int ret = FindIndex(FindByActualTime);
-            return ret;
+            return FindIndex(FindByActualTime);
         }
 
         static string _findDescription;
         public int FindItem(string description)
         {
             _findDescription = description;
-            int ret = FindIndex(FindByDescription);
-            return ret;
+            return FindIndex(FindByDescription);
         }
 
         static bool FindByDescription(SleeperTimeInfo info)
         {
-            bool isFound = false;
             // Ordinal, case-sensitive match against the localized text. An entry with a null
             // Description throws here.
-            isFound = info.Description.Equals(_findDescription);
-            return isFound;
+            return info.Description.Equals(_findDescription);
         }
         static bool FindByActualTime(SleeperTimeInfo info)
         {
-            bool isFound = false;
-            isFound = info.ActualTime == _findTime;
-            return isFound;
+            return info.ActualTime == _findTime;
         }
     }
 }
