@@ -24,8 +24,7 @@ namespace CyviZo.Business
             {
                 ShadowCopyUtil.StartService();
             }
-            FileStream handle = InitShadowCopy();
-            return handle;
+            return InitShadowCopy();
         }
 
         public void ReleaseShadow(string filePath)

@@ -1514,9 +1514,7 @@ namespace QuateLix.Gartelix
 
         public Preferences.Preference GetPreference(string planID)
         {
-            Preferences.Preference preferenceRow = _userPreferences.GetPreferedState(planID);
-
-            return preferenceRow;
+            return _userPreferences.GetPreferedState(planID);
         }
 
         public string GetCategory(string planID)

@@ -157,7 +157,7 @@ namespace QuateLix.Pridetec
                 }
                 else
                 {
-                    state = (int)_lookStatus;
+                    state = _lookStatus;
                 }
 
                 status = (SecurityState)state;
@@ -188,9 +188,7 @@ namespace QuateLix.Pridetec
             {
                 // The length is big-endian, most significant byte first. Bytes {0x00, 0x20} give
                 // 32.
-                UInt16 len = (UInt16)((UInt16)(_passwordLength[0] << 8) + (UInt16)_passwordLength[1]);
-
-                return len;
+                return (UInt16)((_passwordLength[0] << 8) + _passwordLength[1]);
             }
 
             set

@@ -31,8 +31,7 @@ namespace QuateLix.Pridetec
 		{
 			get
 			{
-				int status = _testResults[8] & 0x0f;
-				return status;
+				return _testResults[8] & 0x0f;
 			}
 		}
 

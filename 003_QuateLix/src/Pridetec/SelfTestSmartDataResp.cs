@@ -14,8 +14,7 @@ namespace QuateLix.Pridetec
             get
             {
                 // High nibble of byte 363; 0x25 gives 2.
-                int v = _smartData[363] >> 4;
-                return v;
+                return _smartData[363] >> 4;
             }
         }
 
@@ -24,8 +23,7 @@ namespace QuateLix.Pridetec
             get
             {
                 // The low nibble counts tenths remaining; 0x25 gives 100 - 5 * 10 = 50.
-                int v = (100 - (_smartData[363] & 0x0F) * 10);
-                return v;
+                return (100 - (_smartData[363] & 0x0F) * 10);
             }
         }
     }

@@ -211,8 +211,7 @@ namespace QuateLix.Utilities
 			{
 				family = new FontFamily("Arial Unicode MS");
 			}
-			Font bFont = new Font(family, emSize, style, GraphicsUnit.Pixel);
-			return bFont;
+			return new Font(family, emSize, style, GraphicsUnit.Pixel);
 		}
 
 		#endregion
