@@ -425,6 +425,8 @@ namespace QuateLix
         // display on the forms
         protected void CreateBackgroundImage()
         {
+            if (_bitmapActive != null) _bitmapActive.Dispose();
+            if (_bitmapInactive != null) _bitmapInactive.Dispose();
             _bitmapActive = _bitmapInactive = null;
             if (_bitmapActive == null)
             {

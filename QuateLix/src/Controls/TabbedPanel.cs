@@ -92,6 +92,7 @@ namespace QuateLix.Controls
                 _path.CloseFigure();
                 Region = new Region(_path);
             }
+            if (_bitmap != null) _bitmap.Dispose();
             _bitmap = null;
         }
 
@@ -134,7 +135,6 @@ namespace QuateLix.Controls
 
         protected void CreateBackgroundImage()
         {
-            if (_bitmap != null) _bitmap.Dispose();
             _bitmap = null;         // Create a new image each time in case the parent control or the form has been resized.
             if (_bitmap == null)
             {
