@@ -125,8 +125,6 @@ namespace QuateLix.Backup
 
                 _sourcePath = WDIO.VolumeInfo.PathAsVolume(this.Path);
 
-                UpdateSelectionStatus();
-
                 // Appends the separator only when missing, so a path already ending in one is left
                 // as it is.
                 if (!_sourcePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
@@ -135,6 +133,8 @@ namespace QuateLix.Backup
                 }
 
                 _info = new DirectoryInfo(Path);
+
+                UpdateSelectionStatus();
             }
         }
 
