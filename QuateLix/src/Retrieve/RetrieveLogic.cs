@@ -574,14 +574,15 @@ namespace QuateLix.Retrieve
     {
       set
       {
-        // Goes through the BackupSet guard, so it can be ignored while a volume is current. A null
+        // The machine is taken first, as the blurb that BackupSet writes names it. The set goes
+        // through the BackupSet guard, so it can be ignored while a volume is current. A null
         // value leaves CurrentMachine unchanged.
-        BackupSet = value;
-
         if (value != null)
         {
           CurrentMachine = value.Machine;
         }
+
+        BackupSet = value;
       }
     }
 
