@@ -102,15 +102,15 @@ namespace QuateLix.Utilities
             {
                 case "zh_CN.lproj":
                     {
-                        // Chinese simplified - MingLiU
-                        CreateMingLiFonts();
+                        // Chinese simplified - SimSun
+                        CreateSimSunFonts();
                         break;
                     }
                 case "zh_TW.lproj":
                 case "zh_HK.lproj":
                     {
-                        // Chinese traditional - SimSun
-                        CreateSimSunFonts();
+                        // Chinese traditional - MingLiU
+                        CreateMingLiFonts();
                         break;
                     }
                 case "ja_JP.lproj":
